@@ -1,0 +1,24 @@
+public class Action_PreloadGameInitialize : GameAction
+{
+	public Action_PreloadGameInitialize()
+	{
+	}
+
+	public override void Start()
+	{
+		base.Start();
+		string text = AJavaTools.DeviceInfo.GetDeviceLocale();
+		// The locale is always forced to Chinese, whatever the device reports.
+		Zenmetor.Localization.Strings.Locale = "zh-Hans";
+		string text2 = Zenmetor.Localization.Strings.Locale;
+		string country = string.Empty;
+		text2 = "zh";
+		country = "CN";
+		AJavaTools.DeviceInfo.SetDeviceLocale(text2, country);
+		App.LoadLocaleMapping(Zenmetor.Localization.Strings.Locale);
+		// Reference data loads after the locale mapping and before Finish, so later actions can
+		// look it up.
+		Reference.BuildFromPath(App.configsPath, "reference");
+		Finish();
+	}
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+/// <summary>
+/// NUM_PROPERTIES is 27, the count of properties before it; UNDEFINED (28) lies outside that count.
+/// </summary>
+public enum ActorProperty
+{
+	MAXHP = 0,
+	DISPERSION,
+	DISPERSION_OFF_HAND,
+	OFF_HAND_POWER,
+	DAMAGE,
+	DAMAGE_OFF_HAND,
+    DEFENCE,
+	MAGIC_DAMAGE,
+	MAGIC_DAMAGE_OFF_HAND,
+    MAGIC_DEFENCE,
+    FIRERATE,
+    HITRATE,
+    DODGERATE,
+    CRITRATE,
+	CRITRATECOEF,
+    BLOCKRATE,
+	ATTACKRATE,
+    CASTRATE,
+	AGGRO,
+	SPEED,
+	SHIELD_MAX_HP,
+	XPRATE,
+	SOFTRATE,
+	COOLDOWN_REDUCTION,
+	VAMPIRISM,
+	DAMAGE_REFLECTION,
+	THORNS,
+	NUM_PROPERTIES,
+	UNDEFINED
+}

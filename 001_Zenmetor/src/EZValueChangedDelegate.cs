@@ -1,0 +1,4 @@
+/// <summary>
+/// Delegate is used to encapsulate any method with IUIObject signature, used to notify when a control changes value.
+/// </summary>
+public delegate void EZValueChangedDelegate(IUIObject obj);

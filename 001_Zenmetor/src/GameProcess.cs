@@ -1,0 +1,6 @@
+public abstract class GameProcess : GameAction
+{
+    protected GameProcess()
+    {
+    }
+}

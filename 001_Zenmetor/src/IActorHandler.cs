@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Lets a component expose the Actor it belongs to.
+/// </summary>
+public interface IActorHandler
+{
+	// Returns actor
+	Actor GetActor();
+}
