@@ -1080,7 +1080,7 @@ public class AbilityResolver : ActorAction, IAbilityResolver
 				{
 					return CombatInputResolver.Screen2Ground3D(new Vector2(Screen.width / 2, Screen.height / 2));
 				}
-				if (centerSelectionType == ActorAOECenterSelection.RANDOM_MAP_POSITION)
+				if (centerSelectionType == ActorAOECenterSelection.RANDOM_POSITION)
 				{
 					return actor.GetView().GetPositionByPosition2D(resolver.ctx.processes.Get<DungeonPathfindingResolver>().FindAnyPositionForAOECenter());
 				}

@@ -454,7 +454,7 @@ public static class AbilityXmlHelper
         {
             // With no center_type attribute, use_self_position == 2 centres the area on the caster
             // and any other value centres it on the target.
-            aoeProfile.centerSelectionType = (aoeProfile.useSelfPosition == 2 ? ActorAOECenterSelection.SELF : ActorAOECenterSelection.TARGET);
+            aoeProfile.centerSelectionType = (aoeProfile.useSelfPosition == 2 ? ActorAOECenterSelection.SELF_POSITION : ActorAOECenterSelection.TARGET_POSITION);
         }else
         {
             aoeProfile.centerSelectionType = LangUtils.StringToEnum<ActorAOECenterSelection>(center);

@@ -1,4 +1,3 @@
-using HaremAces;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using HaremAces;
 using System.Collections.Generic;
 using System;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using HaremAces;
 
 public abstract class AbstractClosableButtonsDialog : AbstractButtonsDialog
 {

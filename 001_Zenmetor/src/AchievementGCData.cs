@@ -1,5 +1,4 @@
 using UnityEngine;
-using AJSON;
 using System.Xml.Serialization;
 
 /// <summary>

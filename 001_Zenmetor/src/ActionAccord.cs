@@ -21,7 +21,7 @@ public class ActionAccord : GameAction
 	}
 
 	/// Creates a parralel group with given array of actions executed
-    public ActionAccord(GameAction[] actions)
+    public ActionAccord(params GameAction[] actions)
 	{
 		this.actions=new List<GameAction>(actions);
 	}

@@ -13,7 +13,7 @@ public class ActionSequence : GameAction
     }
 
     /// Creates a sequence with the given array of actions executed
-    public ActionSequence(GameAction[] actions)
+    public ActionSequence(params GameAction[] actions)
     {
         this.actions = new List<GameAction>(actions);
     }

@@ -1532,8 +1532,8 @@ public class Actor : Entity, IActorHandler
 
             dummies = new DummyMgr(transform);
 
-            _extraModels = new Dictionary<DummyMgr.Type, GameObject>((int)(DummyMgr.Type.TYPES_COUNT));
-            _FXsForExtraModels = new Dictionary<DummyMgr.Type, GameObject>((int)(DummyMgr.Type.TYPES_COUNT));
+            _extraModels = new Dictionary<DummyMgr.Type, GameObject>((int)(DummyMgr.Type.NUM_DUMMIES));
+            _FXsForExtraModels = new Dictionary<DummyMgr.Type, GameObject>((int)(DummyMgr.Type.NUM_DUMMIES));
             _FXs = new List<GameObject>();
 
             _meshSetup = go.GetComponent<CharacterMeshSetup>();

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 
-using Vertex;
 
 /// <summary>
 /// Teleport approach: the new position is chosen inside the teleport callback, between the modifier

@@ -52,7 +52,7 @@ public class ActorActionChangePosition : ActorAction
 	/// </summary>
 	protected override void Release()
 	{
-		if(this.actionState == ActorAction.ActionState.Started)
+		if(this.actionState == ActionState.Started)
 		{
 			if(_actor.isAlive)
 			{

@@ -76,7 +76,7 @@ public class ActorActionJumpMoving : ActorAction
 	{
 		// Snaps the height to the target's height, since frame steps can stop slightly above or
 		// below it.
-		if(actionState == ActorAction.ActionState.Started)
+		if(actionState == ActionState.Started)
 		{
 			_resolver.events.OnUpdate -= Handle_Update;
 

@@ -58,7 +58,7 @@ public class ActorActionPlayAnimationEntirely : ActorAction
 	/// </summary>
 	protected override void Release()
 	{
-		if(actionState == ActorAction.ActionState.Started)
+		if(actionState == ActionState.Started)
 		{
 			_resolver.events.OnUpdate -= Handle_Update;
 		}

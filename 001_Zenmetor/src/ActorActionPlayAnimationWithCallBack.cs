@@ -15,7 +15,7 @@ public class ActorActionPlayAnimationWithCallBack : ActorActionDelay
 	                                            string animatioName,
 	                                            float delay,
 	                                            Action<int> callback,
-	                                            int amountCallback) : base(resolver, delay)
+	                                            int amountCallback = 1) : base(resolver, delay)
 	{
 		_actor = actor;
 		_animatioName = animatioName;
@@ -63,7 +63,7 @@ public class ActorActionPlayAnimationWithCallBack : ActorActionDelay
 	protected override void Release()
 	{
 		// Only a started action subscribed, and only if the actor was alive.
-		if(null != _eventHandler && this.actionState == ActorAction.ActionState.Started)
+		if(null != _eventHandler && this.actionState == ActionState.Started)
 		{
 			_eventHandler.OnApplyAnimation -= Handle_AnimationEvent;
 		}

@@ -85,7 +85,7 @@ public class ActorActionTeleport : ActorActionSequence
 	/// </summary>
 	protected override void Release()
 	{
-		if(ActorAction.ActionState.Started == this.actionState)
+		if(ActionState.Started == this.actionState)
 		{
 			SetVisibilityForActor(true);
 		}

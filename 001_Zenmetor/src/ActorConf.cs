@@ -19,12 +19,12 @@ public class ActorConf
     #region Конструктор
 
     /// <summary>
-    /// Fills every slot from 0 to ActorProperty.Count - 1 with UNDEF_VALUE, so a fresh config has
+    /// Fills every slot from 0 to ActorProperty.NUM_PROPERTIES - 1 with UNDEF_VALUE, so a fresh config has
     /// one entry per property and none missing.
     /// </summary>
     public ActorConf()
     {
-        int propCount = (int)ActorProperty.Count;
+        int propCount = (int)ActorProperty.NUM_PROPERTIES;
         _properties = new List<Pair>(propCount);
 
         for (int i = 0; i < propCount; ++i)

@@ -5,5 +5,5 @@ public class ActorDamageProfile
 {
   public int damage = 0;
 
-  public DamageType damageType = DamageType.HIT;
+  public DamageType damageType = DamageType.WHITE;
 }

@@ -49,14 +49,14 @@ public class ActorHitOneHandProfile
 
 
   /// <summary>
-  /// The damage type not used as main: IGNORE_ARMOR when main is HIT, otherwise HIT, including when
+  /// The damage type not used as main: MAGIC when main is WHITE, otherwise WHITE, including when
   /// main is UNDEF.
   /// </summary>
   public DamageType secondDamageType
   {
     get
     {
-      return (DamageType.HIT == mainDamageType) ? DamageType.IGNORE_ARMOR : DamageType.HIT;
+      return (DamageType.WHITE == mainDamageType) ? DamageType.MAGIC : DamageType.WHITE;
     }
   }
 

@@ -182,7 +182,7 @@ public static class ActorConfCalculator
     {
         conf = new MutableActorConf();
         conf.maxHP = maxHp;
-        conf.damage = reference.damageType == DamageType.PHYSICAL ? damage : 0f;
+        conf.damage = reference.damageType == DamageType.WHITE ? damage : 0f;
         conf.damageMagic = reference.damageType == DamageType.MAGIC ? damage : 0f;
         // Off-hand damage starts equal to main-hand damage, so items add to the same base in both
         // hands.
@@ -425,7 +425,7 @@ public static class ActorViewHelper
     /// <summary>
     /// An empty path yields null. The actor-specific folder is tried before the common one.
     /// </summary>
-    public static GameObject GetModelPrefab(string path, bool forMonster)
+    public static GameObject GetModelPrefab(string path, bool forMonster = false)
     {
         GameObject modelPrefab = null;
         if (0 < path.Length)
@@ -460,7 +460,7 @@ public static class ActorViewHelper
         {
             // Common packs use the item refs as they are. Other rarities are scaled to the
             // unlocked item level.
-            ItemRef itemRef = heroPack.rarity == Rarity.COMMON ? prevItemRef : core.GetScaledItemRef(prevItemRef, core.app.uiCtx.itemUnlockedLevel);
+            ItemRef itemRef = heroPack.rarity == HeroPackRef.PackRarity.COMMON ? prevItemRef : core.GetScaledItemRef(prevItemRef, core.app.uiCtx.itemUnlockedLevel);
             Item item = new Item()
             {
                 id = itemRef.id,

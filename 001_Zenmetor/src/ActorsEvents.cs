@@ -101,7 +101,7 @@ public class ActorsEvents
         OnUpdate100Ms = null;
         // Sets each entry to null instead of calling Clear, so the dictionary still has every key,
         // as the constructor guarantees.
-        for (int i = 0; i < (int)ActorProperty.Count; ++i)
+        for (int i = 0; i < (int)ActorProperty.NUM_PROPERTIES; ++i)
         {
             OnActorPropertyChange[(ActorProperty)i] = null;
         }
@@ -115,7 +115,7 @@ public class ActorsEvents
     public ActorsEvents()
     {
         OnActorPropertyChange = new Dictionary<ActorProperty, Action<Actor, float, float>>();
-        for (int i = 0; i < (int)ActorProperty.Count; ++i)
+        for (int i = 0; i < (int)ActorProperty.NUM_PROPERTIES; ++i)
         {
             OnActorPropertyChange[(ActorProperty)i] = null;
         }

@@ -199,8 +199,8 @@ public class ActorsResolver : GameProcess
     Actor.View view = actor.GetView();
     UIFloatingStyle textType;
     // The crit flag only picks the text style; the delta already includes any crit bonus.
-    if (crit) textType = (deltaHp > 0) ? UIFloatingStyle.COMBAT_HEAL_MAGIC : UIFloatingStyle.COMBAT_MAGIC;
-    else textType = (deltaHp > 0) ? UIFloatingStyle.COMBAT_HEAL_PHYSIC : UIFloatingStyle.COMBAT_PHYSIC;
+    if (crit) textType = (deltaHp > 0) ? UIFloatingStyle.COMBAT_CRITICAL_HEAL : UIFloatingStyle.COMBAT_CRITICAL_DAMAGE;
+    else textType = (deltaHp > 0) ? UIFloatingStyle.COMBAT_HEAL : UIFloatingStyle.COMBAT_DAMAGE;
     
     // The shield is applied before the floating text so the text can reflect what actually reached
     // hp.
@@ -730,7 +730,7 @@ public class ActorsResolver : GameProcess
 		return profile;
 	}
 
-  public String MoveAnimationName(Actor actor, Boolean origin)
+  public String MoveAnimationName(Actor actor, Boolean origin = false)
   {
     Actor.State st = actor.GetState();
 		Boolean isThereRun = actor.GetView().IsThereAnimation(Actor.State.RUN_ANIMATION_NAME);
@@ -741,7 +741,7 @@ public class ActorsResolver : GameProcess
 		else return st.moveAnimationName.Length == 0 ? runName : st.moveAnimationName;
   }
 	
-  public String IdleAnimationName(Actor actor, Boolean origin)
+  public String IdleAnimationName(Actor actor, Boolean origin = false)
   {
 		if (origin == true) return Actor.State.IDLE_ANIMATION_NAME;
     String idle = actor.GetState().idleAnimationName;
@@ -1382,7 +1382,7 @@ public class ActorsResolver : GameProcess
     events.OnActorHitByProjectile += Handle_ActorHitByProjectile;
     events.OnActorPropertyChange[ActorProperty.SPEED] += Handle_ActorSpeedChange;
     events.OnActorPropertyChange[ActorProperty.SHIELD_MAX_HP] += Handle_ActorShieldMaxHpChange;
-    events.OnActorPropertyChange[ActorProperty.MAX_HP] += Handle_ActorMaxHpChange;
+    events.OnActorPropertyChange[ActorProperty.MAXHP] += Handle_ActorMaxHpChange;
     events.OnActorPropertyChange[ActorProperty.COOLDOWN_REDUCTION] += Handle_ActorCooldownReductionChange;
 
 		_abilityResolver = new AbilityResolver(this);

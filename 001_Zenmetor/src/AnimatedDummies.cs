@@ -4,18 +4,6 @@ using UnityEngine;
 
 //--------------------------------------------------------------------------
 
-public interface IAnimatedDummies
-{
-	void Play(float from, float to, Action onFinish);
-	void StopPlaying();
-	
-	void SampleDummyAt(string dummy, float normalizedTime, out Vector3 position, out Quaternion rotation);
-	
-	bool DummyExists(string cameraDummy);
-}
-
-//--------------------------------------------------------------------------
-
 public class AnimatedDummies : MonoBehaviour, IAnimatedDummies
 {
 	public List<string> animatedDummies = new List<string>();

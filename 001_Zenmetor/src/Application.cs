@@ -64,6 +64,12 @@ public class Application
     {
         get { return UnityEngine.Application.loadedLevelName; }
     }
+    
+    public static int targetFrameRate
+    {
+        get { return UnityEngine.Application.targetFrameRate; }
+        set { UnityEngine.Application.targetFrameRate = value; }
+    }
 	
 	public static void LoadLevel(string name)
     {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using stage3d;
 
 /// <summary>
 /// The buy button reads input from the UIButton on the same object, so that component must exist

@@ -1,6 +1,4 @@
-using EpicHeroes.UI;
 using UnityEngine;
-using stage3d;
 
 public class CheatUI : UIButtonController
 {

@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using Zenmetor.Localization;
 
-using stage3d;
 
 public class CustomButton : MonoBehaviour
 {

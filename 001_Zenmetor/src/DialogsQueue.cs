@@ -2,7 +2,6 @@ using Zenmetor.Plugins.AApiUpdates;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using LoadingLibrary;
 
 public class DialogsQueue : MonoBehaviour
 {

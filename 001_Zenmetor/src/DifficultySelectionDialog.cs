@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Zenmetor.Localization;
-using LoadingLibrary;
 using UnityEngine;
-using ContentFileTypeConverters;
-using HeroesContentLibrary;
 using Zenmetor.Plugins.AApiUpdates;
 
 public class DifficultySelectionDialog : AbstractDialog 

@@ -1,4 +1,3 @@
-using Dungeon.Monster;
 
 /// <summary>
 /// Warms the object cache with effect and loot prefabs that battles spawn, so they need not be

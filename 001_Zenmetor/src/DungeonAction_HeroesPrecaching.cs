@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dungeon.Monster;
 
 /// <summary>
 /// Precaches models, item models, projectile effects, ability effects and portraits for every party

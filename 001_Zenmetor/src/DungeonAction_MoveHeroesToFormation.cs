@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using BH.Controls.Spawns;
 
 /// <summary>
 /// Moves live heroes to a formation or along a corridor path with a temporary speed override, and
@@ -20,7 +19,7 @@ public class DungeonAction_MoveHeroesToFormation : ActionSequence {
 
 	private List<Actor> liveHeroes = new List<Actor>();
 
-	public DungeonAction_MoveHeroesToFormation(DungeonContext ctx, Spawn[] formation, bool force) {
+	public DungeonAction_MoveHeroesToFormation(DungeonContext ctx, Spawn[] formation, bool force = false) {
 		this.ctx = ctx;
 		this.formation = formation;
 		this.force = force;

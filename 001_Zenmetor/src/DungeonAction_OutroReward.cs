@@ -148,18 +148,18 @@ public class DungeonAction_OutroReward : GameAction
         ctx.app.coreCtx.analytics.winAmountInRow++;
         ctx.app.coreCtx.analytics.loseAmountInRow = 0;
 
-        ctx.app.socialHandler.ReportWinBattles(1);
-        ctx.app.socialHandler.ReportKilledMonsters(statistics.amountKilledMonstersInDungeon);
-        ctx.app.socialHandler.ReportCollectMoney("soft", totalSoft);
-        ctx.app.socialHandler.ReportCollectMoney("hard", totalHard);
-        ctx.app.socialHandler.ReportWinInRow(ctx.app.coreCtx.analytics.winAmountInRow);
+        ctx.app.socialHandler.ReportWinBattles(1, false);
+        ctx.app.socialHandler.ReportKilledMonsters(statistics.amountKilledMonstersInDungeon, false);
+        ctx.app.socialHandler.ReportCollectMoney("soft", totalSoft, false);
+        ctx.app.socialHandler.ReportCollectMoney("hard", totalHard, false);
+        ctx.app.socialHandler.ReportWinInRow(ctx.app.coreCtx.analytics.winAmountInRow, false);
         if (statistics.IsAllBagsInTransitionWasCollect())
         {
-            ctx.app.socialHandler.ReportCollectAllBags(1);
+            ctx.app.socialHandler.ReportCollectAllBags(1, false);
         }
         if (!statistics.IsAnyAbilityUsed())
         {
-            ctx.app.socialHandler.ReportBruteForce();
+            ctx.app.socialHandler.ReportBruteForce(false);
         }
     }
 

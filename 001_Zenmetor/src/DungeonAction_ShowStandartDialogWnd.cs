@@ -18,7 +18,7 @@ public class DungeonAction_ShowStandartDialogWnd : GameAction {
 
 	Action _handlerButtonPressed;
 
-	public DungeonAction_ShowStandartDialogWnd(DungeonContext ctx, string title, string text, string firstButtonName, string secondButtonName, bool removeCancelButton, Action handlerButtonPressed) {
+	public DungeonAction_ShowStandartDialogWnd(DungeonContext ctx, string title, string text, string firstButtonName = "", string secondButtonName = "", bool removeCancelButton = false, Action handlerButtonPressed = null) {
 		_title = title;
 		_text = text;
 		_firstButtonName = firstButtonName;

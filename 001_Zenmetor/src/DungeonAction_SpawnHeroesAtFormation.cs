@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BH.Controls.Spawns;
 
 /// <summary>
 /// Spawns party heroes onto the Hero1–Hero4 spawn points, damage-immune and under resolver control.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dungeon.Monster;
 
 public class DungeonAction_StartupDungeon : ActionSequence, ContextAsyncOperation
 {
@@ -13,7 +12,7 @@ public class DungeonAction_StartupDungeon : ActionSequence, ContextAsyncOperatio
     /// <summary>
     /// Done as soon as the sequence has been started at all, not when every queued action has run.
     /// </summary>
-    public bool isDone { get { return actionState > ActionState.Noninit; } }
+    public bool isDone { get { return actionState > ActionState.Created; } }
 
     public float progress
     {

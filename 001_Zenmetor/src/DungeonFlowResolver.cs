@@ -97,7 +97,7 @@ public class DungeonFlowResolver : GameProcess {
         }
         // The corridors are snapshotted here, so corridors added to ctx.entities later are not
         // seen by GetCorridorForRoomsSpecified.
-        allCorridors = new List<DungeonCorridor>(ctx.entities.GetAllOfType<DungeonCorridor>());
+        allCorridors = new List<DungeonCorridor>(ctx.entities.GetAll<DungeonCorridor>());
         // This points at the first room without moving currentRoomIndex off -1. A stage list with
         // no intro or transition stage leaves the sequence empty, and this line then throws.
         currentRoom = ctx.entities.Get<DungeonRoom>(_roomSequence[0]);

@@ -83,7 +83,7 @@ public class DungeonPathfindingResolver : GameProcess
         return _psContext.CalculateField(borderPos, borderScale, radius, size, currentStaticObstacles);
     }
 
-    public PSField GetSmallFieldByRadius(float radius, bool useLarge)
+    public PSField GetSmallFieldByRadius(float radius, bool useLarge = false)
     {
         return GetSmallFieldByRadius(radius, useLarge, false);
     }

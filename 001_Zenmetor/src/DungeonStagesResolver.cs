@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Game.BattleMechanic.Components;
 
 /// <summary>
 /// Orders the dungeon's stages, drives them as one action sequence and answers queries about the

@@ -171,7 +171,7 @@ public class Dungeon_FirelordCustomCombat: ActionCreator, DungeonSpawnResolver.I
 			actorState.underResolverControl = true;
 			// The helper spawns as an enemy so it stays out of hero targeting and control until
 			// the tutorial switches it to heroes.
-			actorState.team = actorState.originTeam = Team.ENEMIES;
+			actorState.team = actorState.originTeam = Team.MONSTERS;
 			actorState.confMgr.AddModification(_tutorialState.bossFighterMod);
 			actorState.confMgr.CommitModifications();
 			// The huge range and zero cooldown make the helper attack from anywhere with no pause.

@@ -269,7 +269,7 @@ public class Dungeon_LizardCustomCombat : DungeonSpawnResolver.ICustomCombat
                 ActorStunProfile profile = new ActorStunProfile();
                 profile.animProfile = new ActorAnimationProfile {animationName = "spawn", time = 2.0f};
                 profile.type = ActorStunProfile.Type.STUN;
-                profile.showEffect = ActorStunProfile.Effect.NONE;
+                profile.showEffect = 0;
                 _actor.GetAutopilot().Stun(profile);
 
 

@@ -50,7 +50,7 @@ public class EntityClassFilter<EntityClass> : IEnumerable, IEnumerable<EntityCla
 	{
 		// Initial contents come from a snapshot of every entity of this class in the list,
 		// narrowed by the predicate when one is given.
-		filteredEntities = new List<EntityClass>(allEntities.GetAllOfType<EntityClass>());
+		filteredEntities = new List<EntityClass>(allEntities.GetAll<EntityClass>());
 		if (predicate != null)
 			filteredEntities = filteredEntities.FindAll(e => predicate(e));
 	}

@@ -105,7 +105,7 @@ public class EntityList : MultiTypedList<Entity>
     /// <summary>
     /// Retrieves all objects that have all the givens tags and are of given class
     /// </summary>
-    public IEnumerable<EntityClass> FindEntitiesByTags<EntityClass>(string[] tags) where EntityClass : Entity
+    public IEnumerable<EntityClass> FindEntitiesByTags<EntityClass>(params string[] tags) where EntityClass : Entity
     {
         return items.FindAll((i) =>
         {
@@ -127,7 +127,7 @@ public class EntityList : MultiTypedList<Entity>
     /// <summary>
     /// Retrieves the first object that has all the givens tags and is of given class
     /// </summary>
-    public EntityClass FindEntityByTags<EntityClass>(string[] tags) where EntityClass : Entity
+    public EntityClass FindEntityByTags<EntityClass>(params string[] tags) where EntityClass : Entity
     {
         return FindEntitiesByTags<EntityClass>(tags).FirstOrDefault();
     }

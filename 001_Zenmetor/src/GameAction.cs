@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// State of a game action (command).
+/// Numbering starts at 1, so default(ActionState) matches no named state.
 /// </summary>
 public enum ActionState
 {

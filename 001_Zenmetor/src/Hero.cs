@@ -185,7 +185,7 @@ public class HeroTrainingState
 		_timerPresentButUnavailable = false;
 		bool completed = false;
 		TimerState timerState = _app.globalTimers.CheckTimer(_timerId, out completed);
-		if(timerState == TimerState.Available)
+		if(timerState == TimerState.Present)
 		{
 			timeLeft = _app.globalTimers.TimeLeft(_timerId);
 			_trainingComplete = completed;

@@ -115,7 +115,7 @@ public class HeroPack : MonoBehaviour
         var dmg = Mathf.Floor(heroState.damage);
         var def = Mathf.Floor(heroState.defence);
         // Other damage types leave the stats text unchanged.
-        if (heroState.damageType == DamageType.PHYSICAL)
+        if (heroState.damageType == DamageType.WHITE)
         {
             statsText.Text = "}" + def + " {" + dmg + " ~" + hp;
         }

@@ -214,7 +214,7 @@ public class HeroesGridCell : MonoBehaviour
             // Check to see if there is a level that is unlocked to see if the hero is locked by level
             foreach (HeroPackRef heroPackRef in Reference.GetList<HeroPackRef>())
             {
-                if (_heroItem != null && _heroItem.heroRef != null && heroPackRef.heroRef == _heroItem.heroRef.id && heroPackRef.rarity == HeroPackRef.Rarity.COMMON)
+                if (_heroItem != null && _heroItem.heroRef != null && heroPackRef.heroRef == _heroItem.heroRef.id && heroPackRef.rarity == HeroPackRef.PackRarity.COMMON)
                 {
                     if (heroPackRef.unlockLevel > App.Instance().coreCtx.partyLevel)
                     {
@@ -237,7 +237,7 @@ public class HeroesGridCell : MonoBehaviour
         }
         else if (flags.Has(HeroesGridItem.State.TRAINING_FLOW_IN_PROGRESS))
         {
-            if (_heroItem.trainingState == HeroesGridItem.TrainingState.TRAIN_AVAILABLE)
+            if (_heroItem.trainingState == HeroesGridItem.TrainingState.TRAIN_PENDING)
             {
                 scenario = DisplayScenario.TRAINING_PENDING;
             }

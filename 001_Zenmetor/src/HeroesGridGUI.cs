@@ -167,12 +167,12 @@ public class HeroesGridGUI : MonoBehaviour
 
     private void Handle_HeroItemTappedByUser(HeroesGridItem heroItem)
     {
-        ctx.app.uiCtx.SwitchScreenTo("Store", new object[] { heroItem.hero });
+        ctx.app.uiCtx.SwitchScreenTo("Store", heroItem.hero);
     }
 
     private void Handle_SpendPointsAttempt(HeroesGridItem heroItem)
     {
-        ctx.app.uiCtx.SwitchScreenTo("Skills", new object[] { heroItem.hero });
+        ctx.app.uiCtx.SwitchScreenTo("Skills", heroItem.hero);
     }
 
     private void Handle_HeroTrainAttempt(HeroesGridItem heroItem)
@@ -257,7 +257,7 @@ public class HeroesGridGUI : MonoBehaviour
         TimerState timerState = ctx.app.globalTimers.CheckTimer(timerId, out error);
 
         // Speed-up applies only to a running timer with an end time.
-        if (timerState == TimerState.FINITE)
+        if (timerState == TimerState.Present)
         {
             SpeedUpDialog dialog = SpeedUpDialog.Show(ctx.app, timerId);
             dialog.OnPerformSpeedUp +=

@@ -27,9 +27,9 @@ public interface IAbilityResolver
 	void TurnToBack(Actor actor);
 	
 	// adds ability and backups it, temporarily adds custom abilities for customBehavior
-	void AddAbility(ActorAbilityProfile ability, Actor actor, bool forCustomBehavior);
+	void AddAbility(ActorAbilityProfile ability, Actor actor, bool forCustomBehavior = false);
 	// removes ability from actor
-	void RemoveAbility(ActorAbilityProfile ability, Actor actor, bool forCustomBehavior);
+	void RemoveAbility(ActorAbilityProfile ability, Actor actor, bool forCustomBehavior = false);
 	
 	// Applies ability to actor, note that if ability is passive - it will ne applied anyway
 	void ApplyAbility(ActorAbilityProfile ability, Actor actor);

@@ -18,6 +18,7 @@ public interface IAnimatedDummies
 	
 	// Overload of play, which calls some delegates for some dummies, which are passed as argument
 	void 			Play(float from, float to, Dictionary<string, Action<Transform>> onDummyUpdates, Action onFinished);
+	void 			StopPlaying();
 	
 	// samples position and rotation of dummy at given normalized time and passes it to out variable field
 	void 			SampleDummyAt(string dummy, float normalizedTime, out Vector3 position, out Quaternion rotation);

@@ -147,7 +147,7 @@ public class InputAdapter : MonoBehaviour
 				sr_touchDown[fi] = new TouchDown 
 				{ 
 					Position = t.position,
-					Src = InputSrc.Touchscreen + fi
+					Src = InputSrc.Finger1 + fi
 				};
 
 				LangUtils.InvokeEvent(OnAppInput, sr_touchDown[fi]);
@@ -176,7 +176,7 @@ public class InputAdapter : MonoBehaviour
 							var tap = new TouchTap 
 							{ 
 								Position = t.position,
-								Src = InputSrc.Touchscreen + fi
+								Src = InputSrc.Finger1 + fi
 							};
 							LangUtils.InvokeEvent(OnAppInput, tap);
 						}
@@ -217,7 +217,7 @@ public class InputAdapter : MonoBehaviour
 						sr_touchMove[fi] = new TouchMove 
 						{ 
 							Position = t.position,
-							Src = InputSrc.Touchscreen + fi
+							Src = InputSrc.Finger1 + fi
 						};
 
 						LangUtils.InvokeEvent(OnAppInput, sr_touchMove[fi]);
@@ -337,7 +337,7 @@ public class InputAdapter : MonoBehaviour
 					sr_touchPress[fi] = new TouchPress 
 					{ 
 						Position = t.position,
-						Src = InputSrc.Touchscreen + fi
+						Src = InputSrc.Finger1 + fi
 					};
 					
 					LangUtils.InvokeEvent(OnAppInput, sr_touchPress[fi]);

@@ -34,7 +34,7 @@ public class ItemProperties
 		item.GetMainProperty(out mainProperty, out mainPropertyValue, core);
 	}
 
-	public string GetFullItemNameLocalized(bool showRandomEffect)
+	public string GetFullItemNameLocalized(bool showRandomEffect = false)
 	{
 		if (itemEffectRef != null && !showRandomEffect)
 		{

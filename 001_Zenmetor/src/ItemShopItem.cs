@@ -34,6 +34,7 @@ public class ItemShopItem : ShopConfigItem
 	/// </summary>
 	private int _oldPrice = -1;
 
+	[XmlIgnore]
 	public int oldPrice {
 		get {
 			return _oldPrice;

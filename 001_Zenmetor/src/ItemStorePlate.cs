@@ -19,7 +19,7 @@ public class ItemStorePlate : StoreFrontItemPlate
 		get
 		{
 			CoreContext coreCtx = App.Instance().coreCtx;
-			List<Item> items = coreCtx.items;
+			List<Item> items = coreCtx.items.Get();
 			foreach (Item item in items)
 			{
 				if (item.refId == itemItem.id)

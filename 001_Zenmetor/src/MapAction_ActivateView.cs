@@ -13,8 +13,8 @@ public class MapAction_ActivateView : ActionSequence, ContextAsyncOperation
 	{
 		get
 		{
-			// Done means any state after InProgress.
-			return (int)actionState > (int)ActionState.InProgress;
+			// Done means any state after Started.
+			return (int)actionState > (int)ActionState.Started;
 		}
 	}
 	
@@ -52,7 +52,7 @@ public class MapAction_ActivateView : ActionSequence, ContextAsyncOperation
 			}));
 		
 		bool shouldCameraScrollToHero = false;
-		foreach(var token in ctx.entities.GetAllOfType<Token>())
+		foreach(var token in ctx.entities.GetAll<Token>())
 		{
 			Add (new ActionSpawnToken(token));
 			shouldCameraScrollToHero |= token.type == Token.TokenType.SpawnedFromPrefab;

@@ -53,9 +53,9 @@ public class MapAction_LockCameraOnToken : GameAction
     /** Launches the locking of the camera */
     public override void Start()
     {
-        // Skips an action already past RUNNING, for example one finished by token destruction
+        // Skips an action already past Started, for example one finished by token destruction
         // before it started.
-        if(actionState > ActionState.RUNNING)
+        if(actionState > ActionState.Started)
             return;
 
         base.Start();

@@ -1,4 +1,3 @@
-using GameUnityEngine;
 using UnityEngine;
 
 /// <summary>

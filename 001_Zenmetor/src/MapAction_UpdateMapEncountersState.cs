@@ -15,7 +15,7 @@ public class MapAction_UpdateMapEncountersState : GameAction
 		base.Start ();
 		
 		// Copied into a list before the loop.
-		List<MapEncounter> activeEncounters = new List<MapEncounter>(ctx.entities.GetAllOfType<MapEncounter>());
+		List<MapEncounter> activeEncounters = new List<MapEncounter>(ctx.entities.GetAll<MapEncounter>());
 		
 		foreach(var e in activeEncounters)
 		{

@@ -20,7 +20,7 @@ public class MapAction_UpdateMinesOnStart : GameAction
 		base.Start();
 
 		// Iterates over a copy, because Overtake may change the entity list.
-		List<MapMine> mines = new List<MapMine>(_ctx.entities.GetAllOfType<MapMine>());
+		List<MapMine> mines = new List<MapMine>(_ctx.entities.GetAll<MapMine>());
 		foreach (var mine in mines)
 		{
 			UpdateMine(mine);
@@ -48,7 +48,7 @@ public class MapAction_UpdateMinesOnStart : GameAction
 				mine.Overtake(_ctx);
 			}
 		}
-		else if (state == TimerState.PresentAndTicking && checkResult)
+		else if (state == TimerState.Present && checkResult)
 		{
 			mine.Overtake(_ctx);
 		}
@@ -59,7 +59,7 @@ public class MapAction_UpdateMinesOnStart : GameAction
 		}
 
 		state = _timers.CheckTimer(overtakeTimerName, out checkResult);
-		if (state == TimerState.PresentAndTicking || state == TimerState.PresentButUnavailable)
+		if (state == TimerState.Present || state == TimerState.PresentButUnavailable)
 		{
 			// A timer on a mine the player doesn't own is dropped.
 			if (!mine.isOwnedByPlayer)

@@ -92,7 +92,7 @@ public class MapContext : Context
         filter_allTriggers = new EntityClassFilter<Trigger>(entities);
         
         // Update links
-        foreach (MapEntity mapEntity in entities.GetAllOfType<MapEntity>())
+        foreach (MapEntity mapEntity in entities.GetAll<MapEntity>())
         {
             // Links are refreshed so each entity refers to objects in the new list.
             mapEntity.UpdateLinks(this);
@@ -188,7 +188,7 @@ public class MapContext : Context
         // A new list is always made, so references to the old one keep stale objects.
         interactiveObjects = new List<MapInteractiveObject>();
 
-        var allMapEntities = entities.GetAllOfType<MapEntity>();
+        var allMapEntities = entities.GetAll<MapEntity>();
 
         foreach (var mapEntity in allMapEntities)
         {
@@ -371,7 +371,7 @@ public class MapContext : Context
 
     public void UnblockAllBlockers()
     {
-        var allBlockers = entities.GetAllOfType<MapBlocker>();
+        var allBlockers = entities.GetAll<MapBlocker>();
         if (allBlockers == null)
         {
             return;
@@ -398,7 +398,7 @@ public class MapContext : Context
     public int GetMaxUnlockedItemsLevel()
     {
         int result = 0;
-        var allBlockers = entities.GetAllOfType<MapBlocker>();
+        var allBlockers = entities.GetAll<MapBlocker>();
         foreach (var blocker in allBlockers)
         {
             if (blocker.isBlocked == false
@@ -518,7 +518,7 @@ public class MapContext : Context
     /// </summary>
     public void AddMineLocalNotifications(List<GameNotifications.LocalNotification> notifications)
     {
-        List<MapMine> mines = new List<MapMine>(entities.GetAllOfType<MapMine>());
+        List<MapMine> mines = new List<MapMine>(entities.GetAll<MapMine>());
         foreach (var mine in mines)
         {
             bool checkResult;

@@ -43,7 +43,7 @@ public class MapInteractiveObject
         if (viewController == null)
             return;
 
-        if (animType != AppearanceAnimation.NoAnimation)
+        if (animType != AppearanceAnimation.None)
         {
             viewController.Appear();
         }

@@ -301,7 +301,7 @@ public class MissionManager {
         var state = _mapCtx.app.globalTimers.CheckTimer(mission.timerId, out isNewMission);
         // A mission is playable when it has no timer, or when CheckTimer reports a running timer
         // with its out flag set.
-        var canPlayTimeMission = (state == TimerState.TimerGoing && isNewMission) || state == TimerState.NotPresent;
+        var canPlayTimeMission = (state == TimerState.Present && isNewMission) || state == TimerState.NotPresent;
         return IsMissionAvailable(mission) && canPlayTimeMission;
     }
 

@@ -177,7 +177,7 @@ public class OnMapButtonsBar : MonoBehaviour
 				{
 					haveTrainingComplete = true;
 				}
-				else if (s == HeroTrainingState.State.NOT_RUNNING)
+				else if (s == HeroTrainingState.State.NEED_TRAINING)
 				{
 					haveNeedTraining = true;
 				}

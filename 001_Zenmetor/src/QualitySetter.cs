@@ -86,13 +86,13 @@ public class QualitySetter
 	
 	private void SetupQualitySettingsAndroid()
 	{
-		if(AndroidQualitySettings.Quality == AndroidQuality.UNKNOWN || 
-		   AndroidQualitySettings.Quality == AndroidQuality.BAD)
+		if(AndroidQualitySettings.Quality == AndroidQuality.Unknown || 
+		   AndroidQualitySettings.Quality == AndroidQuality.Tier_0)
 		{			
 			SetQualitySettingByName("AndroidLow");
 		}
-		else if(AndroidQualitySettings.Quality == AndroidQuality.NORMAL || 
-		   		AndroidQualitySettings.Quality == AndroidQuality.GOOD)
+		else if(AndroidQualitySettings.Quality == AndroidQuality.Tier_1 || 
+		   		AndroidQualitySettings.Quality == AndroidQuality.Tier_2)
 		{
 			SetQualitySettingByName("AndroidMedium");
 		}
@@ -125,8 +125,8 @@ public class QualitySetter
 	
 	public static bool LowAssetBundles()
 	{
-		return AndroidQualitySettings.Quality == AndroidQuality.UNKNOWN || 
-			AndroidQualitySettings.Quality == AndroidQuality.BAD;
+		return AndroidQualitySettings.Quality == AndroidQuality.Unknown || 
+			AndroidQualitySettings.Quality == AndroidQuality.Tier_0;
 	}
 	
 	public static bool TapjoyVideoEnabled()

@@ -247,9 +247,9 @@ public class SpeedUpDialog : AbstractDialog
         bool isRunning;
         TimerState timerState = _app.globalTimers.CheckTimer(_timerId, out isRunning);
 
-        // Any timer state other than NONE, or no time left, closes the dialog. This is how a
+        // Any timer state other than Present, or no time left, closes the dialog. This is how a
         // finished or completed timer dismisses it.
-        if (timerState == TimerState.NONE)
+        if (timerState == TimerState.Present)
         {
             TimeSpan timeLeft = _app.globalTimers.TimeLeft(_timerId);
 

@@ -20,7 +20,7 @@ public class StatsBoard : MonoBehaviour
 			int sp = (int)heroState.damage;
 			int def = (int)heroState.defence;
 			
-			if (heroState.damageType == DamageType.PHYSICAL)
+			if (heroState.damageType == DamageType.WHITE)
 			{
 				// The glyphs presumably map to icons in the font; a damage type other than
 				// PHYSICAL or MAGIC leaves the old text in place.

@@ -10,5 +10,6 @@ namespace Zenmetor.Plugins.AInAppPurchase
         InAppPurchaseManaged, // Non-consumable but android works like this (Android managed not google play)
         InAppPurchaseUnmanaged, // Consumables
         Subscription, // Auto Renewable
+        MANAGED = InAppPurchaseManaged, // Android's name for it
     }
 }

@@ -1,0 +1,10 @@
+// Stand-in for the PlayHaven SDK: the purchase a content unit offers (a virtual goods promotion).
+namespace PlayHaven
+{
+	public class Purchase
+	{
+		public string productIdentifier;
+		public int quantity;
+		public string receipt;
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for the PlayHaven SDK: the reward a content unit grants.
+namespace PlayHaven
+{
+	public class Reward
+	{
+		public string name;
+		public int quantity;
+		public string receipt;
+	}
+}

@@ -1,0 +1,309 @@
+// Stand-in for the Unity engine: Camera (projection between world, viewport and screen for perspective and orthographic cameras), Light and RenderSettings.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum CameraClearFlags
+	{
+		Skybox = 1,
+		Color = 2,
+		SolidColor = 2,
+		Depth = 3,
+		Nothing = 4
+	}
+
+	public enum RenderingPath
+	{
+		UsePlayerSettings = -1,
+		VertexLit = 0,
+		Forward = 1,
+		DeferredLighting = 2
+	}
+
+	public sealed class Camera : Behaviour
+	{
+		static Camera s_Current;
+
+		float m_FieldOfView = 60f;
+		float m_NearClipPlane = 0.3f;
+		float m_FarClipPlane = 1000f;
+		bool m_Orthographic;
+		float m_OrthographicSize = 5f;
+		float m_Depth;
+		int m_CullingMask = -1;
+		Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
+		CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
+		Color m_BackgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
+		RenderTexture m_TargetTexture;
+		float m_Aspect = -1f;
+		RenderingPath m_RenderingPath = RenderingPath.UsePlayerSettings;
+		bool m_Hdr;
+		bool m_UseOcclusionCulling = true;
+		float[] m_LayerCullDistances = new float[32];
+
+		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
+		public float fov { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
+		public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
+		public float near { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
+		public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
+		public float far { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
+		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
+		public bool isOrthoGraphic { get { return m_Orthographic; } set { m_Orthographic = value; } }
+		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
+		public float depth { get { return m_Depth; } set { m_Depth = value; } }
+		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
+		public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
+		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
+		public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
+		public RenderingPath renderingPath { get { return m_RenderingPath; } set { m_RenderingPath = value; } }
+		public bool hdr { get { return m_Hdr; } set { m_Hdr = value; } }
+		public bool useOcclusionCulling { get { return m_UseOcclusionCulling; } set { m_UseOcclusionCulling = value; } }
+		public float[] layerCullDistances { get { return m_LayerCullDistances; } set { m_LayerCullDistances = value; } }
+		public Vector3 velocity { get { return Vector3.zero; } }
+
+		public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
+
+		public Rect pixelRect
+		{
+			get
+			{
+				float w = TargetWidth, h = TargetHeight;
+				return new Rect(m_Rect.x * w, m_Rect.y * h, m_Rect.width * w, m_Rect.height * h);
+			}
+			set
+			{
+				float w = TargetWidth, h = TargetHeight;
+				m_Rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
+			}
+		}
+
+		float TargetWidth { get { return m_TargetTexture != null ? m_TargetTexture.width : Screen.width; } }
+		float TargetHeight { get { return m_TargetTexture != null ? m_TargetTexture.height : Screen.height; } }
+
+		public float pixelWidth { get { return pixelRect.width; } }
+		public float pixelHeight { get { return pixelRect.height; } }
+
+		public float aspect
+		{
+			get
+			{
+				if (m_Aspect > 0f) return m_Aspect;
+				float h = pixelHeight;
+				return h > 0f ? pixelWidth / h : 1f;
+			}
+			set { m_Aspect = value; }
+		}
+
+		public void ResetAspect() { m_Aspect = -1f; }
+
+		public static Camera main
+		{
+			get
+			{
+				foreach (Object o in World.FindObjectsOfType(typeof(Camera), false))
+				{
+					Camera c = (Camera)o;
+					if (c.enabled && c.gameObject.tag == "MainCamera") return c;
+				}
+				return null;
+			}
+		}
+
+		public static Camera mainCamera { get { return main; } }
+
+		public static Camera current { get { return s_Current; } }
+
+		public static Camera[] allCameras
+		{
+			get
+			{
+				List<Camera> result = new List<Camera>();
+				foreach (Object o in World.FindObjectsOfType(typeof(Camera), false))
+					if (((Camera)o).enabled) result.Add((Camera)o);
+				return result.ToArray();
+			}
+		}
+
+		public static int allCamerasCount { get { return allCameras.Length; } }
+
+		public static void SetupCurrent(Camera cur) { s_Current = cur; }
+
+		public void Render() { }
+		public void RenderWithShader(Shader shader, string replacementTag) { }
+		public void SetReplacementShader(Shader shader, string replacementTag) { }
+		public void ResetReplacementShader() { }
+		public void CopyFrom(Camera other)
+		{
+			if (other == null) return;
+			m_FieldOfView = other.m_FieldOfView;
+			m_NearClipPlane = other.m_NearClipPlane;
+			m_FarClipPlane = other.m_FarClipPlane;
+			m_Orthographic = other.m_Orthographic;
+			m_OrthographicSize = other.m_OrthographicSize;
+			m_Depth = other.m_Depth;
+			m_CullingMask = other.m_CullingMask;
+			m_Rect = other.m_Rect;
+			m_ClearFlags = other.m_ClearFlags;
+			m_BackgroundColor = other.m_BackgroundColor;
+			m_TargetTexture = other.m_TargetTexture;
+			m_Aspect = other.m_Aspect;
+			transform.position = other.transform.position;
+			transform.rotation = other.transform.rotation;
+		}
+
+		// --- matrices ---
+
+		public Matrix4x4 worldToCameraMatrix
+		{
+			get
+			{
+				Matrix4x4 world = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
+				return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * world;
+			}
+			set { }
+		}
+
+		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
+
+		public Matrix4x4 projectionMatrix
+		{
+			get
+			{
+				if (m_Orthographic)
+				{
+					float h = m_OrthographicSize, w = h * aspect;
+					return Matrix4x4.Ortho(-w, w, -h, h, m_NearClipPlane, m_FarClipPlane);
+				}
+				return Matrix4x4.Perspective(m_FieldOfView, aspect, m_NearClipPlane, m_FarClipPlane);
+			}
+			set { }
+		}
+
+		public void ResetProjectionMatrix() { }
+		public void ResetWorldToCameraMatrix() { }
+
+		// --- conversions ---
+
+		// camera space here: x right, y up, z forward (distance in front of the camera)
+		Vector3 ViewportToCameraSpace(Vector3 v)
+		{
+			float z = v.z;
+			float x = v.x * 2f - 1f, y = v.y * 2f - 1f;
+			if (m_Orthographic)
+				return new Vector3(x * m_OrthographicSize * aspect, y * m_OrthographicSize, z);
+			float t = Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+			return new Vector3(x * t * aspect * z, y * t * z, z);
+		}
+
+		Vector3 CameraSpaceToViewport(Vector3 c)
+		{
+			if (m_Orthographic)
+			{
+				float h = m_OrthographicSize, w = h * aspect;
+				return new Vector3((c.x / w + 1f) * 0.5f, (c.y / h + 1f) * 0.5f, c.z);
+			}
+			float t = Mathf.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
+			float z = Mathf.Abs(c.z) < 1E-06f ? 1E-06f : c.z;
+			return new Vector3((c.x / (z * t * aspect) + 1f) * 0.5f, (c.y / (z * t) + 1f) * 0.5f, c.z);
+		}
+
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 c = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			return CameraSpaceToViewport(c);
+		}
+
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			return transform.position + transform.rotation * ViewportToCameraSpace(position);
+		}
+
+		public Vector3 ViewportToScreenPoint(Vector3 position)
+		{
+			Rect r = pixelRect;
+			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
+		}
+
+		public Vector3 ScreenToViewportPoint(Vector3 position)
+		{
+			Rect r = pixelRect;
+			return new Vector3(r.width != 0f ? (position.x - r.x) / r.width : 0f, r.height != 0f ? (position.y - r.y) / r.height : 0f, position.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
+
+		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
+
+		public Ray ViewportPointToRay(Vector3 position)
+		{
+			Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, m_NearClipPlane));
+			if (m_Orthographic) return new Ray(origin, transform.forward);
+			return new Ray(origin, origin - transform.position);
+		}
+
+		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
+	}
+
+	public enum LightType
+	{
+		Spot = 0,
+		Directional = 1,
+		Point = 2,
+		Area = 3
+	}
+
+	public enum LightShadows
+	{
+		None = 0,
+		Hard = 1,
+		Soft = 2
+	}
+
+	public sealed class Light : Behaviour
+	{
+		LightType m_Type = LightType.Point;
+		Color m_Color = Color.white;
+		float m_Intensity = 1f;
+		float m_Range = 10f;
+		float m_SpotAngle = 30f;
+		LightShadows m_Shadows;
+		int m_CullingMask = -1;
+
+		public LightType type { get { return m_Type; } set { m_Type = value; } }
+		public Color color { get { return m_Color; } set { m_Color = value; } }
+		public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
+		public float range { get { return m_Range; } set { m_Range = value; } }
+		public float spotAngle { get { return m_SpotAngle; } set { m_SpotAngle = value; } }
+		public LightShadows shadows { get { return m_Shadows; } set { m_Shadows = value; } }
+		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
+		public float shadowStrength { get; set; }
+	}
+
+	public enum FogMode
+	{
+		Linear = 1,
+		Exponential = 2,
+		ExponentialSquared = 3
+	}
+
+	public sealed class RenderSettings : Object
+	{
+		static Material s_Skybox;
+		static bool s_Fog;
+		static Color s_FogColor = Color.gray;
+		static float s_FogDensity = 0.01f;
+		static float s_FogStartDistance;
+		static float s_FogEndDistance = 300f;
+		static FogMode s_FogMode = FogMode.ExponentialSquared;
+		static Color s_AmbientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
+
+		public static Material skybox { get { return s_Skybox; } set { s_Skybox = value; } }
+		public static bool fog { get { return s_Fog; } set { s_Fog = value; } }
+		public static Color fogColor { get { return s_FogColor; } set { s_FogColor = value; } }
+		public static float fogDensity { get { return s_FogDensity; } set { s_FogDensity = value; } }
+		public static float fogStartDistance { get { return s_FogStartDistance; } set { s_FogStartDistance = value; } }
+		public static float fogEndDistance { get { return s_FogEndDistance; } set { s_FogEndDistance = value; } }
+		public static FogMode fogMode { get { return s_FogMode; } set { s_FogMode = value; } }
+		public static Color ambientLight { get { return s_AmbientLight; } set { s_AmbientLight = value; } }
+	}
+}

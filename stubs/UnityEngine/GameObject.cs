@@ -1,0 +1,315 @@
+// Stand-in for the Unity engine: GameObject, a named node holding a Transform and components (Unity 3.x active flags).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class GameObject : Object
+	{
+		[NonSerialized] internal List<Component> m_Components = new List<Component>();
+		[NonSerialized] internal Transform m_Transform;
+		[NonSerialized] internal bool m_Active = true;
+		[NonSerialized] internal bool m_IsAsset;
+		[NonSerialized] internal bool m_DontDestroyOnLoad;
+		[NonSerialized] internal bool m_InScene;
+		[NonSerialized] string m_Tag = "Untagged";
+		[NonSerialized] int m_Layer;
+
+		public GameObject() : this("New Game Object") { }
+
+		public GameObject(string name) : this(name, World.CreatingAsset) { }
+
+		public GameObject(string name, params Type[] components) : this(name, World.CreatingAsset)
+		{
+			foreach (Type t in components) AddComponent(t);
+		}
+
+		internal GameObject(string name, bool asset)
+		{
+			m_Name = name;
+			m_IsAsset = asset;
+			m_Transform = new Transform();
+			m_Transform.m_GameObject = this;
+			m_Components.Add(m_Transform);
+			if (!asset) World.Register(this);
+		}
+
+		public override string name { get { return m_Name ?? ""; } set { m_Name = value; } }
+
+		public Transform transform { get { return m_Transform; } }
+
+		public GameObject gameObject { get { return this; } }
+
+		public bool isStatic { get; set; }
+
+		public int layer { get { return m_Layer; } set { m_Layer = value; } }
+
+		public string tag
+		{
+			get { return m_Tag; }
+			set { m_Tag = value ?? "Untagged"; }
+		}
+
+		public bool CompareTag(string tag) { return m_Tag == tag; }
+
+		// Unity 3.x: every object has its own active flag; a parent's flag does not switch its children.
+		public bool active
+		{
+			get { return m_Active; }
+			set { SetActiveSelf(value); }
+		}
+
+		public bool activeSelf { get { return m_Active; } }
+
+		public bool activeInHierarchy
+		{
+			get
+			{
+				for (Transform t = m_Transform; t != null; t = t.m_Parent)
+					if (!t.m_GameObject.m_Active) return false;
+				return true;
+			}
+		}
+
+		public void SetActive(bool value) { SetActiveSelf(value); }
+
+		public void SetActiveRecursively(bool state)
+		{
+			SetActiveSelf(state);
+			Transform[] children = m_Transform.m_Children.ToArray();
+			foreach (Transform c in children)
+				if (c != null) c.m_GameObject.SetActiveRecursively(state);
+		}
+
+		void SetActiveSelf(bool value)
+		{
+			if (m_Active == value) return;
+			m_Active = value;
+			if (m_Destroyed || m_IsAsset) return;
+			if (value) World.Activate(this);
+			else World.Deactivate(this);
+		}
+
+		// --- components ---
+
+		public Component AddComponent(Type componentType) { return World.AddComponent(this, componentType, true); }
+
+		public Component AddComponent(string className)
+		{
+			Type t = World.FindType(className);
+			if (t == null)
+			{
+				Debug.LogError("AddComponent asking for invalid class name '" + className + "'");
+				return null;
+			}
+			return AddComponent(t);
+		}
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+		public Component GetComponent(Type type)
+		{
+			foreach (Component c in m_Components)
+				if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
+			return null;
+		}
+
+		public Component GetComponent(string type)
+		{
+			foreach (Component c in m_Components)
+			{
+				if (c.m_Destroyed) continue;
+				for (Type t = c.GetType(); t != null; t = t.BaseType)
+					if (t.Name == type || t.FullName == type) return c;
+			}
+			return null;
+		}
+
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+		public Component[] GetComponents(Type type)
+		{
+			List<Component> result = new List<Component>();
+			foreach (Component c in m_Components)
+				if (!c.m_Destroyed && type.IsInstanceOfType(c)) result.Add(c);
+			return result.ToArray();
+		}
+
+		public T[] GetComponents<T>()
+		{
+			List<T> result = new List<T>();
+			foreach (Component c in m_Components)
+				if (!c.m_Destroyed && c is T) result.Add((T)(object)c);
+			return result.ToArray();
+		}
+
+		public Component GetComponentInChildren(Type type)
+		{
+			if (m_Active)
+			{
+				Component c = GetComponent(type);
+				if (c != null) return c;
+			}
+			foreach (Transform child in m_Transform.m_Children.ToArray())
+			{
+				Component c = child.m_GameObject.GetComponentInChildren(type);
+				if (c != null) return c;
+			}
+			return null;
+		}
+
+		public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
+
+		internal void CollectInChildren(Type type, bool includeInactive, List<Component> result)
+		{
+			if (includeInactive || m_Active)
+			{
+				foreach (Component c in m_Components)
+					if (!c.m_Destroyed && type.IsInstanceOfType(c)) result.Add(c);
+			}
+			foreach (Transform child in m_Transform.m_Children.ToArray())
+				child.m_GameObject.CollectInChildren(type, includeInactive, result);
+		}
+
+		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
+
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		{
+			List<Component> result = new List<Component>();
+			CollectInChildren(type, includeInactive, result);
+			return result.ToArray();
+		}
+
+		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+
+		public T[] GetComponentsInChildren<T>(bool includeInactive)
+		{
+			List<Component> found = new List<Component>();
+			CollectInChildren(typeof(T), includeInactive, found);
+			T[] result = new T[found.Count];
+			for (int i = 0; i < found.Count; i++) result[i] = (T)(object)found[i];
+			return result;
+		}
+
+		public Component GetComponentInParent(Type type)
+		{
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+			{
+				Component c = t.m_GameObject.GetComponent(type);
+				if (c != null) return c;
+			}
+			return null;
+		}
+
+		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
+
+		// --- shortcuts (Unity 3.x/4.x) ---
+
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
+		public Animation animation { get { return GetComponent<Animation>(); } }
+		public Collider collider { get { return GetComponent<Collider>(); } }
+		public Camera camera { get { return GetComponent<Camera>(); } }
+		public Light light { get { return GetComponent<Light>(); } }
+		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+
+		// --- messages ---
+
+		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		{
+			bool received = Messages.Send(this, methodName, value);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
+		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
+
+		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
+		{
+			bool received = false;
+			for (Transform t = m_Transform; t != null; t = t.m_Parent)
+				received |= Messages.Send(t.m_GameObject, methodName, value);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+		}
+
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		{
+			bool received = Broadcast(methodName, parameter);
+			if (!received && options == SendMessageOptions.RequireReceiver)
+				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+		}
+
+		bool Broadcast(string methodName, object parameter)
+		{
+			if (!m_Active) return false;
+			bool received = Messages.Send(this, methodName, parameter);
+			foreach (Transform child in m_Transform.m_Children.ToArray())
+				received |= child.m_GameObject.Broadcast(methodName, parameter);
+			return received;
+		}
+
+		public void SampleAnimation(AnimationClip animation, float time) { }
+
+		// --- lookup ---
+
+		public static GameObject Find(string name) { return World.FindGameObject(name); }
+
+		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+
+		public static GameObject FindGameObjectWithTag(string tag)
+		{
+			GameObject[] all = FindGameObjectsWithTag(tag);
+			return all.Length > 0 ? all[0] : null;
+		}
+
+		public static GameObject[] FindGameObjectsWithTag(string tag)
+		{
+			List<GameObject> result = new List<GameObject>();
+			foreach (GameObject go in World.SceneObjects())
+				if (go.m_Active && go.m_Tag == tag) result.Add(go);
+			return result.ToArray();
+		}
+
+		public static GameObject CreatePrimitive(PrimitiveType type)
+		{
+			GameObject go = new GameObject(type.ToString());
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>();
+			switch (type)
+			{
+				case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
+				case PrimitiveType.Capsule: go.AddComponent<CapsuleCollider>(); break;
+				default: go.AddComponent<BoxCollider>(); break;
+			}
+			return go;
+		}
+	}
+
+	public enum PrimitiveType
+	{
+		Sphere = 0,
+		Capsule = 1,
+		Cylinder = 2,
+		Cube = 3,
+		Plane = 4,
+		Quad = 5
+	}
+
+	public enum SendMessageOptions
+	{
+		RequireReceiver = 0,
+		DontRequireReceiver = 1
+	}
+}

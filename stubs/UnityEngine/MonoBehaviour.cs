@@ -1,0 +1,102 @@
+// Stand-in for the Unity engine: MonoBehaviour, the scripted component (coroutines, Invoke, the Awake/Start/Update callbacks run by the frame loop).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool m_Awoken;
+		[NonSerialized] internal bool m_Started;
+		[NonSerialized] internal bool m_EnableCalled;
+		[NonSerialized] internal List<Coroutine> m_Coroutines = new List<Coroutine>();
+		[NonSerialized] internal List<InvokeEntry> m_Invokes = new List<InvokeEntry>();
+		[NonSerialized] bool m_UseGUILayout = true;
+
+		internal sealed class InvokeEntry
+		{
+			public string methodName;
+			public float time;
+			public float repeatRate;
+		}
+
+		public bool useGUILayout { get { return m_UseGUILayout; } set { m_UseGUILayout = value; } }
+
+		public static void print(object message) { Debug.Log(message); }
+
+		internal override void OnEnabledChanged() { World.BehaviourEnabledChanged(this); }
+
+		// --- coroutines ---
+
+		public Coroutine StartCoroutine(IEnumerator routine) { return StartCoroutine_Auto(routine); }
+
+		public Coroutine StartCoroutine_Auto(IEnumerator routine)
+		{
+			if (routine == null) return null;
+			Coroutine c = new Coroutine(this, routine, null);
+			m_Coroutines.Add(c);
+			c.Advance();
+			return c;
+		}
+
+		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			object result = Messages.Call(this, methodName, value);
+			IEnumerator routine = result as IEnumerator;
+			if (routine == null)
+			{
+				if (!Messages.Has(this, methodName)) Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			Coroutine c = new Coroutine(this, routine, methodName);
+			m_Coroutines.Add(c);
+			c.Advance();
+			return c;
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			foreach (Coroutine c in m_Coroutines.ToArray())
+				if (c.m_MethodName == methodName) c.Stop();
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (Coroutine c in m_Coroutines.ToArray())
+				if (c.m_Routine == routine) c.Stop();
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null) routine.Stop();
+		}
+
+		public void StopAllCoroutines()
+		{
+			foreach (Coroutine c in m_Coroutines.ToArray()) c.Stop();
+		}
+
+		// --- Invoke ---
+
+		public void Invoke(string methodName, float time)
+		{
+			m_Invokes.Add(new InvokeEntry { methodName = methodName, time = Time.time + time, repeatRate = -1f });
+		}
+
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			m_Invokes.Add(new InvokeEntry { methodName = methodName, time = Time.time + time, repeatRate = repeatRate });
+		}
+
+		public void CancelInvoke() { m_Invokes.Clear(); }
+
+		public void CancelInvoke(string methodName) { m_Invokes.RemoveAll(e => e.methodName == methodName); }
+
+		public bool IsInvoking() { return m_Invokes.Count > 0; }
+
+		public bool IsInvoking(string methodName) { return m_Invokes.Exists(e => e.methodName == methodName); }
+	}
+}

@@ -1,0 +1,92 @@
+// Stand-in for the Unity engine: NavMesh (a straight path from start to end; SamplePosition answers the point itself), NavMeshPath and NavMeshHit.
+namespace UnityEngine
+{
+	public enum NavMeshPathStatus
+	{
+		PathComplete = 0,
+		PathPartial = 1,
+		PathInvalid = 2
+	}
+
+	public sealed class NavMeshPath
+	{
+		internal Vector3[] m_Corners = new Vector3[0];
+		internal NavMeshPathStatus m_Status = NavMeshPathStatus.PathInvalid;
+
+		public NavMeshPath() { }
+
+		public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
+		public NavMeshPathStatus status { get { return m_Status; } }
+
+		public int GetCornersNonAlloc(Vector3[] results)
+		{
+			int n = System.Math.Min(results.Length, m_Corners.Length);
+			System.Array.Copy(m_Corners, results, n);
+			return n;
+		}
+
+		public void ClearCorners()
+		{
+			m_Corners = new Vector3[0];
+			m_Status = NavMeshPathStatus.PathInvalid;
+		}
+	}
+
+	public struct NavMeshHit
+	{
+		Vector3 m_Position;
+		Vector3 m_Normal;
+		float m_Distance;
+		int m_Mask;
+		bool m_Hit;
+
+		public Vector3 position { get { return m_Position; } set { m_Position = value; } }
+		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
+		public float distance { get { return m_Distance; } set { m_Distance = value; } }
+		public int mask { get { return m_Mask; } set { m_Mask = value; } }
+		public bool hit { get { return m_Hit; } set { m_Hit = value; } }
+	}
+
+	public sealed class NavMesh
+	{
+		public const int AllAreas = -1;
+
+		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int passableMask, NavMeshPath path)
+		{
+			if (path == null) return false;
+			path.m_Corners = new Vector3[] { sourcePosition, targetPosition };
+			path.m_Status = NavMeshPathStatus.PathComplete;
+			return true;
+		}
+
+		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int allowedMask)
+		{
+			hit = new NavMeshHit();
+			hit.position = sourcePosition;
+			hit.normal = Vector3.up;
+			hit.distance = 0f;
+			hit.mask = allowedMask;
+			hit.hit = true;
+			return true;
+		}
+
+		public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int passableMask)
+		{
+			hit = new NavMeshHit();
+			hit.position = targetPosition;
+			hit.distance = Vector3.Distance(sourcePosition, targetPosition);
+			return false;
+		}
+
+		public static bool FindClosestEdge(Vector3 sourcePosition, out NavMeshHit hit, int passableMask)
+		{
+			hit = new NavMeshHit();
+			hit.position = sourcePosition;
+			return false;
+		}
+
+		public static int GetNavMeshLayerFromName(string layerName) { return 0; }
+		public static void SetLayerCost(int layer, float cost) { }
+		public static float GetLayerCost(int layer) { return 1f; }
+	}
+}

@@ -1,0 +1,133 @@
+// Stand-in for the Unity engine: Object, the base of every engine object (instance ids, names, the fake null of destroyed objects, Instantiate, Destroy, Find).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum HideFlags
+	{
+		None = 0,
+		HideInHierarchy = 1,
+		HideInInspector = 2,
+		DontSaveInEditor = 4,
+		NotEditable = 8,
+		DontSaveInBuild = 16,
+		DontUnloadUnusedAsset = 32,
+		DontSave = 52,
+		HideAndDontSave = 61
+	}
+
+	public class Object
+	{
+		[NonSerialized] static int s_NextInstanceId = 1;
+		[NonSerialized] int m_InstanceID;
+		[NonSerialized] internal bool m_Destroyed;
+		[NonSerialized] internal string m_Name;
+		[NonSerialized] HideFlags m_HideFlags;
+
+		public Object()
+		{
+			m_InstanceID = s_NextInstanceId++;
+		}
+
+		public virtual string name
+		{
+			get { return m_Name ?? ""; }
+			set { m_Name = value; }
+		}
+
+		public HideFlags hideFlags { get { return m_HideFlags; } set { m_HideFlags = value; } }
+
+		public int GetInstanceID() { return m_InstanceID; }
+
+		internal void ResetInstanceID() { m_InstanceID = s_NextInstanceId++; }
+
+		static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
+
+		public static bool operator ==(Object x, Object y)
+		{
+			bool xn = IsNull(x), yn = IsNull(y);
+			if (xn || yn) return xn && yn;
+			return ReferenceEquals(x, y);
+		}
+
+		public static bool operator !=(Object x, Object y) { return !(x == y); }
+
+		public static implicit operator bool(Object exists) { return !IsNull(exists); }
+
+		public override bool Equals(object o)
+		{
+			Object other = o as Object;
+			if (o != null && other == null) return false;
+			return this == other;
+		}
+
+		public override int GetHashCode() { return m_InstanceID; }
+
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+		// --- creation ---
+
+		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
+
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
+
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
+
+		// --- destruction ---
+
+		public static void Destroy(Object obj) { Destroy(obj, 0f); }
+
+		public static void Destroy(Object obj, float t)
+		{
+			if (IsNull(obj)) return;
+			World.ScheduleDestroy(obj, t);
+		}
+
+		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
+
+		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
+		{
+			if (IsNull(obj)) return;
+			World.DestroyNow(obj);
+		}
+
+		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+
+		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
+
+		public static void DontDestroyOnLoad(Object target)
+		{
+			if (IsNull(target)) return;
+			GameObject go = target as GameObject;
+			if (go == null && target is Component) go = ((Component)target).gameObject;
+			if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
+		}
+
+		// --- lookup ---
+
+		public static Object FindObjectOfType(Type type)
+		{
+			Object[] all = FindObjectsOfType(type);
+			return all.Length > 0 ? all[0] : null;
+		}
+
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+
+		public static Object[] FindObjectsOfType(Type type) { return World.FindObjectsOfType(type, false); }
+
+		public static T[] FindObjectsOfType<T>() where T : Object
+		{
+			Object[] all = FindObjectsOfType(typeof(T));
+			T[] result = new T[all.Length];
+			for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
+			return result;
+		}
+
+		public static Object[] FindSceneObjectsOfType(Type type) { return World.FindObjectsOfType(type, false); }
+
+		public static Object[] FindObjectsOfTypeIncludingAssets(Type type) { return World.FindObjectsOfType(type, true); }
+
+		public static Object[] FindObjectsOfTypeAll(Type type) { return World.FindObjectsOfType(type, true); }
+	}
+}

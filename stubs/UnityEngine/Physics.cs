@@ -1,0 +1,309 @@
+// Stand-in for the Unity engine: Physics ray casts against the world bounds of enabled colliders, the colliders, Rigidbody and LayerMask.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public sealed class Physics
+	{
+		public const int IgnoreRaycastLayer = 4;
+		public const int DefaultRaycastLayers = -5;
+		public const int AllLayers = -1;
+
+		static Vector3 s_Gravity = new Vector3(0f, -9.81f, 0f);
+
+		public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
+
+		// the axis-aligned box around a local box of the transform
+		internal static Bounds TransformBounds(Transform t, Bounds local)
+		{
+			if (t == null) return local;
+			Matrix4x4 m = t.localToWorldMatrix;
+			Vector3 mn = local.min, mx = local.max;
+			Bounds result = new Bounds(m.MultiplyPoint3x4(local.center), Vector3.zero);
+			for (int i = 0; i < 8; i++)
+			{
+				Vector3 corner = new Vector3((i & 1) == 0 ? mn.x : mx.x, (i & 2) == 0 ? mn.y : mx.y, (i & 4) == 0 ? mn.z : mx.z);
+				result.Encapsulate(m.MultiplyPoint3x4(corner));
+			}
+			return result;
+		}
+
+		static List<RaycastHit> Cast(Ray ray, float distance, int layerMask)
+		{
+			List<RaycastHit> hits = new List<RaycastHit>();
+			foreach (Object o in World.FindObjectsOfType(typeof(Collider), false))
+			{
+				Collider c = (Collider)o;
+				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				RaycastHit hit;
+				if (c.Raycast(ray, out hit, distance)) hits.Add(hit);
+			}
+			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+			return hits;
+		}
+
+		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return Cast(new Ray(origin, direction), distance, layerMask).Count > 0; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask); }
+		public static bool Raycast(Ray ray) { return Raycast(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, float distance) { return Raycast(ray.origin, ray.direction, distance, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, distance, layerMask); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
+		{
+			List<RaycastHit> hits = Cast(ray, distance, layerMask);
+			hitInfo = hits.Count > 0 ? hits[0] : new RaycastHit();
+			return hits.Count > 0;
+		}
+
+		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
+		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
+		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return Cast(ray, distance, layerMask).ToArray(); }
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) { return RaycastAll(new Ray(origin, direction), Mathf.Infinity, DefaultRaycastLayers); }
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return RaycastAll(new Ray(origin, direction), distance, DefaultRaycastLayers); }
+		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
+
+		public static bool Linecast(Vector3 start, Vector3 end) { return Linecast(start, end, DefaultRaycastLayers); }
+		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { return Raycast(start, end - start, (end - start).magnitude, layerMask); }
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { return Linecast(start, end, out hitInfo, DefaultRaycastLayers); }
+		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { return Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask); }
+
+		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
+
+		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+		{
+			List<Collider> result = new List<Collider>();
+			foreach (Object o in World.FindObjectsOfType(typeof(Collider), false))
+			{
+				Collider c = (Collider)o;
+				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				if (c.bounds.SqrDistance(position) <= radius * radius) result.Add(c);
+			}
+			return result.ToArray();
+		}
+
+		public static void IgnoreCollision(Collider collider1, Collider collider2) { }
+		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore) { }
+		public static void IgnoreLayerCollision(int layer1, int layer2) { }
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
+	}
+
+	public class Collider : Component
+	{
+		bool m_Enabled = true;
+		bool m_IsTrigger;
+		PhysicMaterial m_Material;
+
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
+		public PhysicMaterial material { get { return m_Material; } set { m_Material = value; } }
+		public PhysicMaterial sharedMaterial { get { return m_Material; } set { m_Material = value; } }
+		public Rigidbody attachedRigidbody { get { return gameObject != null ? gameObject.GetComponentInParent<Rigidbody>() : null; } }
+
+		// the collider's shape in its own space, as a box
+		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.zero); } }
+
+		public Bounds bounds { get { return Physics.TransformBounds(transform, LocalBounds); } }
+
+		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
+
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			hitInfo = new RaycastHit();
+			if (gameObject == null) return false;
+			float d;
+			Bounds b = bounds;
+			if (!b.IntersectRay(ray, out d) || d > distance) return false;
+			Vector3 p = ray.GetPoint(d);
+			hitInfo.point = p;
+			hitInfo.distance = d;
+			hitInfo.collider = this;
+			hitInfo.normal = NormalAt(b, p);
+			return true;
+		}
+
+		static Vector3 NormalAt(Bounds b, Vector3 p)
+		{
+			Vector3 local = p - b.center;
+			Vector3 e = b.extents;
+			float best = -1f;
+			Vector3 n = Vector3.up;
+			for (int i = 0; i < 3; i++)
+			{
+				float r = e[i] > 0f ? Mathf.Abs(local[i]) / e[i] : 0f;
+				if (r > best)
+				{
+					best = r;
+					n = Vector3.zero;
+					n[i] = local[i] >= 0f ? 1f : -1f;
+				}
+			}
+			return n;
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		Vector3 m_Center = Vector3.zero;
+		Vector3 m_Size = Vector3.one;
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
+		public Vector3 extents { get { return m_Size * 0.5f; } set { m_Size = value * 2f; } }
+
+		internal override Bounds LocalBounds { get { return new Bounds(m_Center, m_Size); } }
+	}
+
+	public class SphereCollider : Collider
+	{
+		Vector3 m_Center = Vector3.zero;
+		float m_Radius = 0.5f;
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public float radius { get { return m_Radius; } set { m_Radius = value; } }
+
+		internal override Bounds LocalBounds { get { return new Bounds(m_Center, Vector3.one * (m_Radius * 2f)); } }
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		Vector3 m_Center = Vector3.zero;
+		float m_Radius = 0.5f;
+		float m_Height = 2f;
+		int m_Direction = 1;
+
+		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+		public float radius { get { return m_Radius; } set { m_Radius = value; } }
+		public float height { get { return m_Height; } set { m_Height = value; } }
+		public int direction { get { return m_Direction; } set { m_Direction = value; } }
+
+		internal override Bounds LocalBounds
+		{
+			get
+			{
+				Vector3 size = Vector3.one * (m_Radius * 2f);
+				size[Mathf.Clamp(m_Direction, 0, 2)] = Mathf.Max(m_Height, m_Radius * 2f);
+				return new Bounds(m_Center, size);
+			}
+		}
+	}
+
+	public class MeshCollider : Collider
+	{
+		Mesh m_SharedMesh;
+		bool m_Convex;
+		bool m_SmoothSphereCollisions;
+
+		public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
+		public bool convex { get { return m_Convex; } set { m_Convex = value; } }
+		public bool smoothSphereCollisions { get { return m_SmoothSphereCollisions; } set { m_SmoothSphereCollisions = value; } }
+
+		internal override Bounds LocalBounds
+		{
+			get
+			{
+				if (m_SharedMesh != null) return m_SharedMesh.bounds;
+				MeshFilter mf = gameObject != null ? gameObject.GetComponent<MeshFilter>() : null;
+				return mf != null && mf.sharedMesh != null ? mf.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
+			}
+		}
+	}
+
+	public sealed class PhysicMaterial : Object
+	{
+		public float dynamicFriction { get; set; }
+		public float staticFriction { get; set; }
+		public float bounciness { get; set; }
+	}
+
+	public enum ForceMode
+	{
+		Force = 0,
+		Impulse = 1,
+		VelocityChange = 2,
+		Acceleration = 5
+	}
+
+	public sealed class Rigidbody : Component
+	{
+		Vector3 m_Velocity;
+		Vector3 m_AngularVelocity;
+		float m_Mass = 1f;
+		float m_Drag;
+		float m_AngularDrag = 0.05f;
+		bool m_UseGravity = true;
+		bool m_IsKinematic;
+		bool m_Sleeping;
+
+		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
+		public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
+		public float mass { get { return m_Mass; } set { m_Mass = value; } }
+		public float drag { get { return m_Drag; } set { m_Drag = value; } }
+		public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = value; } }
+		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
+		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
+		public bool freezeRotation { get; set; }
+		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+
+		public void MovePosition(Vector3 position) { transform.position = position; }
+		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
+		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+		public void AddForce(Vector3 force, ForceMode mode)
+		{
+			if (mode == ForceMode.Impulse) m_Velocity += force / m_Mass;
+			else if (mode == ForceMode.VelocityChange) m_Velocity += force;
+		}
+		public void AddTorque(Vector3 torque) { }
+		public void Sleep() { m_Sleeping = true; }
+		public void WakeUp() { m_Sleeping = false; }
+		public bool IsSleeping() { return m_Sleeping; }
+	}
+
+	public struct LayerMask
+	{
+		int m_Mask;
+
+		public int value { get { return m_Mask; } set { m_Mask = value; } }
+
+		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+
+		public static implicit operator LayerMask(int intVal)
+		{
+			LayerMask m;
+			m.m_Mask = intVal;
+			return m;
+		}
+
+		static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "" };
+
+		public static string LayerToName(int layer)
+		{
+			if (layer >= 0 && layer < s_Names.Length) return s_Names[layer];
+			return "";
+		}
+
+		// the project's layers beyond Unity's built-in ones are unknown here: a name that isn't built in gets the first free user layer number
+		static readonly System.Collections.Generic.Dictionary<string, int> s_UserLayers = new System.Collections.Generic.Dictionary<string, int>();
+
+		public static int NameToLayer(string layerName)
+		{
+			if (layerName == null) return -1;
+			for (int i = 0; i < s_Names.Length; i++)
+				if (s_Names[i].Length > 0 && s_Names[i] == layerName) return i;
+			int layer;
+			if (!s_UserLayers.TryGetValue(layerName, out layer))
+			{
+				if (s_UserLayers.Count >= 24) return -1;
+				layer = 8 + s_UserLayers.Count;
+				s_UserLayers[layerName] = layer;
+			}
+			return layer;
+		}
+	}
+}
