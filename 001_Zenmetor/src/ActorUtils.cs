@@ -553,7 +553,7 @@ public static class ActorViewHelper
     /// instance appears to account for one of the requested copies, which is why only amount - 1
     /// more are precached.
     /// </summary>
-    public static void PrecacheActorPrefab(GameObject actorPefab, int amount)
+    public static void PrecacheActorPrefab(GameObject actorPefab, int amount = 1)
     {
         if (actorPefab != null)
         {

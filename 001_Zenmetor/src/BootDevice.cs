@@ -4,7 +4,7 @@ using Zenmetor.AssetBundles;
 using Zenmetor.DynamicContentPipeline;
 using Zenmetor.ABTesting;
 using System.IO;
-using AJavaTools;
+using static AJavaTools;
 
 /// <summary>
 /// Drives the startup scene. It connects the DynamicContent callbacks to BootGUI dialogs and

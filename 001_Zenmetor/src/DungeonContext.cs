@@ -210,8 +210,7 @@ public class DungeonContext : Context
     /// </summary>
     public UnityEngine.Vector3 WorldToUIPosition(UnityEngine.Vector3 worldPosition)
     {
-        UnityEngine.Vector3 viewportPosition = mainCamera.WorldToViewportPoint(worldPosition);
-        return app.uiCamera.ViewportToWorldPoint(viewportPosition);
+        return UnityUtils.GameToUI(mainCamera, worldPosition);
     }
 
     /// <summary>

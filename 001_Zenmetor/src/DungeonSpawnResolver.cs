@@ -211,7 +211,7 @@ public class DungeonSpawnResolver : GameProcess
 	/// Custom combats pre-spawn only the wave tagged "prespawn". Otherwise every configured
 	/// pre-spawn is used. A boss marked preSpawn is added in both cases.
 	/// </summary>
-	public List<GameAction> GenerateGeneralPreSpawnSequence(CombatStage.Configuration combat, DungeonRoom room, bool custom)
+	public List<GameAction> GenerateGeneralPreSpawnSequence(CombatStage.Configuration combat, DungeonRoom room, bool custom = true)
 	{
 		var prespawns = new List<GameAction>();
 		if (custom && combat.customWaves != null)

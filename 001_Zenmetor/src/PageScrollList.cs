@@ -45,9 +45,6 @@ public class PageScrollList : UIScrollList
 
 	public void ScrollToItemIndexInstantly(int index)
 	{
-		if (index < Count)
-		{
-			ScrollToItem(index, 0f);
-		}
+		ScrollToItem(index, 0f);
 	}
 }

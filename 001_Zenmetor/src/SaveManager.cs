@@ -4,7 +4,7 @@ using System.IO;
 using System.Xml; 
 using System.Xml.Serialization;
 using UnityEngine;
-using AJavaTools;
+using static AJavaTools;
 
 /// <summary>
 /// Builds the save file by writing pre-serialized XML fragments for each section, so unchanged
@@ -150,7 +150,7 @@ public class SaveManager
 			if(!_core.isTutorial || (int)_core.tutorial.stageCompleted >= (int)Tutorial.Stage.FightTutr)
 			{
 				Mission tutorFightMission = _core.missionManager.FindMissionByBattleId(_core.app.conf.tutorial.secondBattleId);
-				var tutorFightBattle = Reference.Get<AJSON.BattleRef>(_core.app.conf.tutorial.secondBattleId);
+				var tutorFightBattle = Reference.Get<BattleRef>(_core.app.conf.tutorial.secondBattleId);
 				if(tutorFightMission != null && tutorFightBattle != null)
 				{
 					tutorFightMission.HandleBattleResult(tutorFightBattle, BattleResult.Win);

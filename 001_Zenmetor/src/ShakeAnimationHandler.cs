@@ -30,7 +30,7 @@ public class ShakeAnimationHandler : MonoBehaviour
 		{
 			// The type is set before the parameters become a dictionary key, so lookups only match
 			// events of this type.
-			shakeEvent.eventParams.type = AnimationEventHandler.AnimEventType.SHAKE;
+			shakeEvent.eventParams.type = AnimationEventHandler.EventType.AET_ShakeEvent;
 
 			// Entries with equal parameters overwrite each other, and the last one in the array
 			// wins.

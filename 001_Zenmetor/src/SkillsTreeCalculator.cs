@@ -106,7 +106,7 @@ public class SkillsTreeCalculator
 	public int GetMaxAvailablePoints(CoreContext core)
 	{
 		int points = 0;
-		HeroLevelRef[] levelRefs = core.heroLevelRefs;
+		IList<ProgressLevelRef> levelRefs = core.heroLevelRefs;
 		for (int i = 0; i < hero.level; ++i)
 		{
 			points += levelRefs[i].skillPoints;

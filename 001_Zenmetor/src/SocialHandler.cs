@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AJSON;
 
 /// <summary>
 /// Tracks achievement progress locally and reports it and leaderboard scores to Unity's Social API.
@@ -150,8 +149,8 @@ public class SocialHandler
 		foreach (KeyValuePair<string, AchievementGCData> pair in _achievements)
 		{
 			var achGCData = pair.Value;
-			// LOBBY_AND_BATTLE achievements match any context.
-			if(achGCData.GetReference().context == AchievementContext.LOBBY_AND_BATTLE || 
+			// UI_AND_MAP achievements match any context.
+			if(achGCData.GetReference().context == AchievementContext.UI_AND_MAP || 
 			   context == achGCData.GetReference().context)
 			{
 				if(achGCData.IsCompleted() && !achGCData.IsShown())

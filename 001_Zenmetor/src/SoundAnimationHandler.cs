@@ -29,7 +29,7 @@ public class SoundAnimationHandler : MonoBehaviour
 		{
 			// The type is written before keying, so only events carrying this type match in
 			// Handle_ApplyAnimation.
-			soundEvent.eventParams.type = AnimationEventHandler.AnimEventType.SHAKE;
+			soundEvent.eventParams.type = AnimationEventHandler.EventType.AET_ShakeEvent;
 
 			// Duplicate parameters overwrite earlier entries, so only one sound plays per event.
 			_soundEvents[soundEvent.eventParams] = soundEvent;

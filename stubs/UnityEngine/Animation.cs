@@ -11,35 +11,11 @@ namespace UnityEngine
 		StopAll = 4
 	}
 
-	public enum QueueMode
-	{
-		CompleteOthers = 0,
-		PlayNow = 2
-	}
-
-	public enum AnimationBlendMode
-	{
-		Blend = 0,
-		Additive = 1
-	}
-
 	public enum AnimationPlayMode
 	{
 		Stop = 0,
 		Queue = 1,
 		Mix = 2
-	}
-
-	public enum AnimationCullingType
-	{
-		AlwaysAnimate = 0,
-		BasedOnRenderers = 1,
-		BasedOnClipBounds = 2,
-		BasedOnUserBounds = 3
-	}
-
-	public class TrackedReference
-	{
 	}
 
 	public sealed class AnimationEvent
@@ -105,7 +81,7 @@ namespace UnityEngine
 		internal void SetLength(float length) { m_Length = length; }
 	}
 
-	public sealed class AnimationState : TrackedReference
+	public sealed class AnimationState
 	{
 		internal Animation m_Animation;
 		AnimationClip m_Clip;
@@ -116,7 +92,6 @@ namespace UnityEngine
 		float m_Time;
 		float m_Speed = 1f;
 		int m_Layer;
-		AnimationBlendMode m_BlendMode;
 
 		internal AnimationState(Animation animation, AnimationClip clip, string name)
 		{
@@ -134,7 +109,6 @@ namespace UnityEngine
 		public int layer { get { return m_Layer; } set { m_Layer = value; } }
 		public AnimationClip clip { get { return m_Clip; } }
 		public string name { get { return m_Name; } set { m_Name = value; } }
-		public AnimationBlendMode blendMode { get { return m_BlendMode; } set { m_BlendMode = value; } }
 		public float length { get { return m_Clip != null ? m_Clip.length : 0f; } }
 
 		public float normalizedTime
@@ -220,7 +194,6 @@ namespace UnityEngine
 		bool m_PlayAutomatically = true;
 		WrapMode m_WrapMode = WrapMode.Default;
 		bool m_AnimatePhysics;
-		AnimationCullingType m_CullingType = AnimationCullingType.AlwaysAnimate;
 		Bounds m_LocalBounds;
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
@@ -228,7 +201,6 @@ namespace UnityEngine
 		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
 		public bool animatePhysics { get { return m_AnimatePhysics; } set { m_AnimatePhysics = value; } }
 		public bool animateOnlyIfVisible { get; set; }
-		public AnimationCullingType cullingType { get { return m_CullingType; } set { m_CullingType = value; } }
 		public Bounds localBounds { get { return m_LocalBounds; } set { m_LocalBounds = value; } }
 
 		public AnimationState this[string name] { get { return GetState(name); } }
@@ -321,20 +293,6 @@ namespace UnityEngine
 			s.enabled = true;
 			s.weight = targetWeight;
 		}
-
-		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
-
-		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
-		{
-			Play(animation, mode);
-			return GetState(animation);
-		}
-
-		public AnimationState CrossFadeQueued(string animation) { return PlayQueued(animation); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return PlayQueued(animation); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return PlayQueued(animation, queue); }
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return PlayQueued(animation, queue, mode); }
 
 		static void Stop(AnimationState s)
 		{

@@ -76,30 +76,18 @@ namespace UnityEngine
 		Hungarian = 18
 	}
 
-	public enum ThreadPriority
-	{
-		Low = 0,
-		BelowNormal = 1,
-		Normal = 2,
-		High = 4
-	}
-
 	public sealed class Application
 	{
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
 		static LogCallback s_LogCallback;
 		static int s_TargetFrameRate = -1;
-		static bool s_RunInBackground;
 		static bool s_Quitting;
 		static SystemLanguage s_SystemLanguage = SystemLanguage.English;
 		static NetworkReachability s_Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isWebPlayer { get { return false; } }
-		public static bool isLoadingLevel { get { return false; } }
-		public static bool isMobilePlatform { get { return true; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string unityVersion { get { return "4.0.0f7"; } }
 		public static string version { get { return "1.0"; } }
@@ -107,8 +95,6 @@ namespace UnityEngine
 		public static int loadedLevel { get { return World.s_LoadedLevel; } }
 		public static string loadedLevelName { get { return World.s_LoadedLevelName; } }
 		public static int targetFrameRate { get { return s_TargetFrameRate; } set { s_TargetFrameRate = value; } }
-		public static bool runInBackground { get { return s_RunInBackground; } set { s_RunInBackground = value; } }
-		public static ThreadPriority backgroundLoadingPriority { get; set; }
 
 		public static SystemLanguage systemLanguage { get { return s_SystemLanguage; } set { s_SystemLanguage = value; } }
 
@@ -150,18 +136,13 @@ namespace UnityEngine
 			return World.s_Scenes[index].Key;
 		}
 
-		public static bool CanStreamedLevelBeLoaded(string levelName) { return World.SceneIndex(levelName) >= 0; }
-
-		public static bool CanStreamedLevelBeLoaded(int levelIndex) { return levelIndex >= 0 && levelIndex < World.s_Scenes.Count; }
-
 		public static void Quit()
 		{
 			if (s_Quitting) return;
 			s_Quitting = true;
 			Console.Out.WriteLine("Application.Quit");
+			World.SendToAll("OnApplicationQuit", null);
 		}
-
-		public static void CancelQuit() { s_Quitting = false; }
 
 		public static void OpenURL(string url) { Console.Out.WriteLine("Application.OpenURL: " + url); }
 
@@ -169,11 +150,7 @@ namespace UnityEngine
 
 		public static void CaptureScreenshot(string filename, int superSize) { Console.Out.WriteLine("Application.CaptureScreenshot: " + filename); }
 
-		public static void ExternalCall(string functionName, params object[] args) { }
-
 		public static void RegisterLogCallback(LogCallback handler) { s_LogCallback = handler; }
-
-		public static void RegisterLogCallbackThreaded(LogCallback handler) { s_LogCallback = handler; }
 
 		internal static void DispatchLog(string condition, string stackTrace, LogType type)
 		{

@@ -1,23 +1,6 @@
-// Stand-in for the Unity engine: AudioClip, AudioSource and AudioListener (sound is not played; a source is playing while its clip's length runs).
+// Stand-in for the Unity engine: AudioClip and AudioSource (sound is not played; a source is playing while its clip's length runs).
 namespace UnityEngine
 {
-	public enum AudioRolloffMode
-	{
-		Logarithmic = 0,
-		Linear = 1,
-		Custom = 2
-	}
-
-	public enum AudioType
-	{
-		UNKNOWN = 0,
-		ACC = 1,
-		AIFF = 2,
-		MPEG = 13,
-		OGGVORBIS = 14,
-		WAV = 20
-	}
-
 	public sealed class AudioClip : Object
 	{
 		float m_Length;
@@ -61,7 +44,6 @@ namespace UnityEngine
 		float m_Pan;
 		float m_DopplerLevel = 1f;
 		float m_Spread;
-		AudioRolloffMode m_RolloffMode;
 		bool m_IgnoreListenerVolume;
 		bool m_IgnoreListenerPause;
 		bool m_BypassEffects;
@@ -83,7 +65,6 @@ namespace UnityEngine
 		public float pan { get { return m_Pan; } set { m_Pan = value; } }
 		public float dopplerLevel { get { return m_DopplerLevel; } set { m_DopplerLevel = value; } }
 		public float spread { get { return m_Spread; } set { m_Spread = value; } }
-		public AudioRolloffMode rolloffMode { get { return m_RolloffMode; } set { m_RolloffMode = value; } }
 		public bool ignoreListenerVolume { get { return m_IgnoreListenerVolume; } set { m_IgnoreListenerVolume = value; } }
 		public bool ignoreListenerPause { get { return m_IgnoreListenerPause; } set { m_IgnoreListenerPause = value; } }
 		public bool bypassEffects { get { return m_BypassEffects; } set { m_BypassEffects = value; } }
@@ -166,14 +147,5 @@ namespace UnityEngine
 
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
-	}
-
-	public sealed class AudioListener : Behaviour
-	{
-		static float s_Volume = 1f;
-		static bool s_Pause;
-
-		public static float volume { get { return s_Volume; } set { s_Volume = value; } }
-		public static bool pause { get { return s_Pause; } set { s_Pause = value; } }
 	}
 }

@@ -12,14 +12,6 @@ namespace UnityEngine
 		Nothing = 4
 	}
 
-	public enum RenderingPath
-	{
-		UsePlayerSettings = -1,
-		VertexLit = 0,
-		Forward = 1,
-		DeferredLighting = 2
-	}
-
 	public sealed class Camera : Behaviour
 	{
 		static Camera s_Current;
@@ -36,7 +28,6 @@ namespace UnityEngine
 		Color m_BackgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		RenderTexture m_TargetTexture;
 		float m_Aspect = -1f;
-		RenderingPath m_RenderingPath = RenderingPath.UsePlayerSettings;
 		bool m_Hdr;
 		bool m_UseOcclusionCulling = true;
 		float[] m_LayerCullDistances = new float[32];
@@ -55,7 +46,6 @@ namespace UnityEngine
 		public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
 		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
 		public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
-		public RenderingPath renderingPath { get { return m_RenderingPath; } set { m_RenderingPath = value; } }
 		public bool hdr { get { return m_Hdr; } set { m_Hdr = value; } }
 		public bool useOcclusionCulling { get { return m_UseOcclusionCulling; } set { m_UseOcclusionCulling = value; } }
 		public float[] layerCullDistances { get { return m_LayerCullDistances; } set { m_LayerCullDistances = value; } }
@@ -244,66 +234,27 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
 	}
 
-	public enum LightType
-	{
-		Spot = 0,
-		Directional = 1,
-		Point = 2,
-		Area = 3
-	}
-
-	public enum LightShadows
-	{
-		None = 0,
-		Hard = 1,
-		Soft = 2
-	}
-
 	public sealed class Light : Behaviour
 	{
-		LightType m_Type = LightType.Point;
 		Color m_Color = Color.white;
 		float m_Intensity = 1f;
 		float m_Range = 10f;
 		float m_SpotAngle = 30f;
-		LightShadows m_Shadows;
 		int m_CullingMask = -1;
 
-		public LightType type { get { return m_Type; } set { m_Type = value; } }
 		public Color color { get { return m_Color; } set { m_Color = value; } }
 		public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
 		public float range { get { return m_Range; } set { m_Range = value; } }
 		public float spotAngle { get { return m_SpotAngle; } set { m_SpotAngle = value; } }
-		public LightShadows shadows { get { return m_Shadows; } set { m_Shadows = value; } }
 		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
-		public float shadowStrength { get; set; }
-	}
-
-	public enum FogMode
-	{
-		Linear = 1,
-		Exponential = 2,
-		ExponentialSquared = 3
 	}
 
 	public sealed class RenderSettings : Object
 	{
 		static Material s_Skybox;
-		static bool s_Fog;
-		static Color s_FogColor = Color.gray;
-		static float s_FogDensity = 0.01f;
-		static float s_FogStartDistance;
-		static float s_FogEndDistance = 300f;
-		static FogMode s_FogMode = FogMode.ExponentialSquared;
 		static Color s_AmbientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 
 		public static Material skybox { get { return s_Skybox; } set { s_Skybox = value; } }
-		public static bool fog { get { return s_Fog; } set { s_Fog = value; } }
-		public static Color fogColor { get { return s_FogColor; } set { s_FogColor = value; } }
-		public static float fogDensity { get { return s_FogDensity; } set { s_FogDensity = value; } }
-		public static float fogStartDistance { get { return s_FogStartDistance; } set { s_FogStartDistance = value; } }
-		public static float fogEndDistance { get { return s_FogEndDistance; } set { s_FogEndDistance = value; } }
-		public static FogMode fogMode { get { return s_FogMode; } set { s_FogMode = value; } }
 		public static Color ambientLight { get { return s_AmbientLight; } set { s_AmbientLight = value; } }
 	}
 }

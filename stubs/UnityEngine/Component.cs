@@ -35,7 +35,6 @@ namespace UnityEngine
 		public Camera camera { get { return m_GameObject.camera; } }
 		public Light light { get { return m_GameObject.light; } }
 		public ParticleSystem particleSystem { get { return m_GameObject.particleSystem; } }
-		public Rigidbody rigidbody { get { return m_GameObject.rigidbody; } }
 		public AudioSource audio { get { return m_GameObject.audio; } }
 
 		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
@@ -49,8 +48,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type t, bool includeInactive) { return m_GameObject.GetComponentsInChildren(t, includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-		public Component GetComponentInParent(Type t) { return m_GameObject.GetComponentInParent(t); }
-		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }

@@ -59,20 +59,6 @@ namespace UnityEngine
 			set { SetActiveSelf(value); }
 		}
 
-		public bool activeSelf { get { return m_Active; } }
-
-		public bool activeInHierarchy
-		{
-			get
-			{
-				for (Transform t = m_Transform; t != null; t = t.m_Parent)
-					if (!t.m_GameObject.m_Active) return false;
-				return true;
-			}
-		}
-
-		public void SetActive(bool value) { SetActiveSelf(value); }
-
 		public void SetActiveRecursively(bool state)
 		{
 			SetActiveSelf(state);
@@ -191,18 +177,6 @@ namespace UnityEngine
 			return result;
 		}
 
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				Component c = t.m_GameObject.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
-
-		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-
 		// --- shortcuts (Unity 3.x/4.x) ---
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -211,7 +185,6 @@ namespace UnityEngine
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public Light light { get { return GetComponent<Light>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		// --- messages ---
@@ -281,30 +254,6 @@ namespace UnityEngine
 				if (go.m_Active && go.m_Tag == tag) result.Add(go);
 			return result.ToArray();
 		}
-
-		public static GameObject CreatePrimitive(PrimitiveType type)
-		{
-			GameObject go = new GameObject(type.ToString());
-			go.AddComponent<MeshFilter>();
-			go.AddComponent<MeshRenderer>();
-			switch (type)
-			{
-				case PrimitiveType.Sphere: go.AddComponent<SphereCollider>(); break;
-				case PrimitiveType.Capsule: go.AddComponent<CapsuleCollider>(); break;
-				default: go.AddComponent<BoxCollider>(); break;
-			}
-			return go;
-		}
-	}
-
-	public enum PrimitiveType
-	{
-		Sphere = 0,
-		Capsule = 1,
-		Cylinder = 2,
-		Cube = 3,
-		Plane = 4,
-		Quad = 5
 	}
 
 	public enum SendMessageOptions

@@ -29,17 +29,6 @@ namespace UnityEngine
 		public TouchPhase phase { get { return m_Phase; } }
 	}
 
-	public enum DeviceOrientation
-	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		FaceUp = 5,
-		FaceDown = 6
-	}
-
 	public sealed class Input
 	{
 		internal enum EventKind { Begin, Move, End }
@@ -67,7 +56,6 @@ namespace UnityEngine
 		public static bool imeIsSelected { get { return false; } }
 		public static string inputString { get { return ""; } }
 		public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
-		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.LandscapeLeft; } }
 
 		public static int touchCount { get { return s_Touches.Count; } }
 

@@ -4,26 +4,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
-
 	public class Object
 	{
 		[NonSerialized] static int s_NextInstanceId = 1;
 		[NonSerialized] int m_InstanceID;
 		[NonSerialized] internal bool m_Destroyed;
 		[NonSerialized] internal string m_Name;
-		[NonSerialized] HideFlags m_HideFlags;
 
 		public Object()
 		{
@@ -35,8 +21,6 @@ namespace UnityEngine
 			get { return m_Name ?? ""; }
 			set { m_Name = value; }
 		}
-
-		public HideFlags hideFlags { get { return m_HideFlags; } set { m_HideFlags = value; } }
 
 		public int GetInstanceID() { return m_InstanceID; }
 
@@ -71,8 +55,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
 
 		// --- destruction ---
 
@@ -112,22 +94,8 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : null;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-
 		public static Object[] FindObjectsOfType(Type type) { return World.FindObjectsOfType(type, false); }
 
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			Object[] all = FindObjectsOfType(typeof(T));
-			T[] result = new T[all.Length];
-			for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
-			return result;
-		}
-
 		public static Object[] FindSceneObjectsOfType(Type type) { return World.FindObjectsOfType(type, false); }
-
-		public static Object[] FindObjectsOfTypeIncludingAssets(Type type) { return World.FindObjectsOfType(type, true); }
-
-		public static Object[] FindObjectsOfTypeAll(Type type) { return World.FindObjectsOfType(type, true); }
 	}
 }

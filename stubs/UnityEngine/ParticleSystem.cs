@@ -1,12 +1,6 @@
 // Stand-in for the Unity engine: ParticleSystem (play state and settings kept; a non-looping system is alive for its duration plus the particles' lifetime).
 namespace UnityEngine
 {
-	public enum ParticleSystemSimulationSpace
-	{
-		Local = 0,
-		World = 1
-	}
-
 	public sealed class ParticleSystem : Component
 	{
 		float m_Duration = 5f;
@@ -23,7 +17,6 @@ namespace UnityEngine
 		float m_EmissionRate = 10f;
 		bool m_EnableEmission = true;
 		int m_MaxParticles = 1000;
-		ParticleSystemSimulationSpace m_SimulationSpace;
 		uint m_RandomSeed;
 		[System.NonSerialized] bool m_Playing;
 		[System.NonSerialized] bool m_Paused;
@@ -47,7 +40,6 @@ namespace UnityEngine
 		public float emissionRate { get { return m_EmissionRate; } set { m_EmissionRate = value; } }
 		public bool enableEmission { get { return m_EnableEmission; } set { m_EnableEmission = value; } }
 		public int maxParticles { get { return m_MaxParticles; } set { m_MaxParticles = value; } }
-		public ParticleSystemSimulationSpace simulationSpace { get { return m_SimulationSpace; } set { m_SimulationSpace = value; } }
 		public uint randomSeed { get { return m_RandomSeed; } set { m_RandomSeed = value; } }
 		public int safeCollisionEventSize { get { return 0; } }
 

@@ -97,13 +97,9 @@ namespace UnityEngine
 	{
 		bool m_Enabled = true;
 		bool m_IsTrigger;
-		PhysicMaterial m_Material;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-		public PhysicMaterial material { get { return m_Material; } set { m_Material = value; } }
-		public PhysicMaterial sharedMaterial { get { return m_Material; } set { m_Material = value; } }
-		public Rigidbody attachedRigidbody { get { return gameObject != null ? gameObject.GetComponentInParent<Rigidbody>() : null; } }
 
 		// the collider's shape in its own space, as a box
 		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.zero); } }
@@ -212,57 +208,6 @@ namespace UnityEngine
 				return mf != null && mf.sharedMesh != null ? mf.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
 			}
 		}
-	}
-
-	public sealed class PhysicMaterial : Object
-	{
-		public float dynamicFriction { get; set; }
-		public float staticFriction { get; set; }
-		public float bounciness { get; set; }
-	}
-
-	public enum ForceMode
-	{
-		Force = 0,
-		Impulse = 1,
-		VelocityChange = 2,
-		Acceleration = 5
-	}
-
-	public sealed class Rigidbody : Component
-	{
-		Vector3 m_Velocity;
-		Vector3 m_AngularVelocity;
-		float m_Mass = 1f;
-		float m_Drag;
-		float m_AngularDrag = 0.05f;
-		bool m_UseGravity = true;
-		bool m_IsKinematic;
-		bool m_Sleeping;
-
-		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
-		public Vector3 angularVelocity { get { return m_AngularVelocity; } set { m_AngularVelocity = value; } }
-		public float mass { get { return m_Mass; } set { m_Mass = value; } }
-		public float drag { get { return m_Drag; } set { m_Drag = value; } }
-		public float angularDrag { get { return m_AngularDrag; } set { m_AngularDrag = value; } }
-		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-		public bool isKinematic { get { return m_IsKinematic; } set { m_IsKinematic = value; } }
-		public bool freezeRotation { get; set; }
-		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-
-		public void MovePosition(Vector3 position) { transform.position = position; }
-		public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-		public void AddForce(Vector3 force, ForceMode mode)
-		{
-			if (mode == ForceMode.Impulse) m_Velocity += force / m_Mass;
-			else if (mode == ForceMode.VelocityChange) m_Velocity += force;
-		}
-		public void AddTorque(Vector3 torque) { }
-		public void Sleep() { m_Sleeping = true; }
-		public void WakeUp() { m_Sleeping = false; }
-		public bool IsSleeping() { return m_Sleeping; }
 	}
 
 	public struct LayerMask

@@ -89,7 +89,6 @@ namespace UnityEngine
 		public Vector2 textureCoord2 { get { return Vector2.zero; } }
 		public Vector2 lightmapCoord { get { return Vector2.zero; } }
 		public Collider collider { get { return m_Collider; } set { m_Collider = value; } }
-		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 	}
 }

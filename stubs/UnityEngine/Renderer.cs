@@ -83,37 +83,16 @@ namespace UnityEngine
 				return Physics.TransformBounds(transform, local);
 			}
 		}
-
-		public void SetPropertyBlock(MaterialPropertyBlock properties) { }
-		public void GetPropertyBlock(MaterialPropertyBlock dest) { }
-	}
-
-	public sealed class MaterialPropertyBlock
-	{
-		public void Clear() { }
-		public void AddColor(string name, Color value) { }
-		public void AddFloat(string name, float value) { }
-		public void AddTexture(string name, Texture value) { }
-		public void AddVector(string name, Vector4 value) { }
 	}
 
 	public class MeshRenderer : Renderer
 	{
 	}
 
-	public enum SkinQuality
-	{
-		Auto = 0,
-		Bone1 = 1,
-		Bones2 = 2,
-		Bones4 = 4
-	}
-
 	public class SkinnedMeshRenderer : Renderer
 	{
 		Mesh m_SharedMesh;
 		Transform[] m_Bones = new Transform[0];
-		SkinQuality m_Quality = SkinQuality.Auto;
 		bool m_UpdateWhenOffscreen;
 		Bounds m_LocalBounds;
 		Transform m_RootBone;
@@ -121,7 +100,6 @@ namespace UnityEngine
 		public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
 		public Transform[] bones { get { return m_Bones; } set { m_Bones = value ?? new Transform[0]; } }
 		public Transform rootBone { get { return m_RootBone; } set { m_RootBone = value; } }
-		public SkinQuality quality { get { return m_Quality; } set { m_Quality = value; } }
 		public bool updateWhenOffscreen { get { return m_UpdateWhenOffscreen; } set { m_UpdateWhenOffscreen = value; } }
 		public Bounds localBounds { get { return m_LocalBounds; } set { m_LocalBounds = value; } }
 
@@ -179,25 +157,14 @@ namespace UnityEngine
 		public void SetColors(Color start, Color end) { }
 	}
 
-	public enum ParticleSystemRenderMode
-	{
-		Billboard = 0,
-		Stretch = 1,
-		HorizontalBillboard = 2,
-		VerticalBillboard = 3,
-		Mesh = 4
-	}
-
 	public sealed class ParticleSystemRenderer : Renderer
 	{
-		ParticleSystemRenderMode m_RenderMode;
 		float m_LengthScale = 2f;
 		float m_VelocityScale;
 		float m_CameraVelocityScale;
 		float m_MaxParticleSize = 0.5f;
 		Mesh m_Mesh;
 
-		public ParticleSystemRenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
 		public float lengthScale { get { return m_LengthScale; } set { m_LengthScale = value; } }
 		public float velocityScale { get { return m_VelocityScale; } set { m_VelocityScale = value; } }
 		public float cameraVelocityScale { get { return m_CameraVelocityScale; } set { m_CameraVelocityScale = value; } }

@@ -29,8 +29,6 @@ namespace UnityEngine
 			return LoadFileOrPlaceholder(file, path, systemTypeInstance);
 		}
 
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-
 		public static Object LoadAssetAtPath(string assetPath, Type type)
 		{
 			if (assetPath == null) return null;
@@ -240,7 +238,5 @@ namespace UnityEngine
 		}
 
 		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
-
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
 	}
 }

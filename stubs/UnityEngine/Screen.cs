@@ -1,30 +1,17 @@
 // Stand-in for the Unity engine: Screen (960x640 by default) and SleepTimeout.
 namespace UnityEngine
 {
-	public enum ScreenOrientation
-	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		LandscapeRight = 4,
-		AutoRotation = 5,
-		Landscape = 3
-	}
-
 	public sealed class Screen
 	{
 		static int s_Width = 960;
 		static int s_Height = 640;
 		static int s_SleepTimeout = SleepTimeout.SystemSetting;
-		static ScreenOrientation s_Orientation = ScreenOrientation.LandscapeLeft;
 		static bool s_FullScreen = true;
 
 		public static int width { get { return s_Width; } }
 		public static int height { get { return s_Height; } }
 		public static float dpi { get { return 160f; } }
 		public static int sleepTimeout { get { return s_SleepTimeout; } set { s_SleepTimeout = value; } }
-		public static ScreenOrientation orientation { get { return s_Orientation; } set { s_Orientation = value; } }
 		public static bool fullScreen { get { return s_FullScreen; } set { s_FullScreen = value; } }
 		public static bool autorotateToPortrait { get; set; }
 		public static bool autorotateToPortraitUpsideDown { get; set; }
@@ -47,7 +34,6 @@ namespace UnityEngine
 			s_Width = 960;
 			s_Height = 640;
 			s_SleepTimeout = SleepTimeout.SystemSetting;
-			s_Orientation = ScreenOrientation.LandscapeLeft;
 		}
 	}
 

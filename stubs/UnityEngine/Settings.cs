@@ -1,12 +1,6 @@
 // Stand-in for the Unity engine: QualitySettings and SystemInfo (a mid-range Android phone).
 namespace UnityEngine
 {
-	public enum ShadowProjection
-	{
-		CloseFit = 0,
-		StableFit = 1
-	}
-
 	public sealed class QualitySettings : Object
 	{
 		static readonly string[] s_Names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
@@ -39,44 +33,11 @@ namespace UnityEngine
 		public static int vSyncCount { get { return s_VSyncCount; } set { s_VSyncCount = value; } }
 		public static int masterTextureLimit { get { return s_MasterTextureLimit; } set { s_MasterTextureLimit = value; } }
 		public static float shadowDistance { get { return s_ShadowDistance; } set { s_ShadowDistance = value; } }
-		public static ShadowProjection shadowProjection { get; set; }
 		public static int shadowCascades { get; set; }
 		public static float lodBias { get { return s_LodBias; } set { s_LodBias = value; } }
 		public static int maximumLODLevel { get { return s_MaximumLODLevel; } set { s_MaximumLODLevel = value; } }
 		public static bool softVegetation { get { return s_SoftVegetation; } set { s_SoftVegetation = value; } }
 		public static int particleRaycastBudget { get { return s_ParticleRaycastBudget; } set { s_ParticleRaycastBudget = value; } }
-		public static AnisotropicFiltering anisotropicFiltering { get; set; }
-		public static BlendWeights blendWeights { get; set; }
-		public static ColorSpace activeColorSpace { get { return ColorSpace.Gamma; } }
-	}
-
-	public enum AnisotropicFiltering
-	{
-		Disable = 0,
-		Enable = 1,
-		ForceEnable = 2
-	}
-
-	public enum BlendWeights
-	{
-		OneBone = 1,
-		TwoBones = 2,
-		FourBones = 4
-	}
-
-	public enum ColorSpace
-	{
-		Uninitialized = -1,
-		Gamma = 0,
-		Linear = 1
-	}
-
-	public enum DeviceType
-	{
-		Unknown = 0,
-		Handheld = 1,
-		Console = 2,
-		Desktop = 3
 	}
 
 	public sealed class SystemInfo
@@ -109,7 +70,6 @@ namespace UnityEngine
 		public static string deviceUniqueIdentifier { get { return "0123456789abcdef0123456789abcdef"; } }
 		public static string deviceName { get { return "stand-in"; } }
 		public static string deviceModel { get { return "Stand-in Phone"; } }
-		public static DeviceType deviceType { get { return DeviceType.Handheld; } }
 
 		public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return format != RenderTextureFormat.DefaultHDR && format != RenderTextureFormat.ARGBHalf; }
 	}

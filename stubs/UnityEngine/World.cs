@@ -360,8 +360,7 @@ namespace UnityEngine
 					Debug.LogException(e);
 				}
 			}
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-				if (!mb.m_Destroyed && mb.m_GameObject.m_Active) Messages.Call(mb, "OnLevelWasLoaded", index);
+			SendToAll("OnLevelWasLoaded", index);
 		}
 
 		static void ProcessLoads()
@@ -375,9 +374,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Loaded(int index)
+		// a message to every script of the scene (OnApplicationQuit...)
+		internal static void SendToAll(string methodName, object value)
 		{
-			s_LoadedLevel = index;
+			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+				if (!mb.m_Destroyed && mb.m_GameObject.m_Active) Messages.Call(mb, methodName, value);
 		}
 
 		// --- the frame ---
