@@ -56,7 +56,19 @@ public class PackableSprite : SpriteRoot, ISpritePackable, ISpriteAnimatable
 	/// </summary>
 	public void PlayAnim(string name)
 	{
-		TextureAnim anim = GetAnim(name);
+		PlayAnim(GetAnim(name));
+	}
+
+	/// <summary>
+	/// Starts the animation at that index; an index out of range leaves the sprite as it is.
+	/// </summary>
+	public void PlayAnim(int index)
+	{
+		PlayAnim(index >= 0 && index < animations.Length ? animations[index] : null);
+	}
+
+	void PlayAnim(TextureAnim anim)
+	{
 		if (anim == null)
 		{
 			return;
