@@ -1,4 +1,3 @@
-using Zenmetor.Plugins.AApiUpdates;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

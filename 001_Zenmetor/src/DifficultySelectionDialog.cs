@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Zenmetor.Localization;
 using UnityEngine;
-using Zenmetor.Plugins.AApiUpdates;
 
 public class DifficultySelectionDialog : AbstractDialog 
 {

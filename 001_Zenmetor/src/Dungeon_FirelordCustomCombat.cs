@@ -1,4 +1,3 @@
-using Zenmetor.GameAnalyticsTracking;
 using UnityEngine;
 
 /// <summary>

@@ -187,6 +187,11 @@ public static class UnityUtils
 	//////////////////////////////////////////////////
 
 	/// <summary>
+	/// Name of the scene's UI camera object.
+	/// </summary>
+	private const string UI_CAMERA_NAME = "UICamera";
+
+	/// <summary>
 	/// Turns a world position seen by the game camera into the UI camera's world space, at the
 	/// same viewport point and depth. Points behind the game camera are mirrored in front of it.
 	/// </summary>
@@ -197,7 +202,8 @@ public static class UnityUtils
 		{
 			viewport = -viewport;
 		}
-		return App.Instance().uiCamera.ViewportToWorldPoint(viewport);
+		Camera uiCamera = GameObject.Find(UI_CAMERA_NAME).GetComponent<Camera>();
+		return uiCamera.ViewportToWorldPoint(viewport);
 	}
 
 	/// <summary>
