@@ -11,6 +11,7 @@ using UnityEngine;
 /// </summary>
 public class Mission
 {
+    [System.Xml.Serialization.XmlType("Mission.SaveData")]
     public struct SaveData
     {
         public string               Id;
