@@ -29,8 +29,6 @@ public class AutoSpriteControlBase : PackableSprite, IUIObject, IEZDragDrop
 		set { m_controlIsEnabled = value; }
 	}
 
-	public bool DetargetOnDisable { get; set; }
-
 	public IUIContainer Container { get; set; }
 
 	public virtual IUIObject GetControl(ref POINTER_INFO ptr)
@@ -42,11 +40,6 @@ public class AutoSpriteControlBase : PackableSprite, IUIObject, IEZDragDrop
 	{
 		Container = cont;
 		return true;
-	}
-
-	public bool GotFocus()
-	{
-		return false;
 	}
 
 	/// <summary>
@@ -84,21 +77,6 @@ public class AutoSpriteControlBase : PackableSprite, IUIObject, IEZDragDrop
 		inputDelegate -= del;
 	}
 
-	public void SetValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate = del;
-	}
-
-	public void AddValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate += del;
-	}
-
-	public void RemoveValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate -= del;
-	}
-
 	/// <summary>
 	/// The drag and drop state, made on first use.
 	/// </summary>
@@ -114,58 +92,16 @@ public class AutoSpriteControlBase : PackableSprite, IUIObject, IEZDragDrop
 		}
 	}
 
-	public object Data
-	{
-		get { return DragDrop.Data; }
-		set { DragDrop.Data = value; }
-	}
-
-	public LayerMask DropMask
-	{
-		get { return DragDrop.DropMask; }
-		set { DragDrop.DropMask = value; }
-	}
-
 	public bool IsDraggable
 	{
 		get { return DragDrop.IsDraggable; }
 		set { DragDrop.IsDraggable = value; }
 	}
 
-	public float DragOffset
-	{
-		get { return DragDrop.DragOffset; }
-		set { DragDrop.DragOffset = value; }
-	}
-
-	public EZAnimation.EASING_TYPE CancelDragEasing
-	{
-		get { return DragDrop.CancelDragEasing; }
-		set { DragDrop.CancelDragEasing = value; }
-	}
-
-	public float CancelDragDuration
-	{
-		get { return DragDrop.CancelDragDuration; }
-		set { DragDrop.CancelDragDuration = value; }
-	}
-
 	public bool IsDragging
 	{
 		get { return DragDrop.IsDragging; }
 		set { DragDrop.IsDragging = value; }
-	}
-
-	public GameObject DropTarget
-	{
-		get { return DragDrop.DropTarget; }
-		set { DragDrop.DropTarget = value; }
-	}
-
-	public bool DropHandled
-	{
-		get { return DragDrop.DropHandled; }
-		set { DragDrop.DropHandled = value; }
 	}
 
 	internal void BeginDrag(POINTER_INFO ptr)
@@ -188,16 +124,6 @@ public class AutoSpriteControlBase : PackableSprite, IUIObject, IEZDragDrop
 		DragDrop.CancelDrag();
 	}
 
-	public void OnEZDragDrop_Internal(EZDragDropParams parms)
-	{
-		DragDrop.OnEZDragDrop_Internal(parms);
-	}
-
-	public void AddDragDropDelegate(EZDragDropDelegate del)
-	{
-		DragDrop.AddDragDropDelegate(del);
-	}
-
 	public void RemoveDragDropDelegate(EZDragDropDelegate del)
 	{
 		DragDrop.RemoveDragDropDelegate(del);
@@ -206,25 +132,5 @@ public class AutoSpriteControlBase : PackableSprite, IUIObject, IEZDragDrop
 	public void SetDragDropDelegate(EZDragDropDelegate del)
 	{
 		DragDrop.SetDragDropDelegate(del);
-	}
-
-	public void SetDragDropInternalDelegate(EZDragDropHelper.DragDrop_InternalDelegate del)
-	{
-		DragDrop.SetDragDropInternalDelegate(del);
-	}
-
-	public void AddDragDropInternalDelegate(EZDragDropHelper.DragDrop_InternalDelegate del)
-	{
-		DragDrop.AddDragDropInternalDelegate(del);
-	}
-
-	public void RemoveDragDropInternalDelegate(EZDragDropHelper.DragDrop_InternalDelegate del)
-	{
-		DragDrop.RemoveDragDropInternalDelegate(del);
-	}
-
-	public EZDragDropHelper.DragDrop_InternalDelegate GetDragDropInternalDelegate()
-	{
-		return DragDrop.GetDragDropInternalDelegate();
 	}
 }

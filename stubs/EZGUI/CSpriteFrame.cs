@@ -8,9 +8,4 @@ public class CSpriteFrame
 	public CSpriteFrame()
 	{
 	}
-
-	public CSpriteFrame(Rect frameUVs)
-	{
-		uvs = frameUVs;
-	}
 }

@@ -14,13 +14,10 @@ public class EZDragDropHelper
 	private DragDrop_InternalDelegate dragDropInternalDelegate;
 	private Vector3 dragOrigin;
 	private Plane dragPlane;
-
-	public object Data { get; set; }
 	public LayerMask DropMask { get; set; }
 	public bool IsDraggable { get; set; }
 	public float DragOffset { get; set; }
 	public EZAnimation.EASING_TYPE CancelDragEasing { get; set; }
-	public float CancelDragDuration { get; set; }
 	public bool IsDragging { get; set; }
 	public GameObject DropTarget { get; set; }
 	public bool DropHandled { get; set; }
@@ -128,11 +125,6 @@ public class EZDragDropHelper
 		}
 	}
 
-	public void AddDragDropDelegate(EZDragDropDelegate del)
-	{
-		dragDropDelegate += del;
-	}
-
 	public void RemoveDragDropDelegate(EZDragDropDelegate del)
 	{
 		dragDropDelegate -= del;
@@ -141,25 +133,5 @@ public class EZDragDropHelper
 	public void SetDragDropDelegate(EZDragDropDelegate del)
 	{
 		dragDropDelegate = del;
-	}
-
-	public void SetDragDropInternalDelegate(DragDrop_InternalDelegate del)
-	{
-		dragDropInternalDelegate = del;
-	}
-
-	public void AddDragDropInternalDelegate(DragDrop_InternalDelegate del)
-	{
-		dragDropInternalDelegate += del;
-	}
-
-	public void RemoveDragDropInternalDelegate(DragDrop_InternalDelegate del)
-	{
-		dragDropInternalDelegate -= del;
-	}
-
-	public DragDrop_InternalDelegate GetDragDropInternalDelegate()
-	{
-		return dragDropInternalDelegate;
 	}
 }

@@ -19,7 +19,6 @@ public struct POINTER_INFO
 		RELEASE_OFF
 	}
 
-	public int id;
 	public INPUT_EVENT evt;
 	public Vector3 devicePos;
 	public Vector3 origPos;

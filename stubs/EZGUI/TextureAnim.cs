@@ -12,9 +12,4 @@ public class TextureAnim
 	public TextureAnim()
 	{
 	}
-
-	public TextureAnim(string n)
-	{
-		name = n;
-	}
 }

@@ -21,7 +21,6 @@ public class UIButton : AutoSpriteControlBase
 	public POINTER_INFO.INPUT_EVENT whenToInvoke = POINTER_INFO.INPUT_EVENT.TAP;
 	public string text = "";
 
-	protected CONTROL_STATE m_ctrlState = CONTROL_STATE.NORMAL;
 	private BoxCollider boxCollider;
 
 	protected virtual void Start()
@@ -73,7 +72,6 @@ public class UIButton : AutoSpriteControlBase
 		set
 		{
 			m_controlIsEnabled = value;
-			m_ctrlState = value ? CONTROL_STATE.NORMAL : CONTROL_STATE.DISABLED;
 		}
 	}
 
@@ -82,7 +80,6 @@ public class UIButton : AutoSpriteControlBase
 	/// </summary>
 	public void SetControlState(CONTROL_STATE s, bool suppressTransition)
 	{
-		m_ctrlState = s;
 		m_controlIsEnabled = s != CONTROL_STATE.DISABLED;
 	}
 
@@ -96,12 +93,10 @@ public class UIButton : AutoSpriteControlBase
 		{
 		case POINTER_INFO.INPUT_EVENT.PRESS:
 		case POINTER_INFO.INPUT_EVENT.DRAG:
-			m_ctrlState = CONTROL_STATE.ACTIVE;
 			break;
 		case POINTER_INFO.INPUT_EVENT.TAP:
 		case POINTER_INFO.INPUT_EVENT.RELEASE:
 		case POINTER_INFO.INPUT_EVENT.RELEASE_OFF:
-			m_ctrlState = CONTROL_STATE.NORMAL;
 			break;
 		}
 		if (ptr.evt == whenToInvoke)

@@ -6,14 +6,12 @@ using UnityEngine;
 /// ScanChildren makes the item the container of the controls below it (so their drags reach the
 /// list) and measures the item from its sprites and texts.
 /// </summary>
-public class UIListItemContainer : MonoBehaviour, IUIListObject, IUIContainer
+public class UIListItemContainer : ControlBase, IUIListObject, IUIContainer
 {
 	protected Vector2 topLeftEdge;
 	protected Vector2 bottomRightEdge;
 	protected List<GameObject> children = new List<GameObject>();
 	protected List<GameObject> subjects = new List<GameObject>();
-	protected EZInputDelegate inputDelegate;
-	protected EZValueChangedDelegate changeDelegate;
 	private EZDragDropHelper dragDropHelper;
 
 	public UIScrollList List { get; set; }
@@ -120,32 +118,10 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject, IUIContainer
 		subjects.Remove(go);
 	}
 
-	public bool controlIsEnabled { get; set; } = true;
-
-	public bool DetargetOnDisable { get; set; }
-
-	public IUIContainer Container { get; set; }
-
-	public IUIObject GetControl(ref POINTER_INFO ptr)
-	{
-		return this;
-	}
-
-	public bool RequestContainership(IUIContainer cont)
-	{
-		Container = cont;
-		return true;
-	}
-
-	public bool GotFocus()
-	{
-		return false;
-	}
-
 	/// <summary>
 	/// Input from a child goes to the item's delegates and on to the list, which scrolls on drags.
 	/// </summary>
-	public void OnInput(POINTER_INFO ptr)
+	public override void OnInput(POINTER_INFO ptr)
 	{
 		if (inputDelegate != null)
 		{
@@ -155,36 +131,6 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject, IUIContainer
 		{
 			List.OnInput(ptr);
 		}
-	}
-
-	public void SetInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate = del;
-	}
-
-	public void AddInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate += del;
-	}
-
-	public void RemoveInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate -= del;
-	}
-
-	public void SetValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate = del;
-	}
-
-	public void AddValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate += del;
-	}
-
-	public void RemoveValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate -= del;
 	}
 
 	private EZDragDropHelper DragDrop
@@ -199,58 +145,16 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject, IUIContainer
 		}
 	}
 
-	public object Data
-	{
-		get { return DragDrop.Data; }
-		set { DragDrop.Data = value; }
-	}
-
-	public LayerMask DropMask
-	{
-		get { return DragDrop.DropMask; }
-		set { DragDrop.DropMask = value; }
-	}
-
 	public bool IsDraggable
 	{
 		get { return DragDrop.IsDraggable; }
 		set { DragDrop.IsDraggable = value; }
 	}
 
-	public float DragOffset
-	{
-		get { return DragDrop.DragOffset; }
-		set { DragDrop.DragOffset = value; }
-	}
-
-	public EZAnimation.EASING_TYPE CancelDragEasing
-	{
-		get { return DragDrop.CancelDragEasing; }
-		set { DragDrop.CancelDragEasing = value; }
-	}
-
-	public float CancelDragDuration
-	{
-		get { return DragDrop.CancelDragDuration; }
-		set { DragDrop.CancelDragDuration = value; }
-	}
-
 	public bool IsDragging
 	{
 		get { return DragDrop.IsDragging; }
 		set { DragDrop.IsDragging = value; }
-	}
-
-	public GameObject DropTarget
-	{
-		get { return DragDrop.DropTarget; }
-		set { DragDrop.DropTarget = value; }
-	}
-
-	public bool DropHandled
-	{
-		get { return DragDrop.DropHandled; }
-		set { DragDrop.DropHandled = value; }
 	}
 
 	public void DragUpdatePosition(POINTER_INFO ptr)
@@ -263,16 +167,6 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject, IUIContainer
 		DragDrop.CancelDrag();
 	}
 
-	public void OnEZDragDrop_Internal(EZDragDropParams parms)
-	{
-		DragDrop.OnEZDragDrop_Internal(parms);
-	}
-
-	public void AddDragDropDelegate(EZDragDropDelegate del)
-	{
-		DragDrop.AddDragDropDelegate(del);
-	}
-
 	public void RemoveDragDropDelegate(EZDragDropDelegate del)
 	{
 		DragDrop.RemoveDragDropDelegate(del);
@@ -281,25 +175,5 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject, IUIContainer
 	public void SetDragDropDelegate(EZDragDropDelegate del)
 	{
 		DragDrop.SetDragDropDelegate(del);
-	}
-
-	public void SetDragDropInternalDelegate(EZDragDropHelper.DragDrop_InternalDelegate del)
-	{
-		DragDrop.SetDragDropInternalDelegate(del);
-	}
-
-	public void AddDragDropInternalDelegate(EZDragDropHelper.DragDrop_InternalDelegate del)
-	{
-		DragDrop.AddDragDropInternalDelegate(del);
-	}
-
-	public void RemoveDragDropInternalDelegate(EZDragDropHelper.DragDrop_InternalDelegate del)
-	{
-		DragDrop.RemoveDragDropInternalDelegate(del);
-	}
-
-	public EZDragDropHelper.DragDrop_InternalDelegate GetDragDropInternalDelegate()
-	{
-		return DragDrop.GetDragDropInternalDelegate();
 	}
 }

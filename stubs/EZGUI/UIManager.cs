@@ -166,7 +166,6 @@ public class UIManager : MonoBehaviour
 		}
 		Pointer added = new Pointer();
 		added.fingerId = fingerId;
-		added.info.id = pointers.Count;
 		pointers.Add(added);
 		return added;
 	}

@@ -9,7 +9,7 @@ using UnityEngine;
 /// (end shown) and moves the mover. A pointer dragged over an item scrolls the list when
 /// touchScroll is on.
 /// </summary>
-public class UIScrollList : MonoBehaviour, IUIObject
+public class UIScrollList : ControlBase
 {
 	public enum ORIENTATION
 	{
@@ -28,9 +28,7 @@ public class UIScrollList : MonoBehaviour, IUIObject
 	protected GameObject mover;
 	protected float scrollPos;
 	protected float contentExtents;
-	protected EZInputDelegate inputDelegate;
 	protected EZValueChangedDelegate changeDelegate;
-	protected bool m_controlIsEnabled = true;
 
 	private bool autoScrolling;
 	private float autoScrollStart;
@@ -276,36 +274,10 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		return Mathf.Abs(p.x) <= viewableArea.x / 2 && Mathf.Abs(p.y) <= viewableArea.y / 2;
 	}
 
-	public bool controlIsEnabled
-	{
-		get { return m_controlIsEnabled; }
-		set { m_controlIsEnabled = value; }
-	}
-
-	public bool DetargetOnDisable { get; set; }
-
-	public IUIContainer Container { get; set; }
-
-	public IUIObject GetControl(ref POINTER_INFO ptr)
-	{
-		return this;
-	}
-
-	public bool RequestContainership(IUIContainer cont)
-	{
-		Container = cont;
-		return true;
-	}
-
-	public bool GotFocus()
-	{
-		return false;
-	}
-
 	/// <summary>
 	/// A drag moves the content with the pointer (when touchScroll is on).
 	/// </summary>
-	public void OnInput(POINTER_INFO ptr)
+	public override void OnInput(POINTER_INFO ptr)
 	{
 		if (!m_controlIsEnabled)
 		{
@@ -341,35 +313,5 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		{
 			changeDelegate(this);
 		}
-	}
-
-	public void SetInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate = del;
-	}
-
-	public void AddInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate += del;
-	}
-
-	public void RemoveInputDelegate(EZInputDelegate del)
-	{
-		inputDelegate -= del;
-	}
-
-	public void SetValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate = del;
-	}
-
-	public void AddValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate += del;
-	}
-
-	public void RemoveValueChangedDelegate(EZValueChangedDelegate del)
-	{
-		changeDelegate -= del;
 	}
 }

@@ -3,13 +3,5 @@ namespace PlayHaven
 {
 	public class Error
 	{
-		public int code;
-		public string description;
-
-		public Error(int code, string description)
-		{
-			this.code = code;
-			this.description = description;
-		}
 	}
 }

@@ -3,8 +3,5 @@ namespace PlayHaven
 {
 	public class Purchase
 	{
-		public string productIdentifier;
-		public int quantity;
-		public string receipt;
 	}
 }

@@ -3,8 +3,5 @@ namespace PlayHaven
 {
 	public class Reward
 	{
-		public string name;
-		public int quantity;
-		public string receipt;
 	}
 }

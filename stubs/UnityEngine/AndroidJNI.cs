@@ -6,14 +6,6 @@ namespace UnityEngine
 {
 	public struct jvalue
 	{
-		public bool z;
-		public byte b;
-		public char c;
-		public short s;
-		public int i;
-		public long j;
-		public float f;
-		public double d;
 		public IntPtr l;
 	}
 
@@ -56,8 +48,6 @@ namespace UnityEngine
 			return h;
 		}
 
-		public static IntPtr GetMethodID(IntPtr clazz, string name, string sig) { return GetStaticMethodID(clazz, name, sig); }
-
 		// a Java method that the host registered (EngineHost.RegisterJavaStaticMethod) gets the call; any other is printed
 		public static void CallStaticVoidMethod(IntPtr clazz, IntPtr methodID, jvalue[] args)
 		{
@@ -75,19 +65,9 @@ namespace UnityEngine
 			}
 			Console.Out.WriteLine("AndroidJNI.CallStaticVoidMethod: " + m.Key + "." + m.Value);
 		}
-
-		public static void DeleteLocalRef(IntPtr obj) { s_Strings.Remove(obj); }
 	}
 
 	public enum TouchScreenKeyboardType
 	{
-		Default = 0,
-		ASCIICapable = 1,
-		NumbersAndPunctuation = 2,
-		URL = 3,
-		NumberPad = 4,
-		PhonePad = 5,
-		NamePhonePad = 6,
-		EmailAddress = 7
 	}
 }

@@ -13,7 +13,6 @@ namespace UnityEngine
 
 	public enum AnimationPlayMode
 	{
-		Stop = 0,
 		Queue = 1,
 		Mix = 2
 	}
@@ -32,7 +31,6 @@ namespace UnityEngine
 		public float time { get { return m_Time; } set { m_Time = value; } }
 		public string functionName { get { return m_FunctionName; } set { m_FunctionName = value; } }
 		public string stringParameter { get { return m_StringParameter; } set { m_StringParameter = value; } }
-		public string data { get { return m_StringParameter; } set { m_StringParameter = value; } }
 		public float floatParameter { get { return m_FloatParameter; } set { m_FloatParameter = value; } }
 		public int intParameter { get { return m_IntParameter; } set { m_IntParameter = value; } }
 		public Object objectReferenceParameter { get { return m_ObjectReferenceParameter; } set { m_ObjectReferenceParameter = value; } }
@@ -43,17 +41,13 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		float m_Length;
-		float m_FrameRate = 30f;
 		WrapMode m_WrapMode = WrapMode.Default;
 		List<AnimationEvent> m_Events = new List<AnimationEvent>();
-		Bounds m_LocalBounds;
 
 		public AnimationClip() { }
 
 		public float length { get { return m_Length; } }
-		public float frameRate { get { return m_FrameRate; } set { m_FrameRate = value; } }
 		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-		public Bounds localBounds { get { return m_LocalBounds; } set { m_LocalBounds = value; } }
 
 		public AnimationEvent[] events
 		{
@@ -73,12 +67,6 @@ namespace UnityEngine
 		{
 			if (curve != null && curve.length > 0) m_Length = Mathf.Max(m_Length, curve[curve.length - 1].time);
 		}
-
-		public void ClearCurves() { m_Length = 0f; }
-
-		public void EnsureQuaternionContinuity() { }
-
-		internal void SetLength(float length) { m_Length = length; }
 	}
 
 	public sealed class AnimationState
@@ -116,16 +104,6 @@ namespace UnityEngine
 			get { return length > 0f ? m_Time / length : 0f; }
 			set { m_Time = value * length; }
 		}
-
-		public float normalizedSpeed
-		{
-			get { return length > 0f ? m_Speed / length : m_Speed; }
-			set { m_Speed = length > 0f ? value * length : value; }
-		}
-
-		public void AddMixingTransform(Transform mix) { }
-		public void AddMixingTransform(Transform mix, bool recursive) { }
-		public void RemoveMixingTransform(Transform mix) { }
 
 		internal WrapMode EffectiveWrapMode
 		{
@@ -193,15 +171,10 @@ namespace UnityEngine
 		AnimationClip m_Clip;
 		bool m_PlayAutomatically = true;
 		WrapMode m_WrapMode = WrapMode.Default;
-		bool m_AnimatePhysics;
-		Bounds m_LocalBounds;
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public bool playAutomatically { get { return m_PlayAutomatically; } set { m_PlayAutomatically = value; } }
 		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-		public bool animatePhysics { get { return m_AnimatePhysics; } set { m_AnimatePhysics = value; } }
-		public bool animateOnlyIfVisible { get; set; }
-		public Bounds localBounds { get { return m_LocalBounds; } set { m_LocalBounds = value; } }
 
 		public AnimationState this[string name] { get { return GetState(name); } }
 
@@ -234,8 +207,6 @@ namespace UnityEngine
 			return s != null && s.enabled && s.clip != null;
 		}
 
-		public int GetClipCount() { return m_States.Count; }
-
 		public AnimationClip GetClip(string name)
 		{
 			AnimationState s = GetState(name);
@@ -249,12 +220,7 @@ namespace UnityEngine
 			m_States.Add(new AnimationState(this, clip, newName));
 		}
 
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame) { AddClip(clip, newName); }
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame) { AddClip(clip, newName); }
-
 		public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
-
-		public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }
 
 		public bool Play() { return Play(PlayMode.StopSameLayer); }
 
@@ -274,25 +240,8 @@ namespace UnityEngine
 			return true;
 		}
 
-		public bool Play(AnimationPlayMode mode) { return Play(); }
-
 		public bool Play(string animation, AnimationPlayMode mode) { return Play(animation); }
-
-		public void CrossFade(string animation) { Play(animation); }
 		public void CrossFade(string animation, float fadeLength) { Play(animation); }
-		public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-
-		public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-		public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
-
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
-			AnimationState s = GetState(animation);
-			if (s == null || s.clip == null) return;
-			if (!s.enabled) s.time = 0f;
-			s.enabled = true;
-			s.weight = targetWeight;
-		}
 
 		static void Stop(AnimationState s)
 		{
@@ -311,20 +260,7 @@ namespace UnityEngine
 			if (s != null) Stop(s);
 		}
 
-		public void Rewind()
-		{
-			foreach (AnimationState s in m_States) s.time = 0f;
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = GetState(name);
-			if (s != null) s.time = 0f;
-		}
-
 		public void Sample() { }
-
-		public void SyncLayer(int layer) { }
 
 		public IEnumerator GetEnumerator() { return m_States.ToArray().GetEnumerator(); }
 

@@ -6,12 +6,10 @@ namespace UnityEngine
 {
 	public enum WrapMode
 	{
-		Once = 1,
 		Loop = 2,
 		PingPong = 4,
 		Default = 0,
-		ClampForever = 8,
-		Clamp = 1
+		ClampForever = 8
 	}
 
 	public struct Keyframe
@@ -20,7 +18,6 @@ namespace UnityEngine
 		float m_Value;
 		float m_InTangent;
 		float m_OutTangent;
-		int m_TangentMode;
 
 		public Keyframe(float time, float value)
 		{
@@ -28,7 +25,6 @@ namespace UnityEngine
 			m_Value = value;
 			m_InTangent = 0f;
 			m_OutTangent = 0f;
-			m_TangentMode = 0;
 		}
 
 		public Keyframe(float time, float value, float inTangent, float outTangent)
@@ -37,14 +33,12 @@ namespace UnityEngine
 			m_Value = value;
 			m_InTangent = inTangent;
 			m_OutTangent = outTangent;
-			m_TangentMode = 0;
 		}
 
 		public float time { get { return m_Time; } set { m_Time = value; } }
 		public float value { get { return m_Value; } set { m_Value = value; } }
 		public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
 		public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
-		public int tangentMode { get { return m_TangentMode; } set { m_TangentMode = value; } }
 	}
 
 	[Serializable]
@@ -76,12 +70,7 @@ namespace UnityEngine
 
 		public int length { get { return m_Keys.Count; } }
 
-		public WrapMode preWrapMode { get { return m_PreWrapMode; } set { m_PreWrapMode = value; } }
-		public WrapMode postWrapMode { get { return m_PostWrapMode; } set { m_PostWrapMode = value; } }
-
 		void Sort() { m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
-
-		public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
 
 		public int AddKey(Keyframe key)
 		{
@@ -99,8 +88,6 @@ namespace UnityEngine
 			Sort();
 			return m_Keys.IndexOf(key);
 		}
-
-		public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
 
 		public void SmoothTangents(int index, float weight) { }
 
@@ -142,11 +129,6 @@ namespace UnityEngine
 		{
 			float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 	}
 }

@@ -12,68 +12,20 @@ namespace UnityEngine
 		OSXWebPlayer = 3,
 		OSXDashboardPlayer = 4,
 		WindowsWebPlayer = 5,
-		WiiPlayer = 6,
 		WindowsEditor = 7,
 		IPhonePlayer = 8,
-		XBOX360 = 10,
-		PS3 = 9,
-		Android = 11,
-		NaCl = 12,
-		LinuxPlayer = 13,
-		FlashPlayer = 15
+		Android = 11
 	}
 
 	public enum NetworkReachability
 	{
 		NotReachable = 0,
-		ReachableViaCarrierDataNetwork = 1,
 		ReachableViaLocalAreaNetwork = 2
 	}
 
 	public enum SystemLanguage
 	{
-		Afrikaans = 0,
-		Arabic = 1,
-		Basque = 2,
-		Belarusian = 3,
-		Bulgarian = 4,
-		Catalan = 5,
-		Chinese = 6,
-		Czech = 7,
-		Danish = 8,
-		Dutch = 9,
-		English = 10,
-		Estonian = 11,
-		Faroese = 12,
-		Finnish = 13,
-		French = 14,
-		German = 15,
-		Greek = 16,
-		Hebrew = 17,
-		Hugarian = 18,
-		Icelandic = 19,
-		Indonesian = 20,
-		Italian = 21,
-		Japanese = 22,
-		Korean = 23,
-		Latvian = 24,
-		Lithuanian = 25,
-		Norwegian = 26,
-		Polish = 27,
-		Portuguese = 28,
-		Romanian = 29,
-		Russian = 30,
-		SerboCroatian = 31,
-		Slovak = 32,
-		Slovenian = 33,
-		Spanish = 34,
-		Swedish = 35,
-		Thai = 36,
-		Turkish = 37,
-		Ukrainian = 38,
-		Vietnamese = 39,
-		Unknown = 40,
-		Hungarian = 18
+		English = 10
 	}
 
 	public sealed class Application
@@ -90,9 +42,6 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string unityVersion { get { return "4.0.0f7"; } }
-		public static string version { get { return "1.0"; } }
-		public static int levelCount { get { return World.s_Scenes.Count; } }
-		public static int loadedLevel { get { return World.s_LoadedLevel; } }
 		public static string loadedLevelName { get { return World.s_LoadedLevelName; } }
 		public static int targetFrameRate { get { return s_TargetFrameRate; } set { s_TargetFrameRate = value; } }
 
@@ -102,17 +51,6 @@ namespace UnityEngine
 
 		public static string dataPath { get { return Path.Combine(EngineHost.AssetsRoot, "Assets"); } }
 		public static string streamingAssetsPath { get { return Path.Combine(EngineHost.AssetsRoot, "Assets", "StreamingAssets"); } }
-		public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
-
-		public static string temporaryCachePath
-		{
-			get
-			{
-				string path = Path.Combine(Path.GetDirectoryName(EngineHost.PersistentDataPath.TrimEnd(Path.DirectorySeparatorChar)), "cache");
-				Directory.CreateDirectory(path);
-				return path;
-			}
-		}
 
 		public static void LoadLevel(string name) { World.RequestLoad(name, false, false); }
 
@@ -124,11 +62,7 @@ namespace UnityEngine
 
 		public static AsyncOperation LoadLevelAsync(string levelName) { return World.RequestLoad(levelName, false, true); }
 
-		public static AsyncOperation LoadLevelAsync(int index) { return World.RequestLoad(SceneName(index), false, true); }
-
 		public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return World.RequestLoad(levelName, true, true); }
-
-		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return World.RequestLoad(SceneName(index), true, true); }
 
 		static string SceneName(int index)
 		{
@@ -145,8 +79,6 @@ namespace UnityEngine
 		}
 
 		public static void OpenURL(string url) { Console.Out.WriteLine("Application.OpenURL: " + url); }
-
-		public static void CaptureScreenshot(string filename) { CaptureScreenshot(filename, 0); }
 
 		public static void CaptureScreenshot(string filename, int superSize) { Console.Out.WriteLine("Application.CaptureScreenshot: " + filename); }
 

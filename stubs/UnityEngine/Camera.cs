@@ -6,15 +6,12 @@ namespace UnityEngine
 	public enum CameraClearFlags
 	{
 		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
 		Depth = 3,
 		Nothing = 4
 	}
 
 	public sealed class Camera : Behaviour
 	{
-		static Camera s_Current;
 
 		float m_FieldOfView = 60f;
 		float m_NearClipPlane = 0.3f;
@@ -25,12 +22,8 @@ namespace UnityEngine
 		int m_CullingMask = -1;
 		Rect m_Rect = new Rect(0f, 0f, 1f, 1f);
 		CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
-		Color m_BackgroundColor = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		RenderTexture m_TargetTexture;
 		float m_Aspect = -1f;
-		bool m_Hdr;
-		bool m_UseOcclusionCulling = true;
-		float[] m_LayerCullDistances = new float[32];
 
 		public float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
 		public float fov { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
@@ -39,17 +32,11 @@ namespace UnityEngine
 		public float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
 		public float far { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
-		public bool isOrthoGraphic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
 		public float depth { get { return m_Depth; } set { m_Depth = value; } }
 		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
 		public CameraClearFlags clearFlags { get { return m_ClearFlags; } set { m_ClearFlags = value; } }
-		public Color backgroundColor { get { return m_BackgroundColor; } set { m_BackgroundColor = value; } }
 		public RenderTexture targetTexture { get { return m_TargetTexture; } set { m_TargetTexture = value; } }
-		public bool hdr { get { return m_Hdr; } set { m_Hdr = value; } }
-		public bool useOcclusionCulling { get { return m_UseOcclusionCulling; } set { m_UseOcclusionCulling = value; } }
-		public float[] layerCullDistances { get { return m_LayerCullDistances; } set { m_LayerCullDistances = value; } }
-		public Vector3 velocity { get { return Vector3.zero; } }
 
 		public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
 
@@ -84,8 +71,6 @@ namespace UnityEngine
 			set { m_Aspect = value; }
 		}
 
-		public void ResetAspect() { m_Aspect = -1f; }
-
 		public static Camera main
 		{
 			get
@@ -101,8 +86,6 @@ namespace UnityEngine
 
 		public static Camera mainCamera { get { return main; } }
 
-		public static Camera current { get { return s_Current; } }
-
 		public static Camera[] allCameras
 		{
 			get
@@ -114,63 +97,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static int allCamerasCount { get { return allCameras.Length; } }
-
-		public static void SetupCurrent(Camera cur) { s_Current = cur; }
-
-		public void Render() { }
-		public void RenderWithShader(Shader shader, string replacementTag) { }
-		public void SetReplacementShader(Shader shader, string replacementTag) { }
-		public void ResetReplacementShader() { }
-		public void CopyFrom(Camera other)
-		{
-			if (other == null) return;
-			m_FieldOfView = other.m_FieldOfView;
-			m_NearClipPlane = other.m_NearClipPlane;
-			m_FarClipPlane = other.m_FarClipPlane;
-			m_Orthographic = other.m_Orthographic;
-			m_OrthographicSize = other.m_OrthographicSize;
-			m_Depth = other.m_Depth;
-			m_CullingMask = other.m_CullingMask;
-			m_Rect = other.m_Rect;
-			m_ClearFlags = other.m_ClearFlags;
-			m_BackgroundColor = other.m_BackgroundColor;
-			m_TargetTexture = other.m_TargetTexture;
-			m_Aspect = other.m_Aspect;
-			transform.position = other.transform.position;
-			transform.rotation = other.transform.rotation;
-		}
-
-		// --- matrices ---
-
-		public Matrix4x4 worldToCameraMatrix
-		{
-			get
-			{
-				Matrix4x4 world = Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-				return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * world;
-			}
-			set { }
-		}
-
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
-
-		public Matrix4x4 projectionMatrix
-		{
-			get
-			{
-				if (m_Orthographic)
-				{
-					float h = m_OrthographicSize, w = h * aspect;
-					return Matrix4x4.Ortho(-w, w, -h, h, m_NearClipPlane, m_FarClipPlane);
-				}
-				return Matrix4x4.Perspective(m_FieldOfView, aspect, m_NearClipPlane, m_FarClipPlane);
-			}
-			set { }
-		}
-
-		public void ResetProjectionMatrix() { }
-		public void ResetWorldToCameraMatrix() { }
+		public static void SetupCurrent(Camera cur) { }
 
 		// --- conversions ---
 
@@ -222,8 +149,6 @@ namespace UnityEngine
 
 		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
 
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
-
 		public Ray ViewportPointToRay(Vector3 position)
 		{
 			Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, m_NearClipPlane));
@@ -236,25 +161,14 @@ namespace UnityEngine
 
 	public sealed class Light : Behaviour
 	{
-		Color m_Color = Color.white;
-		float m_Intensity = 1f;
-		float m_Range = 10f;
-		float m_SpotAngle = 30f;
 		int m_CullingMask = -1;
-
-		public Color color { get { return m_Color; } set { m_Color = value; } }
-		public float intensity { get { return m_Intensity; } set { m_Intensity = value; } }
-		public float range { get { return m_Range; } set { m_Range = value; } }
-		public float spotAngle { get { return m_SpotAngle; } set { m_SpotAngle = value; } }
 		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }
 	}
 
 	public sealed class RenderSettings : Object
 	{
 		static Material s_Skybox;
-		static Color s_AmbientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 
 		public static Material skybox { get { return s_Skybox; } set { s_Skybox = value; } }
-		public static Color ambientLight { get { return s_AmbientLight; } set { s_AmbientLight = value; } }
 	}
 }

@@ -20,21 +20,13 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public class AsyncOperation : YieldInstruction
 	{
 		internal bool m_IsDone;
 		internal float m_Progress;
-		int m_Priority;
-		bool m_AllowSceneActivation = true;
 
 		public bool isDone { get { return m_IsDone; } }
 		public float progress { get { return m_Progress; } }
-		public int priority { get { return m_Priority; } set { m_Priority = value; } }
-		public bool allowSceneActivation { get { return m_AllowSceneActivation; } set { m_AllowSceneActivation = value; } }
 
 		internal void Complete()
 		{
@@ -46,7 +38,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
-		internal IEnumerator m_Routine;
 		internal string m_MethodName;
 		internal Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal object m_Wait;
@@ -57,12 +48,9 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
 			m_Owner = owner;
-			m_Routine = routine;
 			m_MethodName = methodName;
 			m_Stack.Push(routine);
 		}
-
-		internal bool isDone { get { return m_Done; } }
 
 		internal void Stop()
 		{

@@ -19,11 +19,6 @@ namespace UnityEngine
 
 		public GameObject(string name) : this(name, World.CreatingAsset) { }
 
-		public GameObject(string name, params Type[] components) : this(name, World.CreatingAsset)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
-
 		internal GameObject(string name, bool asset)
 		{
 			m_Name = name;
@@ -40,8 +35,6 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return this; } }
 
-		public bool isStatic { get; set; }
-
 		public int layer { get { return m_Layer; } set { m_Layer = value; } }
 
 		public string tag
@@ -49,8 +42,6 @@ namespace UnityEngine
 			get { return m_Tag; }
 			set { m_Tag = value ?? "Untagged"; }
 		}
-
-		public bool CompareTag(string tag) { return m_Tag == tag; }
 
 		// Unity 3.x: every object has its own active flag; a parent's flag does not switch its children.
 		public bool active
@@ -80,17 +71,6 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType) { return World.AddComponent(this, componentType, true); }
 
-		public Component AddComponent(string className)
-		{
-			Type t = World.FindType(className);
-			if (t == null)
-			{
-				Debug.LogError("AddComponent asking for invalid class name '" + className + "'");
-				return null;
-			}
-			return AddComponent(t);
-		}
-
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
 		public Component GetComponent(Type type)
@@ -100,26 +80,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-			{
-				if (c.m_Destroyed) continue;
-				for (Type t = c.GetType(); t != null; t = t.BaseType)
-					if (t.Name == type || t.FullName == type) return c;
-			}
-			return null;
-		}
-
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> result = new List<Component>();
-			foreach (Component c in m_Components)
-				if (!c.m_Destroyed && type.IsInstanceOfType(c)) result.Add(c);
-			return result.ToArray();
-		}
 
 		public T[] GetComponents<T>()
 		{
@@ -157,15 +118,6 @@ namespace UnityEngine
 				child.m_GameObject.CollectInChildren(type, includeInactive, result);
 		}
 
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> result = new List<Component>();
-			CollectInChildren(type, includeInactive, result);
-			return result.ToArray();
-		}
-
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -181,11 +133,8 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Light light { get { return GetComponent<Light>(); } }
 		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
 		// --- messages ---
 
@@ -200,60 +149,9 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				received |= Messages.Send(t.m_GameObject, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool received = Broadcast(methodName, parameter);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		bool Broadcast(string methodName, object parameter)
-		{
-			if (!m_Active) return false;
-			bool received = Messages.Send(this, methodName, parameter);
-			foreach (Transform child in m_Transform.m_Children.ToArray())
-				received |= child.m_GameObject.Broadcast(methodName, parameter);
-			return received;
-		}
-
-		public void SampleAnimation(AnimationClip animation, float time) { }
-
 		// --- lookup ---
 
 		public static GameObject Find(string name) { return World.FindGameObject(name); }
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> result = new List<GameObject>();
-			foreach (GameObject go in World.SceneObjects())
-				if (go.m_Active && go.m_Tag == tag) result.Add(go);
-			return result.ToArray();
-		}
 	}
 
 	public enum SendMessageOptions

@@ -18,14 +18,12 @@ namespace UnityEngine
 		internal Vector2 m_Position;
 		internal Vector2 m_PositionDelta;
 		internal float m_TimeDelta;
-		internal int m_TapCount;
 		internal TouchPhase m_Phase;
 
 		public int fingerId { get { return m_FingerId; } }
 		public Vector2 position { get { return m_Position; } }
 		public Vector2 deltaPosition { get { return m_PositionDelta; } }
 		public float deltaTime { get { return m_TimeDelta; } }
-		public int tapCount { get { return m_TapCount; } }
 		public TouchPhase phase { get { return m_Phase; } }
 	}
 
@@ -51,11 +49,6 @@ namespace UnityEngine
 		static bool s_MultiTouchEnabled = true;
 
 		public static bool multiTouchEnabled { get { return s_MultiTouchEnabled; } set { s_MultiTouchEnabled = value; } }
-		public static bool simulateMouseWithTouches { get; set; }
-		public static bool compensateSensors { get; set; }
-		public static bool imeIsSelected { get { return false; } }
-		public static string inputString { get { return ""; } }
-		public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
 
 		public static int touchCount { get { return s_Touches.Count; } }
 
@@ -80,31 +73,9 @@ namespace UnityEngine
 		{
 			return button == 0 && s_Touches.Count > 0 && s_Touches[0].m_Phase == TouchPhase.Ended;
 		}
-
-		public static bool GetKey(KeyCode key) { return s_KeysHeld.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return s_KeysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return s_KeysUp.Contains(key); }
-		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
-		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-		public static bool anyKey { get { return s_KeysHeld.Count > 0 || s_Touching; } }
-		public static bool anyKeyDown { get { return s_KeysDown.Count > 0 || GetMouseButtonDown(0); } }
-
-		public static bool GetButton(string buttonName) { return false; }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static bool GetButtonUp(string buttonName) { return false; }
 		public static float GetAxis(string axisName) { return 0f; }
-		public static float GetAxisRaw(string axisName) { return 0f; }
-		public static void ResetInputAxes() { }
-
-		static KeyCode KeyFromName(string name)
-		{
-			if (name == null) return KeyCode.None;
-			string n = name.Replace(" ", "");
-			foreach (KeyCode k in System.Enum.GetValues(typeof(KeyCode)))
-				if (string.Equals(k.ToString(), n, System.StringComparison.OrdinalIgnoreCase)) return k;
-			return KeyCode.None;
-		}
 
 		// --- driven by EngineHost ---
 
@@ -129,7 +100,7 @@ namespace UnityEngine
 				switch (e.kind)
 				{
 					case EventKind.Begin:
-						t = new Touch { m_FingerId = 0, m_Position = e.position, m_PositionDelta = Vector2.zero, m_TapCount = 1, m_Phase = TouchPhase.Began };
+						t = new Touch { m_FingerId = 0, m_Position = e.position, m_PositionDelta = Vector2.zero, m_Phase = TouchPhase.Began };
 						s_Touching = true;
 						break;
 					case EventKind.Move:
@@ -189,8 +160,5 @@ namespace UnityEngine
 	public sealed class AndroidInput
 	{
 		public static bool secondaryTouchEnabled { get { return false; } }
-		public static int touchCountSecondary { get { return 0; } }
-		public static int secondaryTouchWidth { get { return 0; } }
-		public static int secondaryTouchHeight { get { return 0; } }
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_EnableCalled;
 		[NonSerialized] internal List<Coroutine> m_Coroutines = new List<Coroutine>();
 		[NonSerialized] internal List<InvokeEntry> m_Invokes = new List<InvokeEntry>();
-		[NonSerialized] bool m_UseGUILayout = true;
 
 		internal sealed class InvokeEntry
 		{
@@ -20,10 +19,6 @@ namespace UnityEngine
 			public float time;
 			public float repeatRate;
 		}
-
-		public bool useGUILayout { get { return m_UseGUILayout; } set { m_UseGUILayout = value; } }
-
-		public static void print(object message) { Debug.Log(message); }
 
 		internal override void OnEnabledChanged() { World.BehaviourEnabledChanged(this); }
 
@@ -39,8 +34,6 @@ namespace UnityEngine
 			c.Advance();
 			return c;
 		}
-
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
 		public Coroutine StartCoroutine(string methodName, object value)
 		{
@@ -63,40 +56,9 @@ namespace UnityEngine
 				if (c.m_MethodName == methodName) c.Stop();
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in m_Coroutines.ToArray())
-				if (c.m_Routine == routine) c.Stop();
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null) routine.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in m_Coroutines.ToArray()) c.Stop();
 		}
-
-		// --- Invoke ---
-
-		public void Invoke(string methodName, float time)
-		{
-			m_Invokes.Add(new InvokeEntry { methodName = methodName, time = Time.time + time, repeatRate = -1f });
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			m_Invokes.Add(new InvokeEntry { methodName = methodName, time = Time.time + time, repeatRate = repeatRate });
-		}
-
-		public void CancelInvoke() { m_Invokes.Clear(); }
-
-		public void CancelInvoke(string methodName) { m_Invokes.RemoveAll(e => e.methodName == methodName); }
-
-		public bool IsInvoking() { return m_Invokes.Count > 0; }
-
-		public bool IsInvoking(string methodName) { return m_Invokes.Exists(e => e.methodName == methodName); }
 	}
 }

@@ -4,32 +4,16 @@ namespace UnityEngine
 	public enum NavMeshPathStatus
 	{
 		PathComplete = 0,
-		PathPartial = 1,
 		PathInvalid = 2
 	}
 
 	public sealed class NavMeshPath
 	{
 		internal Vector3[] m_Corners = new Vector3[0];
-		internal NavMeshPathStatus m_Status = NavMeshPathStatus.PathInvalid;
 
 		public NavMeshPath() { }
 
 		public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
-		public NavMeshPathStatus status { get { return m_Status; } }
-
-		public int GetCornersNonAlloc(Vector3[] results)
-		{
-			int n = System.Math.Min(results.Length, m_Corners.Length);
-			System.Array.Copy(m_Corners, results, n);
-			return n;
-		}
-
-		public void ClearCorners()
-		{
-			m_Corners = new Vector3[0];
-			m_Status = NavMeshPathStatus.PathInvalid;
-		}
 	}
 
 	public struct NavMeshHit
@@ -49,13 +33,11 @@ namespace UnityEngine
 
 	public sealed class NavMesh
 	{
-		public const int AllAreas = -1;
 
 		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int passableMask, NavMeshPath path)
 		{
 			if (path == null) return false;
 			path.m_Corners = new Vector3[] { sourcePosition, targetPosition };
-			path.m_Status = NavMeshPathStatus.PathComplete;
 			return true;
 		}
 
@@ -69,24 +51,5 @@ namespace UnityEngine
 			hit.hit = true;
 			return true;
 		}
-
-		public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int passableMask)
-		{
-			hit = new NavMeshHit();
-			hit.position = targetPosition;
-			hit.distance = Vector3.Distance(sourcePosition, targetPosition);
-			return false;
-		}
-
-		public static bool FindClosestEdge(Vector3 sourcePosition, out NavMeshHit hit, int passableMask)
-		{
-			hit = new NavMeshHit();
-			hit.position = sourcePosition;
-			return false;
-		}
-
-		public static int GetNavMeshLayerFromName(string layerName) { return 0; }
-		public static void SetLayerCost(int layer, float cost) { }
-		public static float GetLayerCost(int layer) { return 1f; }
 	}
 }

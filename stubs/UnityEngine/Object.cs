@@ -22,8 +22,6 @@ namespace UnityEngine
 			set { m_Name = value; }
 		}
 
-		public int GetInstanceID() { return m_InstanceID; }
-
 		internal void ResetInstanceID() { m_InstanceID = s_NextInstanceId++; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.m_Destroyed; }
@@ -75,8 +73,6 @@ namespace UnityEngine
 		}
 
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		public static void DontDestroyOnLoad(Object target)
 		{

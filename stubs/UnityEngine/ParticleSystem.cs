@@ -5,19 +5,11 @@ namespace UnityEngine
 	{
 		float m_Duration = 5f;
 		bool m_Loop = true;
-		bool m_PlayOnAwake = true;
 		float m_StartDelay;
 		float m_StartLifetime = 5f;
-		float m_StartSpeed = 5f;
 		float m_StartSize = 1f;
-		float m_StartRotation;
-		Color m_StartColor = Color.white;
-		float m_GravityModifier;
 		float m_PlaybackSpeed = 1f;
-		float m_EmissionRate = 10f;
 		bool m_EnableEmission = true;
-		int m_MaxParticles = 1000;
-		uint m_RandomSeed;
 		[System.NonSerialized] bool m_Playing;
 		[System.NonSerialized] bool m_Paused;
 		[System.NonSerialized] bool m_Stopped = true;
@@ -25,23 +17,9 @@ namespace UnityEngine
 		[System.NonSerialized] float m_StopTime;
 		[System.NonSerialized] float m_PausedAt;
 		[System.NonSerialized] int m_Emitted;
-
-		public float duration { get { return m_Duration; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
-		public float startDelay { get { return m_StartDelay; } set { m_StartDelay = value; } }
-		public float startLifetime { get { return m_StartLifetime; } set { m_StartLifetime = value; } }
-		public float startSpeed { get { return m_StartSpeed; } set { m_StartSpeed = value; } }
 		public float startSize { get { return m_StartSize; } set { m_StartSize = value; } }
-		public float startRotation { get { return m_StartRotation; } set { m_StartRotation = value; } }
-		public Color startColor { get { return m_StartColor; } set { m_StartColor = value; } }
-		public float gravityModifier { get { return m_GravityModifier; } set { m_GravityModifier = value; } }
-		public float playbackSpeed { get { return m_PlaybackSpeed; } set { m_PlaybackSpeed = value; } }
-		public float emissionRate { get { return m_EmissionRate; } set { m_EmissionRate = value; } }
 		public bool enableEmission { get { return m_EnableEmission; } set { m_EnableEmission = value; } }
-		public int maxParticles { get { return m_MaxParticles; } set { m_MaxParticles = value; } }
-		public uint randomSeed { get { return m_RandomSeed; } set { m_RandomSeed = value; } }
-		public int safeCollisionEventSize { get { return 0; } }
 
 		float Now { get { return m_Paused ? m_PausedAt : Time.time; } }
 
@@ -61,8 +39,6 @@ namespace UnityEngine
 		}
 
 		public bool isPlaying { get { return !m_Paused && (Emitting || IsAlive(false)); } }
-		public bool isStopped { get { return !m_Paused && !Emitting && !IsAlive(false); } }
-		public bool isPaused { get { return m_Paused; } }
 
 		public int particleCount { get { return IsAlive(false) ? Mathf.Max(m_Emitted, 1) : 0; } }
 
@@ -91,8 +67,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Stop() { Stop(true); }
-
 		public void Stop(bool withChildren)
 		{
 			foreach (ParticleSystem p in Family(withChildren))
@@ -116,8 +90,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Clear() { Clear(true); }
-
 		public void Clear(bool withChildren)
 		{
 			foreach (ParticleSystem p in Family(withChildren))
@@ -127,31 +99,6 @@ namespace UnityEngine
 				if (!p.m_Playing) p.m_Stopped = true;
 			}
 		}
-
-		public void Simulate(float t) { Simulate(t, true, true); }
-		public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
-
-		public void Simulate(float t, bool withChildren, bool restart)
-		{
-			foreach (ParticleSystem p in Family(withChildren))
-			{
-				p.m_Playing = true;
-				p.m_Stopped = false;
-				p.m_StartTime = Time.time - t;
-				p.Pause(false);
-			}
-		}
-
-		public void Emit(int count)
-		{
-			m_Emitted += count;
-			m_StopTime = Time.time;
-			m_Stopped = false;
-		}
-
-		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color) { Emit(1); }
-
-		public bool IsAlive() { return IsAlive(true); }
 
 		// particles live on for their lifetime after the emission has ended
 		public bool IsAlive(bool withChildren)

@@ -5,13 +5,7 @@ namespace UnityEngine
 {
 	public sealed class Physics
 	{
-		public const int IgnoreRaycastLayer = 4;
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
-
-		static Vector3 s_Gravity = new Vector3(0f, -9.81f, 0f);
-
-		public static Vector3 gravity { get { return s_Gravity; } set { s_Gravity = value; } }
 
 		// the axis-aligned box around a local box of the transform
 		internal static Bounds TransformBounds(Transform t, Bounds local)
@@ -41,18 +35,7 @@ namespace UnityEngine
 			hits.Sort((a, b) => a.distance.CompareTo(b.distance));
 			return hits;
 		}
-
-		public static bool Raycast(Vector3 origin, Vector3 direction) { return Raycast(origin, direction, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask) { return Cast(new Ray(origin, direction), distance, layerMask).Count > 0; }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(new Ray(origin, direction), out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask); }
-		public static bool Raycast(Ray ray) { return Raycast(ray.origin, ray.direction, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float distance) { return Raycast(ray.origin, ray.direction, distance, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, distance, layerMask); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, Mathf.Infinity, DefaultRaycastLayers); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
 		{
@@ -60,53 +43,19 @@ namespace UnityEngine
 			hitInfo = hits.Count > 0 ? hits[0] : new RaycastHit();
 			return hits.Count > 0;
 		}
-
-		public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, Mathf.Infinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
 		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return Cast(ray, distance, layerMask).ToArray(); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction) { return RaycastAll(new Ray(origin, direction), Mathf.Infinity, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance) { return RaycastAll(new Ray(origin, direction), distance, DefaultRaycastLayers); }
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask) { return RaycastAll(new Ray(origin, direction), distance, layerMask); }
-
-		public static bool Linecast(Vector3 start, Vector3 end) { return Linecast(start, end, DefaultRaycastLayers); }
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask) { return Raycast(start, end - start, (end - start).magnitude, layerMask); }
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo) { return Linecast(start, end, out hitInfo, DefaultRaycastLayers); }
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask) { return Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask); }
-
-		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, AllLayers); }
-
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
-		{
-			List<Collider> result = new List<Collider>();
-			foreach (Object o in World.FindObjectsOfType(typeof(Collider), false))
-			{
-				Collider c = (Collider)o;
-				if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				if (c.bounds.SqrDistance(position) <= radius * radius) result.Add(c);
-			}
-			return result.ToArray();
-		}
-
-		public static void IgnoreCollision(Collider collider1, Collider collider2) { }
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore) { }
-		public static void IgnoreLayerCollision(int layer1, int layer2) { }
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore) { }
 	}
 
 	public class Collider : Component
 	{
 		bool m_Enabled = true;
-		bool m_IsTrigger;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
 
 		// the collider's shape in its own space, as a box
 		internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.zero); } }
 
 		public Bounds bounds { get { return Physics.TransformBounds(transform, LocalBounds); } }
-
-		public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
 
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
 		{
@@ -150,20 +99,8 @@ namespace UnityEngine
 
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
-		public Vector3 extents { get { return m_Size * 0.5f; } set { m_Size = value * 2f; } }
 
 		internal override Bounds LocalBounds { get { return new Bounds(m_Center, m_Size); } }
-	}
-
-	public class SphereCollider : Collider
-	{
-		Vector3 m_Center = Vector3.zero;
-		float m_Radius = 0.5f;
-
-		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-
-		internal override Bounds LocalBounds { get { return new Bounds(m_Center, Vector3.one * (m_Radius * 2f)); } }
 	}
 
 	public class CapsuleCollider : Collider
@@ -175,8 +112,6 @@ namespace UnityEngine
 
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-		public float height { get { return m_Height; } set { m_Height = value; } }
-		public int direction { get { return m_Direction; } set { m_Direction = value; } }
 
 		internal override Bounds LocalBounds
 		{
@@ -185,27 +120,6 @@ namespace UnityEngine
 				Vector3 size = Vector3.one * (m_Radius * 2f);
 				size[Mathf.Clamp(m_Direction, 0, 2)] = Mathf.Max(m_Height, m_Radius * 2f);
 				return new Bounds(m_Center, size);
-			}
-		}
-	}
-
-	public class MeshCollider : Collider
-	{
-		Mesh m_SharedMesh;
-		bool m_Convex;
-		bool m_SmoothSphereCollisions;
-
-		public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
-		public bool convex { get { return m_Convex; } set { m_Convex = value; } }
-		public bool smoothSphereCollisions { get { return m_SmoothSphereCollisions; } set { m_SmoothSphereCollisions = value; } }
-
-		internal override Bounds LocalBounds
-		{
-			get
-			{
-				if (m_SharedMesh != null) return m_SharedMesh.bounds;
-				MeshFilter mf = gameObject != null ? gameObject.GetComponent<MeshFilter>() : null;
-				return mf != null && mf.sharedMesh != null ? mf.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
 			}
 		}
 	}
@@ -226,12 +140,6 @@ namespace UnityEngine
 		}
 
 		static readonly string[] s_Names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "" };
-
-		public static string LayerToName(int layer)
-		{
-			if (layer >= 0 && layer < s_Names.Length) return s_Names[layer];
-			return "";
-		}
 
 		// the project's layers beyond Unity's built-in ones are unknown here: a name that isn't built in gets the first free user layer number
 		static readonly System.Collections.Generic.Dictionary<string, int> s_UserLayers = new System.Collections.Generic.Dictionary<string, int>();

@@ -63,26 +63,6 @@ namespace UnityEngine
 
 		public static void SetInt(string key, int value) { Set(key, "int", value.ToString(CultureInfo.InvariantCulture)); }
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
-
-		public static int GetInt(string key, int defaultValue)
-		{
-			string v = Get(key, "int");
-			int r;
-			return v != null && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out r) ? r : defaultValue;
-		}
-
-		public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture)); }
-
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			string v = Get(key, "float");
-			float r;
-			return v != null && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out r) ? r : defaultValue;
-		}
-
 		public static void SetString(string key, string value) { Set(key, "string", value ?? ""); }
 
 		public static string GetString(string key) { return GetString(key, ""); }
@@ -91,28 +71,6 @@ namespace UnityEngine
 		{
 			string v = Get(key, "string");
 			return v ?? defaultValue;
-		}
-
-		public static bool HasKey(string key)
-		{
-			Load();
-			return s_Values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Load();
-			s_Values.Remove(key);
-			s_Kinds.Remove(key);
-			Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Load();
-			s_Values.Clear();
-			s_Kinds.Clear();
-			Save();
 		}
 
 		public static void Save()

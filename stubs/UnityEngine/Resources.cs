@@ -36,35 +36,6 @@ namespace UnityEngine
 			return LoadFileOrPlaceholder(File.Exists(full) ? full : null, assetPath, type);
 		}
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			List<Object> result = new List<Object>();
-			string dir = Path.Combine(EngineHost.AssetsRoot, "Assets", "Resources", path ?? "");
-			if (Directory.Exists(dir))
-			{
-				List<string> files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
-				files.Sort(StringComparer.Ordinal);
-				foreach (string f in files)
-				{
-					if (f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)) continue;
-					Object o = LoadFile(f, systemTypeInstance);
-					if (o != null && systemTypeInstance.IsInstanceOfType(o)) result.Add(o);
-				}
-			}
-			else
-			{
-				string file = FindFile(Path.Combine(EngineHost.AssetsRoot, "Assets", "Resources"), path ?? "", systemTypeInstance);
-				if (file != null)
-				{
-					Object o = LoadFile(file, systemTypeInstance);
-					if (o != null && systemTypeInstance.IsInstanceOfType(o)) result.Add(o);
-				}
-			}
-			return result.ToArray();
-		}
-
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			AsyncOperation op = new AsyncOperation();
@@ -231,12 +202,5 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(string className)
-		{
-			Type t = World.FindType(className, typeof(ScriptableObject));
-			return t == null ? null : CreateInstance(t);
-		}
-
-		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
 	}
 }

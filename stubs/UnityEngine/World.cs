@@ -17,7 +17,6 @@ namespace UnityEngine
 
 		internal static List<KeyValuePair<string, Action>> s_Scenes = new List<KeyValuePair<string, Action>>();
 		internal static string s_LoadedLevelName = "";
-		internal static int s_LoadedLevel = -1;
 		static List<PendingLoad> s_PendingLoads = new List<PendingLoad>();
 
 		sealed class PendingLoad
@@ -40,7 +39,6 @@ namespace UnityEngine
 			s_Scenes.Clear();
 			s_PendingLoads.Clear();
 			s_LoadedLevelName = "";
-			s_LoadedLevel = -1;
 			CreatingAsset = false;
 			InFrame = false;
 		}
@@ -56,14 +54,6 @@ namespace UnityEngine
 		internal static void RegisterBehaviour(MonoBehaviour mb)
 		{
 			s_Behaviours.Add(mb);
-		}
-
-		internal static List<GameObject> SceneObjects()
-		{
-			List<GameObject> result = new List<GameObject>(s_Objects.Count);
-			foreach (GameObject go in s_Objects)
-				if (!go.m_Destroyed) result.Add(go);
-			return result;
 		}
 
 		internal static Object[] FindObjectsOfType(Type type, bool includeInactive)
@@ -103,27 +93,6 @@ namespace UnityEngine
 				}
 				if (match && rooted && t.m_Parent != null) match = false;
 				if (match) return go;
-			}
-			return null;
-		}
-
-		internal static Type FindType(string className) { return FindType(className, typeof(Component)); }
-
-		internal static Type FindType(string className, Type baseType)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type[] types;
-				try
-				{
-					types = a.GetTypes();
-				}
-				catch (ReflectionTypeLoadException e)
-				{
-					types = e.Types;
-				}
-				foreach (Type t in types)
-					if (t != null && (t.Name == className || t.FullName == className) && baseType.IsAssignableFrom(t)) return t;
 			}
 			return null;
 		}
@@ -347,7 +316,6 @@ namespace UnityEngine
 				s_PendingDestroy.RemoveAll(p => p.Key == null);
 			}
 			s_LoadedLevelName = name;
-			s_LoadedLevel = index;
 			Action build = s_Scenes[index].Value;
 			if (build != null)
 			{

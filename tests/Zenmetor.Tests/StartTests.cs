@@ -1,0 +1,27 @@
+using Xunit;
+
+// The start as the player program runs it: Boot scene, preload, game scene, App, first context.
+public class StartTests : EngineTest
+{
+	[Fact]
+	public void NewPlayerStartsInTheFirstTutorialDungeon()
+	{
+		App app = StartGame(a => a.dungeonCtx.started);
+		Assert.Equal(Tutorial.Stage.STAGE_1_DUNGEON, app.coreCtx.tutorial.stage);
+		Assert.True(app.dungeonCtx.started);
+		Assert.False(app.mapCtx.started);
+	}
+
+	[Fact]
+	public void FinishedTutorialMakesTheNextStartOpenTheMap()
+	{
+		App app = StartGame(a => a.dungeonCtx.started);
+		app.coreCtx.RemoveTutorial();
+		app.Save();
+
+		app = StartGame(a => a.mapCtx.started);
+		Assert.Null(app.coreCtx.tutorial);
+		Assert.True(app.mapCtx.started);
+		Assert.False(app.dungeonCtx.started);
+	}
+}
