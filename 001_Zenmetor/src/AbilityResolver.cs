@@ -1021,7 +1021,7 @@ public class AbilityResolver : ActorAction, IAbilityResolver
 	/// </summary>
 	protected override void Release()
 	{
-		_actionsStarted.ForEach(delegate(GameAction c)
+		new List<GameAction>(_actionsStarted).ForEach(delegate(GameAction c)
 		{
 			c.Terminate();
 		});

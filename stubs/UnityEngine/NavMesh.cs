@@ -1,11 +1,6 @@
 // Stand-in for the Unity engine: NavMesh (a straight path from start to end; SamplePosition answers the point itself), NavMeshPath and NavMeshHit.
 namespace UnityEngine
 {
-	public enum NavMeshPathStatus
-	{
-		PathComplete = 0,
-		PathInvalid = 2
-	}
 
 	public sealed class NavMeshPath
 	{

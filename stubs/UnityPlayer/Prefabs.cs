@@ -5,10 +5,18 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public static class Prefabs
+public static partial class Prefabs
 {
+	// each area's prefabs, in a file of its own (PrefabsUI.cs, PrefabsMap.cs, PrefabsShop.cs)
+	static partial void PrepareUI();
+	static partial void PrepareMap();
+	static partial void PrepareShop();
+
 	public static void PrepareAll()
 	{
+		PrepareUI();
+		PrepareMap();
+		PrepareShop();
 		LoadingSplash();
 		MapCamera();
 		IAPDialog();
