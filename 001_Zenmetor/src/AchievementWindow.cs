@@ -6,19 +6,15 @@ using UnityEngine;
 /// </summary>
 public class AchievementWindow : MonoBehaviour
 {
-	private App _app;
-
 	public static AchievementWindow Create(App app)
 	{
 		GameObject go = AssetBundlesUtils.LoadAndInstantiatePrefab(App.uiPath + "AchievementWindow");
 		AchievementWindow window = UnityUtils.GetComponent<AchievementWindow>(go);
-		window._app = app;
 		return window;
 	}
 
 	public void Destroy()
 	{
-		_app = null;
 		UnityEngine.Object.Destroy(gameObject);
 	}
 }

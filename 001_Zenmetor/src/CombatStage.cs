@@ -28,10 +28,6 @@ public class CombatStage : DungeonStage
         /// Pre-spawned monsters stay in place until one of them is hurt.
         /// </summary>
         public bool prespawnedMonstersWaitInjuring;
-
-        public Configuration() : base()
-        {
-        }
     }
 
     /// <summary>
@@ -115,11 +111,6 @@ public class CombatStage : DungeonStage
     {
         public Tutorial.Stage stage;
         public Tutorial.DungeonStage dungeonStage;
-    }
-
-    public CombatStage()
-        : base()
-    {
     }
 
     public new Configuration GetCfg()

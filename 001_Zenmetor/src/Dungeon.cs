@@ -9,18 +9,5 @@ public class Dungeon : Entity
     [XmlType("Dungeon.Configuration")]
     public class Configuration : EntityConfiguration
     {
-        public Configuration() : base()
-        {
-        }
-    }
-
-    public Dungeon()
-        : base()
-    {
-    }
-
-    public Configuration GetCfg()
-    {
-        return this.cfg as Configuration;
     }
 }

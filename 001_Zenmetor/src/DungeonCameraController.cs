@@ -11,8 +11,6 @@ public class DungeonCameraController : GameProcess
     /// </summary>
     private static readonly Vector3 ShadowCameraOffset = new Vector3(0f, 40f, -20f);
 
-    private DungeonContext ctx;
-
     private Camera camera;
     public Camera mainCamera { get { return camera; } }
 
@@ -21,7 +19,6 @@ public class DungeonCameraController : GameProcess
 
     public DungeonCameraController(DungeonContext ctx)
     {
-        this.ctx = ctx;
     }
 
     public override void Start()

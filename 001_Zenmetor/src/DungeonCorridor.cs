@@ -13,15 +13,6 @@ public class DungeonCorridor : Entity
         /// Ids of the rooms the corridor joins, in either direction.
         /// </summary>
         public string[] roomsConnected = new string[0];
-
-        public Configuration() : base()
-        {
-        }
-    }
-
-    public DungeonCorridor()
-        : base()
-    {
     }
 
     public Configuration GetCfg()

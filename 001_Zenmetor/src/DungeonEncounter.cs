@@ -10,18 +10,5 @@ public class DungeonEncounter : Entity
     [XmlType("DungeonEncounter.Configuration")]
     public class Configuration : EntityConfiguration
     {
-        public Configuration() : base()
-        {
-        }
-    }
-
-    public DungeonEncounter()
-        : base()
-    {
-    }
-
-    public Configuration GetCfg()
-    {
-        return this.cfg as Configuration;
     }
 }

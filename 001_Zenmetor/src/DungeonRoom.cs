@@ -10,18 +10,5 @@ public class DungeonRoom : Entity
     [XmlType("DungeonRoom.Configuration")]
     public class Configuration : EntityConfiguration
     {
-        public Configuration() : base()
-        {
-        }
-    }
-
-    public DungeonRoom()
-        : base()
-    {
-    }
-
-    public Configuration GetCfg()
-    {
-        return this.cfg as Configuration;
     }
 }

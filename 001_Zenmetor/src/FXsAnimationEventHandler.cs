@@ -1,5 +1,3 @@
-using UnityEngine;
-
 /// <summary>
 /// Shows visual effects on a character's animation events: each entry of fxEvents names an
 /// animation and the VFX reference whose effect is attached to the character when that

@@ -13,15 +13,6 @@ public class IntroStage : DungeonStage
         public string entryRoomId = string.Empty;
         public string prevRoomId = string.Empty;
         public bool useShortIntro;
-
-        public Configuration() : base()
-        {
-        }
-    }
-
-    public IntroStage()
-        : base()
-    {
     }
 
     public new Configuration GetCfg()

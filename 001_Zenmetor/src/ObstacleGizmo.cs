@@ -6,15 +6,11 @@ using UnityEngine;
 /// </summary>
 public class ObstacleGizmo : MonoBehaviour
 {
-	public ObstaclePS obstacle;
-
 	public static ObstacleGizmo Create(ObstaclePS obstacle)
 	{
 		GameObject go = new GameObject("ObstacleGizmo");
 		go.transform.position = new Vector3(obstacle.position.x, 0f, obstacle.position.y);
 		go.transform.localScale = Vector3.one * (obstacle.radius * 2f);
-		ObstacleGizmo gizmo = go.AddComponent<ObstacleGizmo>();
-		gizmo.obstacle = obstacle;
-		return gizmo;
+		return go.AddComponent<ObstacleGizmo>();
 	}
 }

@@ -10,18 +10,5 @@ public class OutroStage : DungeonStage
     [XmlType("OutroStage.Configuration")]
     public new class Configuration : DungeonStage.Configuration
     {
-        public Configuration() : base()
-        {
-        }
-    }
-
-    public OutroStage()
-        : base()
-    {
-    }
-
-    public new Configuration GetCfg()
-    {
-        return this.cfg as Configuration;
     }
 }

@@ -9,18 +9,5 @@ public class RewardStage : DungeonStage
     [XmlType("RewardStage.Configuration")]
     public new class Configuration : DungeonStage.Configuration
     {
-        public Configuration() : base()
-        {
-        }
-    }
-
-    public RewardStage()
-        : base()
-    {
-    }
-
-    public new Configuration GetCfg()
-    {
-        return this.cfg as Configuration;
     }
 }

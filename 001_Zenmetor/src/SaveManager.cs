@@ -302,9 +302,9 @@ public class SaveManager
 			stream.SetLength(0);
 			if(_data.fowData != null && _data.fowData.Length > 0)
 			{
-				// fowData is written with the Data serializer; its wrapper is removed by
+				// fowData is written as base64 by a byte[] serializer; its wrapper is removed by
 				// ExtractStringHeader and the fragment goes inside the fowData element.
-				_serializer.Serialize(stream, _data.fowData);
+				new XmlSerializer(typeof(byte[])).Serialize(stream, _data.fowData);
 				_serializedData.fow = ExtractStringHeader(stream);			
 			}
 			else

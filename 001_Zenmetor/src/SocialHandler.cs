@@ -105,9 +105,8 @@ public class SocialHandler
 
 	public void Login(System.Action onSuccess, System.Action onFail)
 	{
-		// isAuthenticated is never set here, so SendAchievements and CheckLeaderBoards still check
-		// its current value.
 		Social.localUser.Authenticate((bool result)=>{
+			isAuthenticated = result;
 			if(result)
 			{
 				SendAchievements();

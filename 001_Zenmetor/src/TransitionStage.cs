@@ -12,15 +12,6 @@ public class TransitionStage : DungeonStage
         public string targetRoomId = string.Empty;
         public bool isDirectTransition;
         public bool hasMiniGame;
-
-        public Configuration() : base()
-        {
-        }
-    }
-
-    public TransitionStage()
-        : base()
-    {
     }
 
     public new Configuration GetCfg()

@@ -1,5 +1,4 @@
 // Stand-in for the EZGUI UI package: the base of sprite controls (buttons, bars), which take pointer input.
-using UnityEngine;
 
 /// <summary>
 /// Keeps the control's input and value-changed delegates, its enabled flag, its container and

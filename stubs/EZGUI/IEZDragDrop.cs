@@ -1,5 +1,4 @@
 // Stand-in for the EZGUI UI package: the drag and drop side of a UI object.
-using UnityEngine;
 
 public interface IEZDragDrop
 {

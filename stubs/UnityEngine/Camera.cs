@@ -12,7 +12,6 @@ namespace UnityEngine
 
 	public sealed class Camera : Behaviour
 	{
-
 		float m_FieldOfView = 60f;
 		float m_NearClipPlane = 0.3f;
 		float m_FarClipPlane = 1000f;

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Color (float RGBA) and Color32 (byte RGBA).
-using System;
 
 namespace UnityEngine
 {

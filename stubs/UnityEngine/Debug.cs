@@ -13,7 +13,6 @@ namespace UnityEngine
 
 	public sealed class Debug
 	{
-
 		static void Write(LogType type, object message, Object context)
 		{
 			string text = message == null ? "Null" : message.ToString();

@@ -54,6 +54,9 @@ namespace UnityEngine
 		// one frame: input, Start, Update, Invoke, coroutines, LateUpdate, Destroy at frame end; Time advances by deltaTime
 		public static void Step(float deltaTime) { World.Step(deltaTime); }
 
+		// the device sends the app to the background (true) or back to the front (false): OnApplicationPause to every script
+		public static void Pause(bool pause) { World.SendToAll("OnApplicationPause", pause); }
+
 		// one finger, which is also mouse button 0; each call is seen in its own frame
 		public static void TouchBegin(Vector2 p) { Input.QueueTouch(Input.EventKind.Begin, p); }
 		public static void TouchMove(Vector2 p) { Input.QueueTouch(Input.EventKind.Move, p); }

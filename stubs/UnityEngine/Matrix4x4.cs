@@ -68,7 +68,6 @@ namespace UnityEngine
 
 		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
-
 		public Vector3 MultiplyPoint3x4(Vector3 v)
 		{
 			Vector3 r;

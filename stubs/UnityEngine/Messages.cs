@@ -80,33 +80,30 @@ namespace UnityEngine
 		// an animation event: the method gets the event itself, or its parameter, or nothing
 		internal static bool SendEvent(GameObject go, string name, AnimationEvent evt, object arg)
 		{
-			bool received = false;
-			foreach (Component c in go.m_Components.ToArray())
-			{
-				MonoBehaviour mb = c as MonoBehaviour;
-				if (mb == null || mb.m_Destroyed) continue;
-				MethodInfo m = Find(mb.GetType(), name);
-				if (m == null) continue;
-				received = true;
-				ParameterInfo[] ps = m.GetParameters();
-				object value = null;
-				if (ps.Length == 1)
-				{
-					Type pt = ps[0].ParameterType;
-					if (pt.IsInstanceOfType(evt)) value = evt;
-					else if (pt == typeof(string)) value = evt.stringParameter;
-					else if (pt == typeof(float)) value = evt.floatParameter;
-					else if (pt == typeof(int)) value = evt.intParameter;
-					else if (pt.IsInstanceOfType(evt.objectReferenceParameter)) value = evt.objectReferenceParameter;
-					else if (pt.IsInstanceOfType(arg)) value = arg;
-				}
-				Invoke(mb, m, value);
-			}
-			return received;
+			return Send(go, name, m => EventArgument(m, evt, arg));
+		}
+
+		static object EventArgument(MethodInfo m, AnimationEvent evt, object arg)
+		{
+			ParameterInfo[] ps = m.GetParameters();
+			if (ps.Length != 1) return null;
+			Type pt = ps[0].ParameterType;
+			if (pt.IsInstanceOfType(evt)) return evt;
+			if (pt == typeof(string)) return evt.stringParameter;
+			if (pt == typeof(float)) return evt.floatParameter;
+			if (pt == typeof(int)) return evt.intParameter;
+			if (pt.IsInstanceOfType(evt.objectReferenceParameter)) return evt.objectReferenceParameter;
+			if (pt.IsInstanceOfType(arg)) return arg;
+			return null;
 		}
 
 		// SendMessage: every script of the object that has the method gets the call
 		internal static bool Send(GameObject go, string name, object value)
+		{
+			return Send(go, name, m => value);
+		}
+
+		static bool Send(GameObject go, string name, Func<MethodInfo, object> valueFor)
 		{
 			bool received = false;
 			foreach (Component c in go.m_Components.ToArray())
@@ -116,7 +113,7 @@ namespace UnityEngine
 				MethodInfo m = Find(mb.GetType(), name);
 				if (m == null) continue;
 				received = true;
-				Invoke(mb, m, value);
+				Invoke(mb, m, valueFor(m));
 			}
 			return received;
 		}

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine: NavMesh (a straight path from start to end; SamplePosition answers the point itself), NavMeshPath and NavMeshHit.
 namespace UnityEngine
 {
-
 	public sealed class NavMeshPath
 	{
 		internal Vector3[] m_Corners = new Vector3[0];
@@ -28,7 +27,6 @@ namespace UnityEngine
 
 	public sealed class NavMesh
 	{
-
 		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int passableMask, NavMeshPath path)
 		{
 			if (path == null) return false;

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine: Object, the base of every engine object (instance ids, names, the fake null of destroyed objects, Instantiate, Destroy, Find).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Quaternion, rotations (Unity's Euler order: Z, then X, then Y).
-using System;
 
 namespace UnityEngine
 {

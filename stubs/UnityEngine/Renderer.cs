@@ -70,7 +70,6 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-
 	}
 
 	public sealed class TrailRenderer : Renderer

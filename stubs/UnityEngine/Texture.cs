@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Texture, Texture2D and RenderTexture (sizes kept, nothing drawn).
-using System;
 
 namespace UnityEngine
 {

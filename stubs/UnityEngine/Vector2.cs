@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Vector2, a 2D vector of floats.
-using System;
 
 namespace UnityEngine
 {

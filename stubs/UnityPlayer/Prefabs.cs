@@ -11,20 +11,23 @@ public static partial class Prefabs
 	static partial void PrepareUI();
 	static partial void PrepareMap();
 	static partial void PrepareShop();
+	static partial void PrepareItems();
 
 	public static void PrepareAll()
 	{
+		PrepareItems();
 		PrepareUI();
 		PrepareMap();
 		PrepareShop();
 		LoadingSplash();
 		MapCamera();
-		IAPDialog();
 		CombatUI();
 		Selection();
 		HealthBars();
 		AbilityButton();
 		TutorialWindow();
+		TipWindow();
+		WinLoseDialog();
 		HeroPortrait();
 		TutorialFinger();
 		Floatings();
@@ -81,20 +84,6 @@ public static partial class Prefabs
 		Asset("Entities/Map/Cameras/MapCamera").AddComponent<Camera>();
 	}
 
-	// App.StartFirstContext makes the in-app purchase dialog before the first context.
-	static void IAPDialog()
-	{
-		string path = App.uiPath + "IAP/IAPDialog.prefab";
-		GameObject prefab = Asset(path);
-		IAPDIalog dialog = prefab.AddComponent<IAPDIalog>();
-		dialog.modalOverlay = Child(prefab, "ModalOverlay", path);
-		dialog.globalLoading = Child(prefab, "GlobalLoading", path).transform;
-		dialog.iapPlates = new List<IAPPlate>();
-		dialog.titleLabel = Child(prefab, "TitleLabel", path).AddComponent<SpriteText>();
-		dialog.freeGemsButtonView = Child(prefab, "FreeGemsButton", path).AddComponent<SimpleSprite>();
-		dialog.closeButton = Button(prefab, "CloseButton", path);
-	}
-
 	// a button with its label, as EZGUI buttons are made
 	static ButtonProcessor Button(GameObject prefab, string name, string ownerPath)
 	{
@@ -109,7 +98,9 @@ public static partial class Prefabs
 	{
 		string path = App.uiPath + "Hud/CombatUI.prefab";
 		GameObject prefab = Asset(path);
-		Button(prefab, "PauseButton", path).transform.localPosition = new Vector3(Screen.width / 2f - 100, Screen.height / 2f - 100, 50);
+		ButtonProcessor pause = Button(prefab, "PauseButton", path);
+		pause.transform.localPosition = new Vector3(Screen.width / 2f - 100, Screen.height / 2f - 100, 50);
+		pause.GetComponent<UIButton>().width = pause.GetComponent<UIButton>().height = 100;
 		Child(prefab, "ReviveButtons", path).AddComponent<HeroReviveButtons>().buttons = new HeroReviveButton[0];
 	}
 
@@ -170,8 +161,18 @@ public static partial class Prefabs
 			if (fx.GetComponent<LineController>() != null || fx.GetComponent<BaseFX>() != null || fx.GetComponent<Projectile>() != null) continue;
 			if (vfx.id == lineId) fx.AddComponent<LineController>();
 			else if (projectiles.Contains(vfx.id)) fx.AddComponent<Projectile>();
+			else if (vfx.id.StartsWith("b_loot")) LootPickup(fx);
 			else fx.AddComponent<BaseFX>();
 		}
+	}
+
+	// the loot pickups that DungeonLootResolver.GetLootPrefab names ("b_loot<Type>"): blinked through their
+	// renderer, tapped through their collider
+	static void LootPickup(GameObject fx)
+	{
+		fx.AddComponent<MeshRenderer>();
+		fx.AddComponent<SimpleBlinker>();
+		fx.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
 	}
 
 	static List<string> ProjectileEffects()
@@ -279,6 +280,56 @@ public static partial class Prefabs
 		continueButton.width = Screen.width;
 		continueButton.height = 200;
 		window.continueButton = button.transform;
+	}
+
+	// the tip rolled in over the battle (the firelord's cue); its continue button covers the screen
+	static void TipWindow()
+	{
+		UIButton continueButton = Wired<TipWindow>("TipWindow").continueButton.GetComponent<UIButton>();
+		continueButton.width = Screen.width;
+		continueButton.height = Screen.height;
+	}
+
+	// The battle's result dialog (won or lost): the fields' blank parts, the curves its steps play on its parts,
+	// its four buttons (buttons[0] the store, [1] the inventory, [2] the heroes or restart, [3] revive) in a row
+	// and the reward views it lists: money, gems, currencies, items and the party's XP portraits.
+	static void WinLoseDialog()
+	{
+		WinLoseDialog dialog = Wired<WinLoseDialog>("Dialogs/WinLoseDialog");
+		if (dialog.buttons.Count > 0) return;
+		string path = App.uiPath + "Dialogs/WinLoseDialog.prefab";
+		string[] ids = { "MiddleBtn", "LeftBtn", "RightBtn", "ReviveNow" };
+		for (int i = 0; i < ids.Length; i++)
+		{
+			ButtonProcessor button = Button(dialog.gameObject, ids[i], path);
+			UIButton uiButton = button.GetComponent<UIButton>();
+			uiButton.width = 200;
+			uiButton.height = 80;
+			button.transform.localPosition = new Vector3(-330 + i * 220, -250, -1);
+			dialog.buttons.Add(button.gameObject.AddComponent<DialogButton>());
+			dialog.buttons[i].buttonID = ids[i];
+			button.gameObject.AddComponent<UIAnimationCurves>();
+		}
+		dialog.closeButton.transform.localPosition = new Vector3(400, 250, -1);
+		// the ribbon whose curves play once the title shows is the title's own object
+		dialog.titleObject = dialog.titleText.gameObject;
+		foreach (GameObject part in new GameObject[] { dialog.titleObject, dialog.modalOverlayObject, dialog.backgroundObject, dialog.rewardItemsObject, dialog.partyHeroesObject, dialog.closeButton.gameObject })
+		{
+			if (part.GetComponent<UIAnimationCurves>() == null) part.AddComponent<UIAnimationCurves>();
+		}
+		dialog.rewardsList.scrollList.viewableArea = new Vector2(600, 120);
+		Wired<MoneyItem>("MoneyItem");
+		Wired<MoneyItem>("GemsItem");
+		Wired<CurrencyViewSimple>("CurrencyViewSimple");
+		Wired<ItemView>("ItemView");
+		// a party hero's portrait, with the curves that its XP, training and death steps play on its parts
+		HeroXpPortrait portrait = Wired<HeroXpPortrait>("HeroesPortraits/HeroXpPortrait");
+		if (portrait.GetComponent<PackedSprite>() == null) portrait.gameObject.AddComponent<PackedSprite>().width = 120;
+		foreach (GameObject part in new GameObject[] { portrait.xpProgressBar.gameObject, portrait.rightLevelPlate, portrait.leftLevelPlate, portrait.messageText.gameObject, portrait.darkOvelay, portrait.deadSymbol })
+		{
+			if (part.GetComponent<UIAnimationCurves>() == null) part.AddComponent<UIAnimationCurves>();
+		}
+		UILayer(dialog.transform);
 	}
 
 	// a hero's portrait button

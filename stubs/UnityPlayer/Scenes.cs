@@ -17,7 +17,7 @@ public static class Scenes
 	{
 		EngineHost.RegisterScene("Boot", delegate { Build(BuildBoot); });
 		EngineHost.RegisterScene("game", delegate { Build(BuildGame); });
-		EngineHost.RegisterScene("gui", delegate { });
+		EngineHost.RegisterScene("gui", delegate { Prefabs.Gui(); });
 		EngineHost.RegisterScene("GlobalMap", delegate { Build(BuildGlobalMap); });
 		EngineHost.RegisterScene("empty", delegate { });
 		// a battle's sceneId names the scene and its exported "<sceneId>_scene" configuration list
@@ -58,13 +58,13 @@ public static class Scenes
 		return Make(name, parent, Vector3.zero);
 	}
 
-	// an orthographic camera over the UI plane z = 0, one world unit a pixel, centred on the screen
+	// an orthographic camera over the UI plane z = 0, centred on the screen, as high as the EZ GUI's UI units (1280)
 	static GameObject MakeUICamera(string name)
 	{
 		GameObject go = Make(name, null, new Vector3(0, 0, -500));
 		Camera camera = go.AddComponent<Camera>();
 		camera.orthographic = true;
-		camera.orthographicSize = Screen.height / 2f;
+		camera.orthographicSize = UIScreen.EZ_CAMERA_SIZE;
 		camera.nearClipPlane = 0.3f;
 		camera.farClipPlane = 1000f;
 		camera.depth = 10;
@@ -171,6 +171,16 @@ public static class Scenes
 				go.transform.position = token.location.position;
 				go.transform.rotation = token.location.rotation3;
 				go.transform.localScale = Vector3.one * token.location.scale;
+			}
+			// taps hit only tokens with a collider: the ground flat and wide, the camera's bounds below it, the rest
+			// standing on the ground
+			BoxCollider box = go.AddComponent<BoxCollider>();
+			if (System.Array.IndexOf(token.tags, "Ground") >= 0) box.size = new Vector3(200, 0.1f, 200);
+			else if (System.Array.IndexOf(token.tags, "CameraRestrict") >= 0) box.size = new Vector3(100, 1, 100);
+			else
+			{
+				box.size = new Vector3(4, 4, 4);
+				box.center = new Vector3(0, 2, 0);
 			}
 		}
 	}

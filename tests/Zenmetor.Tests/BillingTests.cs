@@ -94,4 +94,32 @@ public class BillingTests : EngineTest, IShopConfigProvider, IDisposable
 		Frames(1);
 		Assert.Equal(IAPShopConfigItem.State.AvailableForPurchase, pack.state);
 	}
+
+	static void Tap(Component c)
+	{
+		Vector3 p = App.Instance().uiCamera.WorldToScreenPoint(c.transform.position);
+		EngineHost.TouchBegin(p);
+		EngineHost.TouchEnd(p);
+		Frames(30);
+	}
+
+	[Fact]
+	public void PaidPurchaseFromTheBankIsCreditedOnceAndNotAgainAfterARestart()
+	{
+		App app = StartGame(a => a.dungeonCtx.started);
+		int hard = app.coreCtx.player.hard;
+		IAPDIalog bank = IAPDIalog.Show(true);
+		Frames(3);
+		BillingStandIn.ApproveNextPurchaseForTest(Gems);
+		Tap(bank.iapPlates[0].buyButton);
+
+		Assert.Equal(hard + 18, app.coreCtx.player.hard);
+		Assert.False(IAPDIalog.HasUndeliveredIAPs());
+		IAPDeliveredDialog delivered = (IAPDeliveredDialog)UnityEngine.Object.FindObjectOfType(typeof(IAPDeliveredDialog));
+		Assert.Equal("18", delivered.RewardLabel.Text);
+		Tap(delivered.OkButton);
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(IAPDeliveredDialog)));
+		app.Save();
+		Assert.Equal(hard + 18, StartGame(a => a.dungeonCtx.started).coreCtx.player.hard);
+	}
 }

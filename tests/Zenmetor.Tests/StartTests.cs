@@ -24,4 +24,19 @@ public class StartTests : EngineTest
 		Assert.True(app.mapCtx.started);
 		Assert.False(app.dungeonCtx.started);
 	}
+
+	[Fact]
+	public void ReturningPlayerWhoLeftOnAUIScreenStartsOnIt()
+	{
+		App app = StartGame(a => a.dungeonCtx.started);
+		app.coreCtx.RemoveTutorial();
+		app.SetFirstContextToUI("Packs");
+		app.Save();
+
+		app = StartGame(a => a.uiCtx.currentScreen != null);
+		Assert.Equal(PlayerData.FirstContext.UI, app.coreCtx.player.firstContext);
+		Assert.Equal("Heroes", app.uiCtx.currentScreen.Name());
+		Assert.False(app.mapCtx.started);
+		Assert.False(app.dungeonCtx.started);
+	}
 }

@@ -21,15 +21,6 @@ namespace Zenmetor.ABTesting
 				_values[name] = value;
 			}
 
-			/// <summary>
-			/// The value, or null when it was not set.
-			/// </summary>
-			public string Get(string name)
-			{
-				string value;
-				return _values.TryGetValue(name, out value) ? value : null;
-			}
-
 			public Dictionary<string, string> ToDictionary()
 			{
 				return new Dictionary<string, string>(_values);

@@ -32,7 +32,6 @@ namespace Zenmetor.DynamicContentPipeline
 			/// -1 while unknown.
 			/// </summary>
 			public long totalBytes = -1;
-			public string error = null;
 
 			public Info(string url, string destination)
 			{
@@ -131,9 +130,8 @@ namespace Zenmetor.DynamicContentPipeline
 				File.Move(partPath, info.destination, true);
 				info.state = Info.State.Downloaded;
 			}
-			catch (Exception e)
+			catch (Exception)
 			{
-				info.error = e.Message;
 				try
 				{
 					File.Delete(partPath);

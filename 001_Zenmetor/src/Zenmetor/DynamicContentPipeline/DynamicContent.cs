@@ -88,6 +88,7 @@ namespace Zenmetor.DynamicContentPipeline
 		private static Updater _updater = null;
 		private static List<DownloadManager.Info> _downloads = new List<DownloadManager.Info>();
 		private static List<AssetBundleInfo> _bundles = new List<AssetBundleInfo>();
+		private static List<CustomConfigs.DownloadableFile> _defaults = new List<CustomConfigs.DownloadableFile>();
 		private static DownloadManager.Info _checkDownload = null;
 		private static float _lastCheckTime = float.NegativeInfinity;
 
@@ -131,6 +132,7 @@ namespace Zenmetor.DynamicContentPipeline
 			EnsureUpdater();
 			_downloads.Clear();
 			_bundles.Clear();
+			_defaults.Clear();
 			ABTestingResolution = new Resolution(Zenmetor.ABTesting.ABTesting.parameters.ToDictionary());
 			AssetBundlesIndexInfo = new IndexInfo();
 			// Assets come from the game's own folder until this update has unpacked its bundles.
@@ -225,6 +227,11 @@ namespace Zenmetor.DynamicContentPipeline
 						try
 						{
 							UnpackBundles();
+							// the default of a file without a variant may come from a bundle
+							foreach (CustomConfigs.DownloadableFile file in _defaults)
+							{
+								WriteDefault(file);
+							}
 						}
 						catch (Exception e)
 						{
@@ -294,7 +301,7 @@ namespace Zenmetor.DynamicContentPipeline
 				}
 				else
 				{
-					WriteDefault(file);
+					_defaults.Add(file);
 				}
 			}
 

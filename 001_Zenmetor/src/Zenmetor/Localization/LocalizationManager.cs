@@ -57,10 +57,5 @@ namespace Zenmetor.Localization
 			}
 			return key;
 		}
-
-		public string GetStringFormat(string key, params object[] args)
-		{
-			return string.Format(GetString(key), args);
-		}
 	}
 }

@@ -13,15 +13,6 @@ namespace Zenmetor.Localization
 		[XmlText]
 		public string key = string.Empty;
 
-		public LocalizedString()
-		{
-		}
-
-		public LocalizedString(string key)
-		{
-			this.key = key;
-		}
-
 		public override string ToString()
 		{
 			return Strings.GetString(key);

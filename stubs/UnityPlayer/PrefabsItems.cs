@@ -1,0 +1,306 @@
+// Stands in for the Unity player's built prefabs of the items screens and of the menus (pause menu, game menu,
+// about and help dialogs): the code's own components, wired as the prefabs wire their public fields, and the blank
+// named children the code finds. No art.
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class Prefabs
+{
+	const float MenuButtonWidth = 300f;
+	const float MenuButtonHeight = 80f;
+	// an item's picture, in the UI camera's units (1280 high)
+	const float ItemSize = 150f;
+
+	static partial void PrepareItems()
+	{
+		ItemView();
+		EquipingSlot();
+		ItemStoreElement();
+		ItemsScreen("InventoryScreen", false);
+		ItemsScreen("ItemsStoreScreen", true);
+		foreach (string ui in new string[] { "ItemView", "EquipingSlot", "ItemStoreElement", "InventoryScreen", "ItemsStoreScreen" })
+		{
+			UILayer(Asset(App.uiPath + ui + ".prefab").transform);
+		}
+		PauseMenu();
+		GameMenu();
+		AboutDialog("AboutDialog");
+		AboutDialog("HelpDialog");
+		foreach (string dialog in new string[] { "PauseMenu_copy", "GameMenu", "AboutDialog", "HelpDialog" })
+		{
+			UILayer(Asset(App.uiPath + "Dialogs/" + dialog + ".prefab").transform);
+		}
+	}
+
+	// a dialog's button that reports its id, with its title
+	static DialogButton DialogButton(GameObject owner, string name, string id, string ownerPath, Vector3 position)
+	{
+		GameObject go = Child(owner, name, ownerPath);
+		go.transform.localPosition = position;
+		UIButton button = go.AddComponent<UIButton>();
+		button.width = MenuButtonWidth;
+		button.height = MenuButtonHeight;
+		Child(go, "Text", ownerPath + "/" + name).AddComponent<SpriteText>();
+		DialogButton dialogButton = go.AddComponent<DialogButton>();
+		dialogButton.buttonID = id;
+		return dialogButton;
+	}
+
+	// the dialog's close button, at its top right corner
+	static ButtonProcessor CloseButton(GameObject dialog, string path)
+	{
+		ButtonProcessor close = Button(dialog, "CloseButton", path);
+		close.GetComponent<UIButton>().width = 80;
+		close.GetComponent<UIButton>().height = 80;
+		close.transform.localPosition = new Vector3(250, 250, -1);
+		return close;
+	}
+
+	// PauseMenuDialog: resume, restart, retreat and the sound switch, in a column; the blockers over the
+	// buttons that the tutorial keeps from being pressed
+	static void PauseMenu()
+	{
+		string path = App.uiPath + "Dialogs/PauseMenu_copy.prefab";
+		GameObject prefab = Asset(path);
+		PauseMenuDialog dialog = prefab.AddComponent<PauseMenuDialog>();
+		dialog.closeButton = CloseButton(prefab, path);
+		string[] ids = { "resume", "restart", "retreat", "sound" };
+		string[] names = { "ResumeButton", "RestartButton", "RetreatButton", "SoundButton" };
+		for (int i = 0; i < ids.Length; i++)
+		{
+			dialog.buttons.Add(DialogButton(prefab, names[i], ids[i], path, new Vector3(0, 150 - i * 100, -1)));
+		}
+		dialog.tutorialBlockers = Child(prefab, "TutorialBlockers", path);
+		dialog.tutorialBlockersTransparent = Child(prefab, "TutorialBlockersTransparent", path);
+	}
+
+	// a switch with its body and its on and off labels
+	static SwitchButton Switch(GameObject owner, string name, string ownerPath, Vector3 position)
+	{
+		string path = ownerPath + "/" + name;
+		GameObject go = Child(owner, name, ownerPath);
+		go.transform.localPosition = position;
+		SwitchButton switchButton = go.AddComponent<SwitchButton>();
+		switchButton.body = Child(go, "Body", path).AddComponent<PackedSprite>();
+		switchButton.button = Button(go, "Button", path);
+		switchButton.button.GetComponent<UIButton>().width = MenuButtonWidth;
+		switchButton.button.GetComponent<UIButton>().height = MenuButtonHeight;
+		switchButton.onText = Child(go, "OnText", path);
+		switchButton.offText = Child(go, "OffText", path);
+		return switchButton;
+	}
+
+	// GameMenuDialog: the sound, music and notification switches, and the buttons under Shift/Buttons
+	static void GameMenu()
+	{
+		string path = App.uiPath + "Dialogs/GameMenu.prefab";
+		GameObject prefab = Asset(path);
+		GameMenuDialog dialog = prefab.AddComponent<GameMenuDialog>();
+		dialog.closeButton = CloseButton(prefab, path);
+		dialog.soundButton = Switch(prefab, "SoundSwitch", path, new Vector3(-200, 150, -1));
+		dialog.musicButton = Switch(prefab, "MusicSwitch", path, new Vector3(200, 150, -1));
+		dialog.notificationButton = Switch(prefab, "NotificationSwitch", path, new Vector3(200, 150, -1));
+		GameObject shift = Child(prefab, "Shift", path);
+		string buttonsPath = path + "/Shift";
+		GameObject buttons = Child(shift, "Buttons", buttonsPath);
+		buttonsPath += "/Buttons";
+		string[] ids = { "about", "credits", "help", "privacy", "more_games", "game_center" };
+		string[] names = { "AboutButton", "CreditsButton", "HelpButton", "PrivacyTermsButton", "MoreGamesButton", "GameCenterButton" };
+		for (int i = 0; i < ids.Length; i++)
+		{
+			dialog.buttons.Add(DialogButton(buttons, names[i], ids[i], buttonsPath, new Vector3(0, 50 - i * 90, -1)));
+		}
+	}
+
+	// AboutDialog (and the help dialog, the same): a title and a text that a scroll list scrolls
+	static void AboutDialog(string name)
+	{
+		string path = App.uiPath + "Dialogs/" + name + ".prefab";
+		GameObject prefab = Asset(path);
+		AboutDialog dialog = prefab.AddComponent<AboutDialog>();
+		dialog.closeButton = CloseButton(prefab, path);
+		dialog.titleText = Child(prefab, "TitleText", path).AddComponent<SpriteText>();
+		dialog.scrollList = Child(prefab, "ScrollList", path).AddComponent<UIScrollList>();
+		dialog.text = Child(prefab, "Text", path).AddComponent<SpriteText>();
+	}
+
+	// a blank child at a place in its owner
+	static GameObject Place(GameObject owner, string name, string ownerPath, Vector3 position)
+	{
+		GameObject go = Child(owner, name, ownerPath);
+		go.transform.localPosition = position;
+		return go;
+	}
+
+	static SpriteText Text(GameObject owner, string name, string ownerPath, Vector3 position)
+	{
+		return Place(owner, name, ownerPath, position).AddComponent<SpriteText>();
+	}
+
+	// a sprite of a size, drawn by its renderer
+	static T Sprite<T>(GameObject owner, string name, string ownerPath, Vector3 position, float width, float height) where T : SpriteRoot
+	{
+		GameObject go = Place(owner, name, ownerPath, position);
+		go.AddComponent<MeshRenderer>();
+		T sprite = go.AddComponent<T>();
+		sprite.width = width;
+		sprite.height = height;
+		return sprite;
+	}
+
+	// a button of a size, with its label
+	static ButtonProcessor SizedButton(GameObject owner, string name, string ownerPath, Vector3 position, float width, float height)
+	{
+		ButtonProcessor button = Button(owner, name, ownerPath);
+		button.transform.localPosition = position;
+		UIButton uiButton = button.GetComponent<UIButton>();
+		uiButton.width = width;
+		uiButton.height = height;
+		return button;
+	}
+
+	// the item's picture on its rarity's background, with its upgrade level and the level that can be paid for
+	static void ItemView()
+	{
+		string path = App.uiPath + "ItemView.prefab";
+		GameObject prefab = Asset(path);
+		ItemView view = prefab.AddComponent<ItemView>();
+		view.backgroundSprite = Sprite<PackedSprite>(prefab, "Background", path, new Vector3(0, 0, 1), ItemSize, ItemSize);
+		view.itemSprite = Sprite<SimpleSprite>(prefab, "ItemSprite", path, Vector3.zero, ItemSize, ItemSize);
+		view.currentLevelPlate = Place(prefab, "CurrentLevelPlate", path, new Vector3(-50, -50, -1));
+		view.currentLevelLabel = Text(view.currentLevelPlate, "CurrentLevelLabel", path + "/CurrentLevelPlate", Vector3.zero);
+		view.availableLevelPlate = Place(prefab, "AvailableLevelPlate", path, new Vector3(50, -50, -1));
+		view.availableLevelLabel = Text(view.availableLevelPlate, "AvailableLevelLabel", path + "/AvailableLevelPlate", Vector3.zero);
+	}
+
+	// a hero's slot on the items screens: its button, the place of its item's picture, its selection frame
+	static void EquipingSlot()
+	{
+		string path = App.uiPath + "EquipingSlot.prefab";
+		GameObject prefab = Asset(path);
+		EquipingSlot slot = prefab.AddComponent<EquipingSlot>();
+		slot.slotButton = SizedButton(prefab, "SlotButton", path, new Vector3(0, 0, 2), ItemSize, ItemSize);
+		slot.itemPlaceholder = Place(prefab, "ItemPlaceholder", path, new Vector3(0, 0, -1)).transform;
+		slot.selectionFrame = Place(prefab, "SelectionFrame", path, new Vector3(0, 0, -2)).transform;
+		slot.hidingSprite = Place(prefab, "HidingSprite", path, new Vector3(0, 0, -3));
+		slot.slotLabel = Text(prefab, "SlotLabel", path, new Vector3(-70, -60, -1));
+	}
+
+	// an item's row in the lists: its picture (a button), name, stats, and the plate of the two buttons that the
+	// item's state gives (buy; sell and equip; upgrade and unequip) with its price
+	static void ItemStoreElement()
+	{
+		string path = App.uiPath + "ItemStoreElement.prefab";
+		GameObject prefab = Asset(path);
+		prefab.AddComponent<UIListItemContainer>();
+		ItemStoreElement row = prefab.AddComponent<ItemStoreElement>();
+		row.rarityBackground1 = Sprite<PackedSprite>(prefab, "RarityBackground1", path, new Vector3(0, 0, 5), 560, 290);
+		row.rarityBackground2 = Sprite<PackedSprite>(prefab, "RarityBackground2", path, new Vector3(-150, 40, 4), ItemSize + 10, ItemSize + 10);
+		Place(prefab, "ViewPlaceholder", path, new Vector3(-150, 40, -1));
+		row.itemButton = SizedButton(prefab, "ItemButton", path, new Vector3(-150, 40, 1), ItemSize, ItemSize);
+		row.nameText = Text(prefab, "NameText", path, new Vector3(-260, 130, -1));
+		row.descriptionLabel = Text(prefab, "DescriptionLabel", path, new Vector3(-260, -60, -1)).gameObject.AddComponent<ItemDescriptionLabel>();
+		row.salePlate = Place(prefab, "SalePlate", path, new Vector3(-150, -110, -1));
+		row.saleText = Text(row.salePlate, "SaleText", path + "/SalePlate", Vector3.zero);
+		row.itemSelectionFrame = Place(prefab, "ItemSelectionFrame", path, new Vector3(0, 0, 4));
+
+		string platePath = path + "/ButtonsPlate";
+		GameObject platePlace = Place(prefab, "ButtonsPlate", path, new Vector3(130, 0, -1));
+		ItemButtonsPlate plate = platePlace.AddComponent<ItemButtonsPlate>();
+		row.buttonsPlate = plate;
+		plate.topButtonPlaceholder = Place(platePlace, "TopButtonPlaceholder", platePath, new Vector3(0, 70, 0)).transform;
+		plate.bottomButtonPlaceholder = Place(platePlace, "BottomButtonPlaceholder", platePath, new Vector3(0, -70, 0)).transform;
+		plate.buyPlate = Place(platePlace, "BuyPlate", platePath, new Vector3(0, 70, 0));
+		string buyPath = platePath + "/BuyPlate";
+		plate.regularBackground = Place(plate.buyPlate, "RegularBackground", buyPath, Vector3.zero);
+		plate.discountBackground = Place(plate.buyPlate, "DiscountBackground", buyPath, Vector3.zero);
+		plate.priceLabel = Text(plate.buyPlate, "PriceLabel", buyPath, new Vector3(0, 0, -1));
+		plate.SC = Place(plate.buyPlate, "SC", buyPath, new Vector3(-40, 0, -1)).transform;
+		plate.HC = Place(plate.buyPlate, "HC", buyPath, new Vector3(-40, 0, -1)).transform;
+		plate.oldPriceLabel = Text(plate.buyPlate, "OldPriceLabel", buyPath, new Vector3(0, 30, -1));
+		plate.oldSC = Place(plate.buyPlate, "OldSC", buyPath, new Vector3(-40, 30, -1)).transform;
+		plate.oldHC = Place(plate.buyPlate, "OldHC", buyPath, new Vector3(-40, 30, -1)).transform;
+	}
+
+	// An items screen: the hero's slots with the preview of the selected slot's item on the left (ItemsScreenGui.Init
+	// moves them to the left column), the list of items on the right; the store also offers its featured item over
+	// the list. In front of the shared background.
+	static void ItemsScreen(string name, bool store)
+	{
+		string path = App.uiPath + name + ".prefab";
+		GameObject prefab = Asset(path);
+		ItemsScreenGui gui = prefab.AddComponent<ItemsScreenGui>();
+
+		string slotsPath = path + "/SlotsContainer";
+		GameObject slotsPlace = Place(prefab, "SlotsContainer", path, new Vector3(0, 0, 200));
+		SlotsContainer slots = slotsPlace.AddComponent<SlotsContainer>();
+		gui.slotsContainer = slots;
+		ItemSlotGUI[] guiSlots = { ItemSlotGUI.HEAD, ItemSlotGUI.BODY, ItemSlotGUI.FEETS, ItemSlotGUI.MAIN_HAND, ItemSlotGUI.OFF_HAND, ItemSlotGUI.JEWEL_1, ItemSlotGUI.JEWEL_2 };
+		for (int i = 0; i < guiSlots.Length; i++)
+		{
+			Vector3 position = new Vector3(-330 + (i / 3) * 160, 380 - (i % 3) * 160, 0);
+			Place(slotsPlace, "Slot_" + guiSlots[i], slotsPath, position).AddComponent<EquipingSlotInitializer>().guiSlot = guiSlots[i];
+		}
+		slots.maleSiluette = Sprite<PackedSprite>(slotsPlace, "MaleSiluette", slotsPath, new Vector3(-170, 220, 10), 450, 480);
+		slots.femaleSiluette = Sprite<PackedSprite>(slotsPlace, "FemaleSiluette", slotsPath, new Vector3(-170, 220, 10), 450, 480);
+		slots.levelPlate = Place(slotsPlace, "LevelPlate", slotsPath, new Vector3(230, 400, 0)).AddComponent<LevelPlate>();
+		slots.levelPlate.levelLabel = Text(slots.levelPlate.gameObject, "LevelLabel", slotsPath + "/LevelPlate", Vector3.zero);
+		slots.levelPlate.progressBar = Sprite<UIProgressBar>(slots.levelPlate.gameObject, "ProgressBar", slotsPath + "/LevelPlate", new Vector3(0, -40, 0), 300, 30);
+		slots.statsBoard = Place(slotsPlace, "StatsBoard", slotsPath, new Vector3(230, 300, 0)).AddComponent<StatsBoard>();
+		slots.statsBoard.label = Text(slots.statsBoard.gameObject, "Label", slotsPath + "/StatsBoard", Vector3.zero);
+
+		string previewPath = slotsPath + "/ItemPreview";
+		GameObject previewPlace = Place(slotsPlace, "ItemPreview", slotsPath, new Vector3(0, -250, 0));
+		SelectedItemPreview preview = previewPlace.AddComponent<SelectedItemPreview>();
+		slots.itemPreview = preview;
+		preview.previewElements = Place(previewPlace, "PreviewElements", previewPath, Vector3.zero);
+		string elementsPath = previewPath + "/PreviewElements";
+		preview.itemViewOffset = Place(preview.previewElements, "ItemViewOffset", elementsPath, new Vector3(-300, 0, 0)).transform;
+		preview.itemNameText = Text(preview.previewElements, "ItemNameText", elementsPath, new Vector3(-200, 60, 0));
+		preview.itemDescriptionLabel = Text(preview.previewElements, "ItemDescriptionLabel", elementsPath, new Vector3(-200, 0, 0)).gameObject.AddComponent<ItemDescriptionLabel>();
+		preview.noItemLabel = Place(previewPlace, "NoItemLabel", previewPath, new Vector3(-200, 0, 0));
+		preview.noItemLabel.AddComponent<SpriteText>();
+		preview.buttonsPlate = Place(previewPlace, "ButtonsPlate", previewPath, new Vector3(250, 0, 0));
+		preview.topPlaceholder = Place(preview.buttonsPlate, "TopPlaceholder", previewPath + "/ButtonsPlate", new Vector3(0, 70, 0)).transform;
+		preview.bottomPlaceholder = Place(preview.buttonsPlate, "BottomPlaceholder", previewPath + "/ButtonsPlate", new Vector3(0, -70, 0)).transform;
+
+		string listPath = path + "/ItemsList";
+		GameObject listPlace = Place(prefab, "ItemsList", path, new Vector3(0, 0, 200));
+		ItemsList list = listPlace.AddComponent<ItemsList>();
+		gui.itemsList = list;
+		list.scrollList = Place(listPlace, "ScrollList", listPath, Vector3.zero).AddComponent<PageScrollList>();
+		list.scrollList.orientation = UIScrollList.ORIENTATION.VERTICAL;
+		list.scrollList.viewableArea = new Vector2(560, 1000);
+		list.scrollList.itemSpacing = 10;
+		list.scrollList.itemPrefab = Asset(App.uiPath + "ItemStoreElement.prefab");
+		list.emptyListSprite = Text(listPlace, "EmptyListSprite", listPath, Vector3.zero);
+
+		if (store)
+		{
+			FeaturedItem(prefab, path);
+		}
+	}
+
+	// the store's offer of one item over the list, rolled in and out
+	static void FeaturedItem(GameObject screen, string screenPath)
+	{
+		string path = screenPath + "/FeaturedItemPlate";
+		GameObject go = Place(screen, "FeaturedItemPlate", screenPath, new Vector3(446, 420, 150));
+		FeaturedItemGui plate = go.AddComponent<FeaturedItemGui>();
+		screen.GetComponent<ItemsScreenGui>().featuredItemPlate = plate;
+		plate.rollAnimationCurve = go.AddComponent<UIAnimationCurves>();
+		plate.itemBackgroundSprite = Sprite<PackedSprite>(go, "ItemBackgroundSprite", path, new Vector3(-180, 0, 1), ItemSize, ItemSize);
+		plate.itemSprite = Sprite<SimpleSprite>(go, "ItemSprite", path, new Vector3(-180, 0, 0), ItemSize, ItemSize);
+		plate.nameText = Text(go, "NameText", path, new Vector3(-170, 60, 0));
+		plate.descriptionLabel = Text(go, "DescriptionLabel", path, new Vector3(-60, 20, 0)).gameObject.AddComponent<ItemDescriptionLabel>();
+		plate.regularBackground = Place(go, "RegularBackground", path, new Vector3(0, 0, 2));
+		plate.discountBackground = Place(go, "DiscountBackground", path, new Vector3(0, 0, 2));
+		plate.regularPriceText = Text(go, "RegularPriceText", path, new Vector3(-60, -30, 0));
+		plate.oldPriceText = Text(go, "OldPriceText", path, new Vector3(-60, -10, 0));
+		plate.regularHCicon = Place(go, "RegularHCicon", path, new Vector3(-90, -30, 0));
+		plate.regularSCicon = Place(go, "RegularSCicon", path, new Vector3(-90, -30, 0));
+		plate.oldHCicon = Place(go, "OldHCicon", path, new Vector3(-90, -10, 0));
+		plate.oldSCicon = Place(go, "OldSCicon", path, new Vector3(-90, -10, 0));
+		plate.buyPlaceholder = Place(go, "BuyPlaceholder", path, new Vector3(130, 0, -1)).transform;
+	}
+}
