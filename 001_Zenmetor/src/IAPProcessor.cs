@@ -1,9 +1,12 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Zenmetor.Plugins.AInAppPurchase;
 
 /// <summary>
-/// Keeps the state of the shop's in-app purchase entries in step with the store: each frame an
-/// entry is AvailableForPurchase when the store lists its product, and NotAvailable otherwise.
+/// Keeps the state of the shop's in-app purchase entries in step with the store: an entry is
+/// AvailableForPurchase when the store lists its product, and NotAvailable otherwise. The states are
+/// set at Init and each time the store lists its products, so they hold while the bank that carries
+/// this component is hidden (inactive).
 /// </summary>
 public class IAPProcessor : MonoBehaviour
 {
@@ -18,10 +21,8 @@ public class IAPProcessor : MonoBehaviour
 	{
 		_shopConfigProvider = shopConfigProvider;
 		_productIdPrefix = productIdPrefix;
-	}
-
-	private void Update()
-	{
+		AInAppPurchase.StoreItemsReceived -= Refresh;
+		AInAppPurchase.StoreItemsReceived += Refresh;
 		List<string> availableProductIds = new List<string>();
 		CInAppPurchaseProduct[] products = ICInAppPurchase.GetInstance().GetAvailableProducts();
 		if (products != null)
@@ -31,7 +32,16 @@ public class IAPProcessor : MonoBehaviour
 				availableProductIds.Add(product.GetProductIdentifier());
 			}
 		}
+		Refresh(availableProductIds);
+	}
 
+	private void OnDestroy()
+	{
+		AInAppPurchase.StoreItemsReceived -= Refresh;
+	}
+
+	private void Refresh(IList<string> availableProductIds)
+	{
 		foreach (ShopConfigGroup group in _shopConfigProvider.shopConfig.groups)
 		{
 			foreach (ShopConfigGroup.Reference reference in group.itemRefs)

@@ -161,17 +161,20 @@ public static class UnityUtils
 	//////////////////////////////////////////////////
 
 	/// <summary>
-	/// Shows or hides the object with all its children; a hidden object takes no input and does
-	/// not update.
+	/// Shows or hides the object with all its children through their renderers and colliders: a
+	/// hidden object takes no input but stays active, so its scripts still start and update (a
+	/// dialog hides its root, then shows and animates its parts, its buttons hooked up in Start).
 	/// </summary>
 	public static void SetVisible(this GameObject go, bool visible)
 	{
-		go.SetActiveRecursively(visible);
+		foreach (Renderer r in go.GetComponentsInChildren<Renderer>(true)) r.enabled = visible;
+		foreach (Collider c in go.GetComponentsInChildren<Collider>(true)) c.enabled = visible;
 	}
 
 	public static bool GetVisible(this GameObject go)
 	{
-		return go.active;
+		Renderer r = go.GetComponentInChildren<Renderer>();
+		return r != null && r.enabled;
 	}
 
 	/// <summary>

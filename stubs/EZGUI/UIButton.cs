@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// On the pointer event whenToInvoke (a tap by default) the button calls its value-changed
 /// delegates and sends methodToInvoke to scriptWithMethodToInvoke; every event goes to the input
-/// delegates. It gets a box collider of its size, so the pointer's ray can find it.
+/// delegates. It gets a box collider of its size when it wakes, so the pointer's ray can find it.
 /// </summary>
 public class UIButton : AutoSpriteControlBase
 {
@@ -23,12 +23,20 @@ public class UIButton : AutoSpriteControlBase
 
 	private BoxCollider boxCollider;
 
-	protected virtual void Start()
+	// the collider is there from the start, as in a built prefab, so hiding the button (its renderers and
+	// colliders) before its first frame hides it from the pointer too
+	protected override void Awake()
 	{
+		base.Awake();
 		if (GetComponent<Collider>() == null)
 		{
 			boxCollider = gameObject.AddComponent<BoxCollider>();
 		}
+		UpdateCollider();
+	}
+
+	protected virtual void Start()
+	{
 		UpdateCollider();
 	}
 

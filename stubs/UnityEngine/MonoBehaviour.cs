@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: MonoBehaviour, the scripted component (coroutines, Invoke, the Awake/Start/Update callbacks run by the frame loop).
+// Stand-in for the Unity engine: MonoBehaviour, the scripted component (coroutines, the Awake/Start/Update callbacks run by the frame loop).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,14 +11,6 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_Started;
 		[NonSerialized] internal bool m_EnableCalled;
 		[NonSerialized] internal List<Coroutine> m_Coroutines = new List<Coroutine>();
-		[NonSerialized] internal List<InvokeEntry> m_Invokes = new List<InvokeEntry>();
-
-		internal sealed class InvokeEntry
-		{
-			public string methodName;
-			public float time;
-			public float repeatRate;
-		}
 
 		internal override void OnEnabledChanged() { World.BehaviourEnabledChanged(this); }
 

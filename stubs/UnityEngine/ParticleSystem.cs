@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		float m_Duration = 5f;
 		bool m_Loop = true;
-		float m_StartDelay;
 		float m_StartLifetime = 5f;
 		float m_StartSize = 1f;
 		float m_PlaybackSpeed = 1f;
@@ -34,7 +33,7 @@ namespace UnityEngine
 			get
 			{
 				if (!m_Playing) return false;
-				return m_Loop || time < m_StartDelay + m_Duration;
+				return m_Loop || time < m_Duration;
 			}
 		}
 
@@ -106,7 +105,7 @@ namespace UnityEngine
 			foreach (ParticleSystem p in Family(withChildren))
 			{
 				if (p.Emitting) return true;
-				float end = p.m_Playing ? p.m_StartTime + (p.m_StartDelay + p.m_Duration) / Mathf.Max(0.0001f, p.m_PlaybackSpeed) : p.m_StopTime;
+				float end = p.m_Playing ? p.m_StartTime + p.m_Duration / Mathf.Max(0.0001f, p.m_PlaybackSpeed) : p.m_StopTime;
 				if (!p.m_Stopped && Time.time < end + p.m_StartLifetime) return true;
 			}
 			return false;

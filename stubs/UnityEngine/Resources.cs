@@ -93,6 +93,8 @@ namespace UnityEngine
 				if (o != null && type.IsInstanceOfType(o)) return o;
 			}
 			if (typeof(TextAsset).IsAssignableFrom(type) || typeof(ScriptableObject).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)) return null;
+			// a missing picture asked for as any asset is a blank texture, as its extension says
+			if (type == typeof(Object) && KindOf(path) == typeof(Texture2D)) type = typeof(Texture2D);
 			return Placeholder(path, type);
 		}
 

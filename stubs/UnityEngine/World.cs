@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the scene's object registry and the frame loop (Awake, OnEnable, Start, Update, Invoke, coroutines, LateUpdate, Destroy at frame end, level loading).
+// Stand-in for the Unity engine: the scene's object registry and the frame loop (Awake, OnEnable, Start, Update, coroutines, LateUpdate, Destroy at frame end, level loading).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -248,7 +248,6 @@ namespace UnityEngine
 				DisableIfNeeded(mb);
 				if (mb.m_Awoken) Messages.Callback(mb, "OnDestroy");
 				foreach (Coroutine co in mb.m_Coroutines.ToArray()) co.Stop();
-				mb.m_Invokes.Clear();
 				s_Behaviours.Remove(mb);
 			}
 			c.m_Destroyed = true;
@@ -365,7 +364,6 @@ namespace UnityEngine
 				RunStarts();
 				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 					if (Runnable(mb) && mb.m_Started) Messages.Callback(mb, "Update");
-				RunInvokes();
 				RunCoroutines(false);
 				foreach (Object o in FindObjectsOfType(typeof(Animation), false))
 					((Animation)o).Tick(Time.deltaTime);
@@ -397,22 +395,6 @@ namespace UnityEngine
 					if (routine != null) mb.StartCoroutine(routine);
 				}
 				if (!any) break;
-			}
-		}
-
-		static void RunInvokes()
-		{
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-			{
-				if (mb.m_Destroyed || mb.m_Invokes.Count == 0) continue;
-				foreach (MonoBehaviour.InvokeEntry e in mb.m_Invokes.ToArray())
-				{
-					if (mb.m_Destroyed) break;
-					if (e.time > Time.time || !mb.m_Invokes.Contains(e)) continue;
-					if (e.repeatRate > 0f) e.time += e.repeatRate;
-					else mb.m_Invokes.Remove(e);
-					Messages.Call(mb, e.methodName, null);
-				}
 			}
 		}
 

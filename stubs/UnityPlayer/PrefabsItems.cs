@@ -18,7 +18,12 @@ public static partial class Prefabs
 		ItemStoreElement();
 		ItemsScreen("InventoryScreen", false);
 		ItemsScreen("ItemsStoreScreen", true);
-		foreach (string ui in new string[] { "ItemView", "EquipingSlot", "ItemStoreElement", "InventoryScreen", "ItemsStoreScreen" })
+		CurrencyView();
+		CraftingDialog();
+		NotApplicableItemDialog();
+		TimeToUpgradeDialog();
+		ItemUpgradeReadyDialog();
+		foreach (string ui in new string[] { "Dialogs/TimeToUpgradeDialog", "Dialogs/ItemUpgradeReadyDialog", "ItemView", "EquipingSlot", "ItemStoreElement", "InventoryScreen", "ItemsStoreScreen", "CurrencyView", "Dialogs/CraftingDialog", "Dialogs/NotApplicableItemDialog", "Dialogs/NotApplicableItemDialogItem" })
 		{
 			UILayer(Asset(App.uiPath + ui + ".prefab").transform);
 		}
@@ -302,5 +307,176 @@ public static partial class Prefabs
 		plate.oldHCicon = Place(go, "OldHCicon", path, new Vector3(-90, -10, 0));
 		plate.oldSCicon = Place(go, "OldSCicon", path, new Vector3(-90, -10, 0));
 		plate.buyPlaceholder = Place(go, "BuyPlaceholder", path, new Vector3(130, 0, -1)).transform;
+	}
+
+	// an item's card in the crafting dialog, its picture placed in its ViewPlaceholder; its curves move it
+	static ItemCraftElement CraftElement(GameObject owner, string name, string ownerPath, Vector3 position)
+	{
+		string path = ownerPath + "/" + name;
+		GameObject go = Place(owner, name, ownerPath, position);
+		go.AddComponent<UIAnimationCurves>();
+		ItemCraftElement element = go.AddComponent<ItemCraftElement>();
+		element.rarityBackground = Sprite<PackedSprite>(go, "RarityBackground", path, new Vector3(0, 0, 2), 300, 380);
+		Place(go, "ViewPlaceholder", path, new Vector3(0, 60, 0));
+		element.nameText = Text(go, "NameText", path, new Vector3(-140, 180, 0));
+		element.descriptionLabel = Text(go, "DescriptionLabel", path, new Vector3(-140, -60, 0)).gameObject.AddComponent<ItemDescriptionLabel>();
+		return element;
+	}
+
+	// a resource that an upgrade takes, with the count the player has and its buy button
+	static void CurrencyView()
+	{
+		string path = App.uiPath + "CurrencyView.prefab";
+		GameObject prefab = Asset(path);
+		prefab.AddComponent<MeshRenderer>();
+		SimpleSprite sprite = prefab.AddComponent<SimpleSprite>();
+		sprite.width = 180;
+		sprite.height = 260;
+		CurrencyView view = prefab.AddComponent<CurrencyView>();
+		view.backgroundSprite = Sprite<PackedSprite>(prefab, "BackgroundSprite", path, new Vector3(0, 40, 2), 160, 160);
+		view.selectionSprite = Sprite<SlicedSprite>(prefab, "SelectionSprite", path, new Vector3(0, 40, 1), 170, 170);
+		view.currencyImage = Sprite<SimpleSprite>(prefab, "CurrencyImage", path, new Vector3(0, 40, 0), 120, 120);
+		view.cracksSprite = Sprite<PackedSprite>(prefab, "CracksSprite", path, new Vector3(0, 40, -1), 120, 120);
+		view.counterText = Text(prefab, "CounterText", path, new Vector3(-30, -30, -1));
+		view.buyButton = SizedButton(prefab, "BuyButton", path, new Vector3(0, -90, 0), 170, 70);
+		view.buyButtonText = view.buyButton.GetComponentInChildren<SpriteText>();
+		view.priceBackground = Place(prefab, "PriceBackground", path, new Vector3(0, -140, 0));
+		view.priceText = Text(view.priceBackground, "PriceText", path + "/PriceBackground", Vector3.zero);
+		view.blocker = Place(prefab, "Blocker", path, new Vector3(0, -90, 1)).transform;
+		view.notEnoughAnimation = Place(prefab, "NotEnoughAnimation", path, Vector3.zero).AddComponent<UIAnimationCurves>();
+		view.upgradeAnimation = Place(prefab, "UpgradeAnimation", path, Vector3.zero).AddComponent<UIAnimationCurves>();
+		view.upgradeRotation = Place(prefab, "UpgradeRotation", path, Vector3.zero).AddComponent<UIAnimationCurves>();
+	}
+
+	// an upgrade button that pays in gems ("hard") or coins ("soft"), with its chance and price; the blocker
+	// comes in front of it when it is off
+	static void CurrencyButton(CraftingDialog dialog, GameObject owner, string name, string id, string ownerPath, Vector3 position)
+	{
+		string path = ownerPath + "/" + name;
+		DialogButton button = DialogButton(owner, name, id, ownerPath, position);
+		UIButton uiButton = button.GetComponent<UIButton>();
+		uiButton.width = 300;
+		uiButton.height = 110;
+		CurrencyDialogButton currency = button.gameObject.AddComponent<CurrencyDialogButton>();
+		currency.buttonText = button.GetComponentInChildren<SpriteText>();
+		currency.priceText = Text(button.gameObject, "PriceText", path, new Vector3(0, -30, -1));
+		currency.currencySprite = Sprite<PackedSprite>(button.gameObject, "CurrencySprite", path, new Vector3(-110, -30, -1), 40, 40);
+		GameObject blocker = Place(button.gameObject, "Blocker", path, new Vector3(0, 0, 1));
+		currency.blocker = blocker.AddComponent<UIButton>();
+		currency.blocker.width = 300;
+		currency.blocker.height = 110;
+		dialog.buttons.Add(button);
+	}
+
+	// CraftingDialog: the item now and upgraded, the resources the upgrade takes, the gem and coin upgrade buttons,
+	// and what the upgrade's animation shows (the overlay to tap through, the result, the star, the dropping item)
+	static void CraftingDialog()
+	{
+		string path = App.uiPath + "Dialogs/CraftingDialog.prefab";
+		GameObject prefab = Asset(path);
+		CraftingDialog dialog = prefab.AddComponent<CraftingDialog>();
+		dialog.closeButton = SizedButton(prefab, "CloseButton", path, new Vector3(800, 520, -1), 100, 100);
+		dialog.oldItemLeftPlaceholder = Place(prefab, "OldItemLeftPlaceholder", path, new Vector3(-350, 250, 0)).transform;
+		dialog.oldItemMiddlePlaceholder = Place(prefab, "OldItemMiddlePlaceholder", path, new Vector3(0, 250, 0)).transform;
+		dialog.oldItemView = CraftElement(dialog.oldItemLeftPlaceholder.gameObject, "OldItemView", path + "/OldItemLeftPlaceholder", Vector3.zero);
+		dialog.newItemView = CraftElement(prefab, "NewItemView", path, new Vector3(350, 250, 0));
+		dialog.oldItemDrop = CraftElement(prefab, "OldItemDrop", path, new Vector3(350, 250, -5));
+		dialog.upgradeArrow = Place(prefab, "UpgradeArrow", path, new Vector3(0, 250, 0));
+		dialog.oldItemUpgradeMeter = Sprite<UIProgressBar>(prefab, "OldItemUpgradeMeter", path, new Vector3(-350, 0, 0), 300, 30);
+		dialog.maxUpgradeText = Place(prefab, "MaxUpgradeText", path, new Vector3(0, -200, 0));
+		dialog.maxUpgradeText.AddComponent<SpriteText>();
+
+		string bottomPath = path + "/Bottom";
+		dialog.bottom = Place(prefab, "Bottom", path, new Vector3(0, -250, 0));
+		dialog.componentsAlligner = Place(dialog.bottom, "ComponentsAlligner", bottomPath, new Vector3(-300, 0, 0)).AddComponent<UISpritesAlligner>();
+		dialog.componentsAlligner.spacing = 20;
+		dialog.notEnoghResourceText = Text(dialog.bottom, "NotEnoghResourceText", bottomPath, new Vector3(-300, -180, 0));
+		CurrencyButton(dialog, dialog.bottom, "HardButton", "hard", bottomPath, new Vector3(300, 70, 0));
+		CurrencyButton(dialog, dialog.bottom, "SoftButton", "soft", bottomPath, new Vector3(300, -70, 0));
+
+		// over the whole dialog while the upgrade plays
+		GameObject overlay = Place(prefab, "UpgradeOverlayButton", path, new Vector3(0, 0, -20));
+		dialog.upgradeOverlayButton = overlay.AddComponent<UIButton>();
+		dialog.upgradeOverlayButton.width = 1920;
+		dialog.upgradeOverlayButton.height = 1280;
+		overlay.AddComponent<ButtonProcessor>();
+		dialog.upgradeOverlay = Sprite<PackedSprite>(overlay, "UpgradeOverlay", path + "/UpgradeOverlayButton", Vector3.zero, 1920, 1280);
+		dialog.upgradeResultText = Text(prefab, "UpgradeResultText", path, new Vector3(-200, -100, -21));
+		dialog.upgradeResultText.gameObject.AddComponent<UIAnimationCurves>();
+		Text(dialog.upgradeResultText.gameObject, "UpgradeText", path + "/UpgradeResultText", new Vector3(0, -60, 0)).gameObject.AddComponent<UIAnimationCurves>();
+		dialog.upgradeStar = Sprite<PackedSprite>(prefab, "UpgradeStar", path, new Vector3(-350, 0, -22), 60, 60);
+		dialog.upgradeStar.gameObject.AddComponent<UIAnimationCurves>();
+	}
+
+	// the heroes that can use an item that the chosen hero (or none) cannot: hire or equip each
+	static void NotApplicableItemDialog()
+	{
+		string path = App.uiPath + "Dialogs/NotApplicableItemDialog.prefab";
+		GameObject prefab = Asset(path);
+		NotApplicableItemDialog dialog = prefab.AddComponent<NotApplicableItemDialog>();
+		dialog.closeButton = SizedButton(prefab, "CloseButton", path, new Vector3(700, 450, -1), 100, 100);
+		dialog.titleText = Text(prefab, "TitleText", path, new Vector3(-300, 400, 0));
+		dialog.messageText = Text(prefab, "MessageText", path, new Vector3(-300, 300, 0));
+		dialog.heroesScroll = Place(prefab, "HeroesScroll", path, Vector3.zero).AddComponent<UIScrollList>();
+		dialog.heroesScroll.viewableArea = new Vector2(1200, 400);
+		dialog.heroesScroll.itemSpacing = 20;
+		dialog.backButton = SizedButton(prefab, "BackButton", path, new Vector3(0, -400, 0), 300, 110).GetComponent<UIButton>();
+
+		string itemPath = App.uiPath + "Dialogs/NotApplicableItemDialogItem.prefab";
+		GameObject item = Asset(itemPath);
+		NotApplicableItemDialogItem row = item.AddComponent<NotApplicableItemDialogItem>();
+		row.image = Sprite<SimpleSprite>(item, "Image", itemPath, new Vector3(0, 50, 0), 250, 250);
+		row.buyButton = SizedButton(item, "BuyButton", itemPath, new Vector3(0, -140, -1), 250, 100).GetComponent<UIButton>();
+		row.equipButton = SizedButton(item, "EquipButton", itemPath, new Vector3(0, -140, -1), 250, 100).GetComponent<UIButton>();
+	}
+
+	// a text with its shadow behind it
+	static SpriteText Shadowed(GameObject owner, string name, string ownerPath, Vector3 position, out SpriteText shadow)
+	{
+		shadow = Text(owner, name + "Shadow", ownerPath, position + new Vector3(3, -3, 1));
+		return Text(owner, name, ownerPath, position);
+	}
+
+	static UIButton DialogUIButton(GameObject owner, string name, string ownerPath, Vector3 position)
+	{
+		return SizedButton(owner, name, ownerPath, position, 300, 110).GetComponent<UIButton>();
+	}
+
+	// after a run of lost battles: go and upgrade the items (on the map) or close; its background and content
+	// rolled in by their curves
+	static void TimeToUpgradeDialog()
+	{
+		string path = App.uiPath + "Dialogs/TimeToUpgradeDialog.prefab";
+		GameObject prefab = Asset(path);
+		TimeToUpgradeDialog dialog = prefab.AddComponent<TimeToUpgradeDialog>();
+		dialog.CurvesBackgroundIn = Place(prefab, "Background", path, new Vector3(0, 0, 5)).AddComponent<UIAnimationCurves>();
+		GameObject content = Place(prefab, "Content", path, Vector3.zero);
+		dialog.CurvesContentIn = content.AddComponent<UIAnimationCurves>();
+		string contentPath = path + "/Content";
+		dialog.TitleLabel = Shadowed(content, "TitleLabel", contentPath, new Vector3(-300, 300, 0), out dialog.TitleLabelShadow);
+		dialog.MessageLabel = Shadowed(content, "MessageLabel", contentPath, new Vector3(-300, 150, 0), out dialog.MessageLabelShadow);
+		dialog.InventoryButton = DialogUIButton(content, "InventoryButton", contentPath, new Vector3(0, -200, 0));
+		dialog.CloseButton = DialogUIButton(content, "CloseButton", contentPath, new Vector3(500, 350, 0));
+	}
+
+	// after a run of won battles: an item a hero wears that the player can now upgrade, with its levels
+	static void ItemUpgradeReadyDialog()
+	{
+		string path = App.uiPath + "Dialogs/ItemUpgradeReadyDialog.prefab";
+		GameObject prefab = Asset(path);
+		ItemUpgradeReadyDialog dialog = prefab.AddComponent<ItemUpgradeReadyDialog>();
+		dialog.CurvesBackgroundIn = Place(prefab, "Background", path, new Vector3(0, 0, 5)).AddComponent<UIAnimationCurves>();
+		GameObject content = Place(prefab, "Content", path, Vector3.zero);
+		dialog.CurvesContentIn = content.AddComponent<UIAnimationCurves>();
+		string contentPath = path + "/Content";
+		dialog.TitleLabel = Shadowed(content, "TitleLabel", contentPath, new Vector3(-300, 350, 0), out dialog.TitleLabelShadow);
+		dialog.MessageTopLabel = Shadowed(content, "MessageTopLabel", contentPath, new Vector3(-300, 250, 0), out dialog.MessageTopLabelShadow);
+		dialog.ItemBackground = Sprite<PackedSprite>(content, "ItemBackground", contentPath, new Vector3(0, 50, 1), ItemSize, ItemSize);
+		dialog.ItemImage = Sprite<SimpleSprite>(content, "ItemImage", contentPath, new Vector3(0, 50, 0), ItemSize, ItemSize);
+		dialog.ItemLabel = Shadowed(content, "ItemLabel", contentPath, new Vector3(-100, -50, 0), out dialog.ItemLabelShadow);
+		dialog.ItemLevel = Text(content, "ItemLevel", contentPath, new Vector3(-100, -100, 0));
+		dialog.ItemNextLevel = Text(content, "ItemNextLevel", contentPath, new Vector3(100, -100, 0));
+		dialog.ShowButton = DialogUIButton(content, "ShowButton", contentPath, new Vector3(0, -250, 0));
+		dialog.CloseButton = DialogUIButton(content, "CloseButton", contentPath, new Vector3(500, 350, 0));
 	}
 }

@@ -18,6 +18,14 @@ public static partial class Prefabs
 		MapPath();
 		MapHeroToken();
 		BottomPopup();
+		OnMapStoryDialog();
+		DifficultySelectionDialog();
+		RewardPlate();
+		MoneyItem("MoneyItem");
+		MoneyItem("GemsItem");
+		BattleStartDialog();
+		HeroStartItem();
+		HeroStartItemSmall();
 		foreach (string ui in new string[] { "OnMapButtonsBar", "OnMapStarsCounter", "OnMapButtonPointer", "BottomPopup" })
 		{
 			UILayer(Asset(App.uiPath + ui + ".prefab").transform);
@@ -51,7 +59,7 @@ public static partial class Prefabs
 		return button;
 	}
 
-	// the heroes and store buttons at the bottom right of the map, lined up by the aligner, and the heroes
+	// the heroes and store buttons at the bottom right of the map behind the dialogs, lined up by the aligner, and the heroes
 	// button's counter of unspent skill points
 	static void OnMapButtonsBar()
 	{
@@ -59,7 +67,7 @@ public static partial class Prefabs
 		GameObject prefab = Asset(path);
 		OnMapButtonsBar bar = prefab.AddComponent<OnMapButtonsBar>();
 		GameObject row = Child(prefab, "Buttons", path);
-		row.transform.localPosition = new Vector3(Screen.width / 2f - MapButtonSize * 1.5f, -Screen.height / 2f + MapButtonSize / 2f, 50);
+		row.transform.localPosition = new Vector3(UIScreen.GetEZWidth() / 2f - MapButtonSize * 1.5f, -UIScreen.GetEZHeight() / 2f + MapButtonSize / 2f, 150);
 		string rowPath = path + "/Buttons";
 		bar.alligner = row.AddComponent<UISpritesAlligner>();
 		bar.heroesButton = MapButton(row, "HeroesButton", rowPath, Vector3.zero);
@@ -77,7 +85,7 @@ public static partial class Prefabs
 		string path = App.uiPath + "OnMapStarsCounter.prefab";
 		GameObject prefab = Asset(path);
 		GameObject counter = Child(prefab, "Counter", path);
-		counter.transform.localPosition = new Vector3(-Screen.width / 2f + 100, Screen.height / 2f - 150, 50);
+		counter.transform.localPosition = new Vector3(-UIScreen.GetEZWidth() / 2f + 100, UIScreen.GetEZHeight() / 2f - 150, 150);
 		prefab.AddComponent<OnMapStarsCounter>().counter = counter.AddComponent<SpriteText>();
 	}
 
@@ -132,11 +140,113 @@ public static partial class Prefabs
 		popup.titleText = Child(panel, "TitleText", path).AddComponent<SpriteText>();
 		popup.descriptionText = Child(panel, "DescriptionText", path).AddComponent<SpriteText>();
 		popup.portraitOffset = Child(panel, "PortraitOffset", path).transform;
-		popup.portraitOffset.localPosition = new Vector3(-Screen.width / 2f + 100, 0, 0);
+		popup.portraitOffset.localPosition = new Vector3(-UIScreen.GetEZWidth() / 2f + 100, 0, 0);
 		ButtonProcessor button = Button(panel, "ContinueButton", path);
 		UIButton continueButton = button.GetComponent<UIButton>();
-		continueButton.width = Screen.width;
+		continueButton.width = UIScreen.GetEZWidth();
 		continueButton.height = 200;
 		popup.continueButton = button.transform;
+	}
+
+	// the story's cues over the map: a tap anywhere goes on, the skip button at the bottom left ends it; the "next"
+	// hint is pinned through its group, the background fades by its curves
+	static void OnMapStoryDialog()
+	{
+		OnMapStoryDialog dialog = Wired<OnMapStoryDialog>("Dialogs/OnMapStoryDialog");
+		string path = App.uiPath + "Dialogs/OnMapStoryDialog.prefab";
+		GameObject group = Child(dialog.gameObject, "MessageNextGroup", path);
+		dialog.messageNext.transform.parent = group.transform;
+		dialog.background.gameObject.AddComponent<UIAnimationCurves>();
+		dialog.continueButton.gameObject.AddComponent<ButtonProcessor>();
+		dialog.continueButton.width = UIScreen.GetEZWidth();
+		dialog.continueButton.height = UIScreen.GetEZHeight();
+		dialog.continueButton.transform.localPosition = new Vector3(0, 0, 20);
+		dialog.skipButton.gameObject.AddComponent<ButtonProcessor>();
+		dialog.skipButton.width = 200;
+		dialog.skipButton.transform.localPosition = new Vector3(0, -UIScreen.GetEZHeight() / 2f + 100, 5);
+		UILayer(dialog.transform);
+	}
+
+	// the buttons of a wired dialog, each with the button processor the code takes from it and its label
+	static void Pressable(UIButton button, float width, Vector3 localPosition)
+	{
+		button.gameObject.AddComponent<ButtonProcessor>();
+		button.width = width;
+		button.transform.localPosition = localPosition;
+	}
+
+	// a mission's or a battle's dialog: the difficulties' plates in a row, start at the bottom right, close at the
+	// top right
+	static void DifficultySelectionDialog()
+	{
+		DifficultySelectionDialog dialog = Wired<DifficultySelectionDialog>("Dialogs/DifficultySelectionDialog");
+		float right = UIScreen.GetEZWidth() / 2f, bottom = -UIScreen.GetEZHeight() / 2f;
+		Pressable(dialog.startButton, 250, new Vector3(right - 200, bottom + 80, 5));
+		Child(dialog.startButton.gameObject, "Text", App.uiPath + "Dialogs/DifficultySelectionDialog.prefab/StartButton").AddComponent<SpriteText>();
+		Pressable(dialog.closeButton, 100, new Vector3(right - 80, -bottom - 80, 5));
+		Pressable(dialog.exitButton, 100, new Vector3(-right + 80, -bottom - 80, 5));
+		Pressable(dialog.speedUpButton, 200, new Vector3(-200, 0, 5));
+		Pressable(dialog.starsRequiredButton, 200, new Vector3(-200, -100, 5));
+		Pressable(dialog.heroRequiredButton, 200, new Vector3(-200, -200, 5));
+		dialog.rewardsAlligner.transform.localPosition = new Vector3(200, 50, 5);
+		UILayer(dialog.transform);
+	}
+
+	// a difficulty's plate: its sprite pressed to choose it, the skull that shows the difficulty, its rewards in a row
+	static void RewardPlate()
+	{
+		RewardPlate plate = Wired<RewardPlate>("Dialogs/RewardPlate");
+		PackedSprite sprite = (PackedSprite)Part(plate.gameObject, typeof(PackedSprite));
+		sprite.width = 200;
+		sprite.height = 300;
+		Part(plate.gameObject, typeof(ButtonProcessor));
+		UIButton button = plate.GetComponent<UIButton>();
+		button.width = 200;
+		button.height = 300;
+		UILayer(plate.transform);
+	}
+
+	// the coins or gems of a reward
+	static void MoneyItem(string name)
+	{
+		Wired<MoneyItem>(name);
+	}
+
+	// the party of four picked before the battle (each in its offset), the heroes to pick from in the list below,
+	// start at the bottom right
+	static void BattleStartDialog()
+	{
+		BattleStartDialog dialog = Wired<BattleStartDialog>("Dialogs/BattleStartDialog");
+		string path = App.uiPath + "Dialogs/BattleStartDialog.prefab";
+		float right = UIScreen.GetEZWidth() / 2f, bottom = -UIScreen.GetEZHeight() / 2f;
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject offset = Child(dialog.gameObject, "HeroOffset" + i, path);
+			offset.transform.localPosition = new Vector3(-right + 150 + i * 220, 120, 5);
+			dialog.heroesOffsets.Add(offset.transform);
+		}
+		dialog.heroesScroll.viewableArea = new Vector2(UIScreen.GetEZWidth(), 250);
+		dialog.heroesScroll.transform.localPosition = new Vector3(0, -120, 5);
+		Pressable(dialog.startButton, 250, new Vector3(right - 200, bottom + 80, 5));
+		Pressable(dialog.backButton, 200, new Vector3(-right + 150, bottom + 80, 5));
+		UILayer(dialog.transform);
+	}
+
+	static void HeroStartItem()
+	{
+		HeroStartItem item = Wired<HeroStartItem>("Dialogs/HeroStartItem");
+		Part(item.gameObject, typeof(ButtonProcessor));
+		Pressable(item.changeButton, 100, new Vector3(0, -120, -1));
+		Pressable(item.buyButton, 100, new Vector3(0, -120, -2));
+		UILayer(item.transform);
+	}
+
+	static void HeroStartItemSmall()
+	{
+		HeroStartItemSmall item = Wired<HeroStartItemSmall>("Dialogs/HeroStartItemSmall");
+		Pressable(item.button, 200, Vector3.zero);
+		Pressable(item.buyButton, 100, new Vector3(0, -80, -1));
+		Pressable(item.extraButton, 100, new Vector3(0, 80, -1));
+		UILayer(item.transform);
 	}
 }

@@ -25,7 +25,7 @@ public static partial class Prefabs
 		HeroPack();
 		Hero3DView();
 		// the skills tree screen
-		Wired<SkillsTreeScreenGUI>("SkillsTreeScreen");
+		SkillsTreeScreen();
 	}
 
 	static void SharedBackground()
@@ -114,10 +114,26 @@ public static partial class Prefabs
 		portrait.height = 280;
 	}
 
+	// the skills tree on the left, between its anchors, a skill's round (passive) or square button each; the skill's
+	// upgrade and the tree's reset buttons on the right
+	static void SkillsTreeScreen()
+	{
+		SkillsTreeScreenGUI gui = Wired<SkillsTreeScreenGUI>("SkillsTreeScreen");
+		gui.skillTree.upperLeftAnchor.localPosition = new Vector3(-700, 400, 0);
+		gui.skillTree.lowerRightAnchor.localPosition = new Vector3(100, -400, 0);
+		gui.upgradeButton.transform.localPosition = new Vector3(600, -200, 5);
+		gui.resetButton.transform.localPosition = new Vector3(600, -450, 5);
+		Wired<TreeSkillGUI>("TreeSkill_Round");
+		Wired<TreeSkillGUI>("TreeSkill_Quad");
+	}
+
 	static void HeroesGridScreen()
 	{
 		HeroesGridGUI gui = Wired<HeroesGridGUI>("HeroesGridScreen");
 		gui.partyRibbon.gameObject.AddComponent<PackedSprite>().width = 600;
+		// the heroes' cards scroll sideways over the screen's middle
+		gui.heroesGrid.Grid.orientation = UIScrollList.ORIENTATION.HORIZONTAL;
+		gui.heroesGrid.Grid.viewableArea = new Vector2(UIScreen.GetEZWidth(), 800);
 		// the party's portraits are laid out from the screen's bottom left corner
 		GameObject corner = Child(gui.gameObject, "BottomLeft", App.uiPath + "HeroesGridScreen.prefab");
 		corner.transform.localPosition = BottomLeft();
@@ -158,7 +174,10 @@ public static partial class Prefabs
 			if (button.width == 0) button.width = 100;
 			if (button.height == 0) button.height = 100;
 		}
-		return go.AddComponent(type);
+		Component added = go.AddComponent(type);
+		UIScrollList list = added as UIScrollList;
+		if (list != null) list.viewableArea = new Vector2(600, 800);
+		return added;
 	}
 
 	// the component's public fields that the prefab wires: each a blank child named after the field, holding the

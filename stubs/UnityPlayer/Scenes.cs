@@ -154,7 +154,10 @@ public static class Scenes
 
 	static void BuildGlobalMap()
 	{
-		Make("FogOfWar", null).AddComponent<FogOfWarBase>();
+		// the fog's grid over the ground
+		FogOfWarBase fog = Make("FogOfWar", null).AddComponent<FogOfWarBase>();
+		fog.worldOrigin = new Vector2(-100, -100);
+		fog.worldSize = new Vector2(200, 200);
 
 		List<EntityConfiguration> map;
 		Factory.LoadEntityConfigurationList(out map, "map");
