@@ -54,16 +54,6 @@ public static class LangUtils
 			handler(arg1, arg2, arg3, arg4);
 	}
 
-	/// <summary>
-	/// Raises an event of the project's own delegate types (for example OnAnimationEventCallback)
-	/// with the given arguments.
-	/// </summary>
-	public static void InvokeEvent(this Delegate handler, params object[] args)
-	{
-		if (handler != null)
-			handler.DynamicInvoke(args);
-	}
-
 	//////////////////////////////////////////////////
 	// Collections
 	//////////////////////////////////////////////////

@@ -88,32 +88,24 @@ public class PlayerData : Entity
 	/// </summary>
 	public Encrypted<int> lastRewardedPartyLevel;
 
-	public PlayerData()
-	{
-	}
-
 	public int hard
 	{
 		get { return _hard; }
-		set
-		{
-			int old = _hard;
-			_hard = value;
-			if (old != value)
-				LangUtils.InvokeEvent(OnHardChanged, old, value);
-		}
+		set { Change(ref _hard, value, OnHardChanged); }
 	}
 
 	public int soft
 	{
 		get { return _soft; }
-		set
-		{
-			int old = _soft;
-			_soft = value;
-			if (old != value)
-				LangUtils.InvokeEvent(OnSoftChanged, old, value);
-		}
+		set { Change(ref _soft, value, OnSoftChanged); }
+	}
+
+	private static void Change(ref Encrypted<int> field, int value, Action<int, int> changed)
+	{
+		int old = field;
+		field = value;
+		if (old != value)
+			LangUtils.InvokeEvent(changed, old, value);
 	}
 
 	public Configuration GetCfg()

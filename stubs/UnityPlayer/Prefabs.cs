@@ -311,8 +311,6 @@ public static partial class Prefabs
 			button.gameObject.AddComponent<UIAnimationCurves>();
 		}
 		dialog.closeButton.transform.localPosition = new Vector3(400, 250, -1);
-		// the ribbon whose curves play once the title shows is the title's own object
-		dialog.titleObject = dialog.titleText.gameObject;
 		foreach (GameObject part in new GameObject[] { dialog.titleObject, dialog.modalOverlayObject, dialog.backgroundObject, dialog.rewardItemsObject, dialog.partyHeroesObject, dialog.closeButton.gameObject })
 		{
 			if (part.GetComponent<UIAnimationCurves>() == null) part.AddComponent<UIAnimationCurves>();

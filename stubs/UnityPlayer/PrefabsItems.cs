@@ -1,7 +1,7 @@
-// Stands in for the Unity player's built prefabs of the items screens and of the menus (pause menu, game menu,
-// about and help dialogs): the code's own components, wired as the prefabs wire their public fields, and the blank
-// named children the code finds. No art.
-using System.Collections.Generic;
+// Stands in for the Unity player's built prefabs of the items screens (store, inventory, their item rows, the hero's
+// slots, the crafting and other item dialogs) and of the menus (pause menu, game menu, about and help dialogs): the
+// code's own components, wired as the prefabs wire their public fields, and the blank named children the code finds,
+// placed so that each can be tapped. No art.
 using UnityEngine;
 
 public static partial class Prefabs
@@ -23,17 +23,15 @@ public static partial class Prefabs
 		NotApplicableItemDialog();
 		TimeToUpgradeDialog();
 		ItemUpgradeReadyDialog();
-		foreach (string ui in new string[] { "Dialogs/TimeToUpgradeDialog", "Dialogs/ItemUpgradeReadyDialog", "ItemView", "EquipingSlot", "ItemStoreElement", "InventoryScreen", "ItemsStoreScreen", "CurrencyView", "Dialogs/CraftingDialog", "Dialogs/NotApplicableItemDialog", "Dialogs/NotApplicableItemDialogItem" })
-		{
-			UILayer(Asset(App.uiPath + ui + ".prefab").transform);
-		}
 		PauseMenu();
 		GameMenu();
 		AboutDialog("AboutDialog");
 		AboutDialog("HelpDialog");
-		foreach (string dialog in new string[] { "PauseMenu_copy", "GameMenu", "AboutDialog", "HelpDialog" })
+		foreach (string ui in new string[] { "ItemView", "EquipingSlot", "ItemStoreElement", "InventoryScreen", "ItemsStoreScreen", "CurrencyView",
+			"Dialogs/CraftingDialog", "Dialogs/NotApplicableItemDialog", "Dialogs/NotApplicableItemDialogItem", "Dialogs/TimeToUpgradeDialog",
+			"Dialogs/ItemUpgradeReadyDialog", "Dialogs/PauseMenu_copy", "Dialogs/GameMenu", "Dialogs/AboutDialog", "Dialogs/HelpDialog" })
 		{
-			UILayer(Asset(App.uiPath + "Dialogs/" + dialog + ".prefab").transform);
+			UILayer(Asset(App.uiPath + ui + ".prefab").transform);
 		}
 	}
 

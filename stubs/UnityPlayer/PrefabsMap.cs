@@ -175,16 +175,16 @@ public static partial class Prefabs
 		button.transform.localPosition = localPosition;
 	}
 
-	// a mission's or a battle's dialog: the difficulties' plates in a row, start at the bottom right, close at the
-	// top right
+	// a mission's or a battle's dialog: the difficulties' plates in a row, start at the bottom right, close and exit at
+	// the sides below the top bar
 	static void DifficultySelectionDialog()
 	{
 		DifficultySelectionDialog dialog = Wired<DifficultySelectionDialog>("Dialogs/DifficultySelectionDialog");
 		float right = UIScreen.GetEZWidth() / 2f, bottom = -UIScreen.GetEZHeight() / 2f;
 		Pressable(dialog.startButton, 250, new Vector3(right - 200, bottom + 80, 5));
 		Child(dialog.startButton.gameObject, "Text", App.uiPath + "Dialogs/DifficultySelectionDialog.prefab/StartButton").AddComponent<SpriteText>();
-		Pressable(dialog.closeButton, 100, new Vector3(right - 80, -bottom - 80, 5));
-		Pressable(dialog.exitButton, 100, new Vector3(-right + 80, -bottom - 80, 5));
+		Pressable(dialog.closeButton, 100, new Vector3(right - 80, -bottom - 250, 5));
+		Pressable(dialog.exitButton, 100, new Vector3(-right + 80, -bottom - 250, 5));
 		Pressable(dialog.speedUpButton, 200, new Vector3(-200, 0, 5));
 		Pressable(dialog.starsRequiredButton, 200, new Vector3(-200, -100, 5));
 		Pressable(dialog.heroRequiredButton, 200, new Vector3(-200, -200, 5));

@@ -26,6 +26,34 @@ public static partial class Prefabs
 		Hero3DView();
 		// the skills tree screen
 		SkillsTreeScreen();
+		// the heroes' training and level up dialogs
+		HeroDialogs();
+	}
+
+	// each dialog's buttons in a row along its bottom, reporting their ids (the named ones) through a DialogButton
+	static void HeroDialogs()
+	{
+		HeroTrainDialog train = Wired<HeroTrainDialog>("Dialogs/HeroTrainDialog");
+		DialogButtons(train.cancelButton, "Cancel", train.trainButton, "Train");
+		HeroLevelUpDialog levelUp = Wired<HeroLevelUpDialog>("Dialogs/HeroLevelUpDialog");
+		DialogButtons(levelUp.collectButton, "Collect", levelUp.skillPointsButton, "SkillPoints");
+		SpeedUpDialog speedUp = Wired<SpeedUpDialog>("Dialogs/SpeedUpDialog");
+		DialogButtons(speedUp.ButtonFinishNow, null, speedUp.ButtonLeft, null, speedUp.ButtonRight, null, speedUp.CloseButton, null);
+		PartyLevelUpDialog party = Wired<PartyLevelUpDialog>("Dialogs/PartyLevelUpDialog");
+		DialogButtons(party.OkButton, null, party.CloseButton, null);
+	}
+
+	static void DialogButtons(params object[] buttonsAndIds)
+	{
+		for (int i = 0; i < buttonsAndIds.Length; i += 2)
+		{
+			UIButton button = (UIButton)buttonsAndIds[i];
+			button.width = 180;
+			button.transform.localPosition = new Vector3(-300 + i * 100, -300, 5);
+			Part(button.gameObject, typeof(ButtonProcessor));
+			Part(Child(button.gameObject, "Text", App.uiPath + "Dialogs/" + button.transform.root.name + ".prefab/" + button.name), typeof(SpriteText));
+			if (buttonsAndIds[i + 1] != null) ((global::DialogButton)Part(button.gameObject, typeof(global::DialogButton))).buttonID = (string)buttonsAndIds[i + 1];
+		}
 	}
 
 	static void SharedBackground()
@@ -37,8 +65,8 @@ public static partial class Prefabs
 		background.tabButtonsAlligner.transform.parent = background.bottomLeft;
 		ChooseHeroButton heroes = background.heroesButton;
 		Part(heroes.gameObject, typeof(ButtonProcessor));
-		heroes.modalBackground.AddComponent<MeshRenderer>();
-		heroes.modalBackground.AddComponent<ButtonProcessor>();
+		// behind the open heroes' list, under the picker: a tap on it closes the list
+		Part(heroes.modalBackground, typeof(ButtonProcessor));
 		UILayer(background.transform);
 	}
 
@@ -156,8 +184,8 @@ public static partial class Prefabs
 		return component;
 	}
 
-	// the component on the object, with those it goes with in a prefab: a renderer under every sprite and button,
-	// a sized button under every button processor
+	// the component on the object, with those it goes with in a prefab: a renderer with every sprite and button,
+	// a sized button with every button processor, a viewable area for every scroll list
 	static Component Part(GameObject go, Type type)
 	{
 		Component existing = go.GetComponent(type);

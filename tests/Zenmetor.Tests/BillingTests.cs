@@ -95,7 +95,7 @@ public class BillingTests : EngineTest, IShopConfigProvider, IDisposable
 		Assert.Equal(IAPShopConfigItem.State.AvailableForPurchase, pack.state);
 	}
 
-	static void Tap(Component c)
+	internal static void Tap(Component c)
 	{
 		Vector3 p = App.Instance().uiCamera.WorldToScreenPoint(c.transform.position);
 		EngineHost.TouchBegin(p);

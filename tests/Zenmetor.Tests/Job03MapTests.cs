@@ -4,10 +4,12 @@ using Xunit;
 // The world map as a returning player reaches it: taps on the ground and on the map's tokens, mines, fog and quest triggers.
 public class Job03MapTests : EngineTest
 {
-	// a player past the tutorial, started again: the map opens and its intro ends
+	// a player past the tutorial (whose boss battle won the first mission on its easiest level), started again:
+	// the map opens and its intro ends
 	static App MapGame()
 	{
 		App app = StartGame(a => a.dungeonCtx.started);
+		app.mapCtx.DungeonFinished(new DungeonOutput { battleVisited = new BattleInfo("tutorial_battle_2"), battleResult = BattleResult.Win });
 		app.coreCtx.RemoveTutorial();
 		app.Save();
 		app = StartGame(a => a.mapCtx.started);
@@ -15,20 +17,19 @@ public class Job03MapTests : EngineTest
 		return app;
 	}
 
-	// a finger's tap where the map camera shows the world point
+	// a finger's tap where the camera shows the world point: the map's, or the UI's for a button
 	static void TapAt(App app, Vector3 world)
 	{
-		Vector3 p = app.mapCtx.mainCamera.WorldToScreenPoint(world);
-		EngineHost.TouchBegin(p);
-		Frames(1);
-		EngineHost.TouchEnd(p);
-		Frames(1);
+		Tap(app.mapCtx.mainCamera.WorldToScreenPoint(world));
 	}
 
-	// a tap on a button of the UI
 	static void TapButton(App app, UIButton button)
 	{
-		Vector3 p = app.uiCamera.WorldToScreenPoint(button.transform.position);
+		Tap(app.uiCamera.WorldToScreenPoint(button.transform.position));
+	}
+
+	static void Tap(Vector3 p)
+	{
 		EngineHost.TouchBegin(p);
 		Frames(1);
 		EngineHost.TouchEnd(p);
@@ -52,32 +53,39 @@ public class Job03MapTests : EngineTest
 	}
 
 	[Fact]
-	public void AnOwnedMineGivesItsIncomeOncePerPeriod()
+	public void AFreeMineOffersItsConquestAndAnOwnedOnePaysOncePerPeriod()
 	{
 		App app = MapGame();
 		MapMine mine = app.mapCtx.entities.Get<MapMine>("mine_1");
+		Vector3 at = TokenOf(app, "mine_1_token").position;
 		int soft = app.coreCtx.player.soft;
-		TapAt(app, TokenOf(app, "mine_1_token").position);
-		Frames(5);
+		TapAt(app, at);
+		Frames(150);
 		Assert.Equal(soft, app.coreCtx.player.soft);
+		DifficultySelectionDialog conquest = (DifficultySelectionDialog)Object.FindObjectOfType(typeof(DifficultySelectionDialog));
+		TapButton(app, conquest.closeButton);
+		Frames(5);
 
 		mine.isOwnedByPlayer = true;
-		TapAt(app, TokenOf(app, "mine_1_token").position);
-		Frames(5);
+		TapAt(app, at);
+		Frames(30);
 		Assert.Equal(soft + 50, app.coreCtx.player.soft);
-		Assert.False(mine.CanBeGrabbed(app.mapCtx));
-		TapAt(app, TokenOf(app, "mine_1_token").position);
-		Frames(5);
+		TapAt(app, at);
+		Frames(30);
 		Assert.Equal(soft + 50, app.coreCtx.player.soft);
+		// the period ends: the grab timer's handler drops it
+		mine.TimerHandler(mine.GetGrabTimerId());
+		TapAt(app, at);
+		Frames(30);
+		Assert.Equal(soft + 100, app.coreCtx.player.soft);
 	}
 
 	[Fact]
 	public void FogClearedOnTheMapIsSavedAndLoaded()
 	{
 		App app = MapGame();
-		Vector3 far = new Vector3(-80, 0, -80);
 		byte[] before = app.mapCtx.fogOfWar.Serialize();
-		app.mapCtx.fogOfWar.PostCircleBounded(far, 10);
+		app.mapCtx.fogOfWar.PostCircleBounded(new Vector3(-80, 0, -80), 10);
 		byte[] cleared = app.mapCtx.fogOfWar.Serialize();
 		Assert.NotEqual(before, cleared);
 		app.Save();
@@ -93,6 +101,8 @@ public class Job03MapTests : EngineTest
 		App app = MapGame();
 		MapQuestTrigger quest = app.mapCtx.entities.Get<MapQuestTrigger>("trigger_1");
 		Assert.True(quest.childTrigger.enabled);
+		// the mine's story waits for the mine's mission to be done
+		Assert.False(app.mapCtx.entities.Get<MapQuestTrigger>("trigger_2").childTrigger.enabled);
 		TapAt(app, new Vector3(30, 0, 30));
 		Frames(200);
 		Assert.True(quest.wasTriggered);
@@ -104,14 +114,12 @@ public class Job03MapTests : EngineTest
 	public void ATapOnTheEncounterLeadsIntoItsBattle()
 	{
 		App app = MapGame();
+		// the story told on the way there already
 		app.mapCtx.entities.Get<MapQuestTrigger>("trigger_1").Trigger();
 		TapAt(app, TokenOf(app, "encounter_1_token").position);
 		Frames(200);
-		MapEncounter enc = app.mapCtx.entities.Get<MapEncounter>("encounter_1");
-		System.IO.File.WriteAllText("/tmp/team/jmap/dbg.txt", "hero " + app.mapCtx.heroToken.position + " mission " + app.coreCtx.missionManager.GetActiveMissionForMapEntity(enc) + " tokvis " + TokenOf(app, "encounter_1_token").visible + TokenOf(app, "encounter_1_token").interactive + " dialogs " + string.Join(",", System.Array.ConvertAll(Object.FindObjectsOfType(typeof(AbstractDialog)), o => o.GetType().Name)));
 		DifficultySelectionDialog difficulty = (DifficultySelectionDialog)Object.FindObjectOfType(typeof(DifficultySelectionDialog));
 		Assert.NotNull(difficulty);
-		System.IO.File.AppendAllText("/tmp/team/jmap/dbg.txt", "\nbtn " + difficulty.startButton.transform.position + " screen " + app.uiCamera.WorldToScreenPoint(difficulty.startButton.transform.position) + " size " + Screen.width + "x" + Screen.height + " active " + difficulty.startButton.gameObject.active + " layer " + difficulty.startButton.gameObject.layer + " bp " + difficulty.startButton.GetComponent<ButtonProcessor>() + " w " + difficulty.startButton.width+ " locked " + ButtonProcessor.buttonsLocked);
 		TapButton(app, difficulty.startButton);
 		Frames(10);
 		BattleStartDialog start = (BattleStartDialog)Object.FindObjectOfType(typeof(BattleStartDialog));
@@ -120,6 +128,7 @@ public class Job03MapTests : EngineTest
 		for (int i = 0; i < 600 && !app.dungeonCtx.started; i++) Frames(1);
 		Assert.True(app.dungeonCtx.started);
 		Assert.False(app.mapCtx.started);
+		Assert.Equal("battle_1_normal", app.dungeonCtx.GetDungeonOutput(BattleResult.Win).battleVisited.battleId);
 	}
 
 	[Fact]

@@ -1,15 +1,17 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using Zenmetor.Localization;
 
 // Job 5, heroes: the Heroes screen's roster, the hero packs, training to the next level and the party's slots.
 public class Job05HeroesTests : EngineTest
 {
 	// a returning player (tutorial over) whose game opens on a UI screen
-	internal static App StartInUI(string screen)
+	internal static App StartInUI(string screen, System.Action<CoreContext> before = null)
 	{
 		App app = StartGame(a => a.dungeonCtx.started);
 		app.coreCtx.RemoveTutorial();
+		if (before != null) before(app.coreCtx);
 		app.SetFirstContextToUI(screen);
 		app.Save();
 		// a new process: no lock left from the tutorial battle's tips
@@ -60,5 +62,70 @@ public class Job05HeroesTests : EngineTest
 		Tap(cell.gui.leftButton);
 		Assert.Equal(-2, ranger.slot);
 		Assert.True(cell.state.Has(HeroesGridItem.State.ASSIGNED_TO_PARTY));
+	}
+
+	static T Shown<T>() where T : Object
+	{
+		return (T)Object.FindObjectOfType(typeof(T));
+	}
+
+	// the Warrior with the experience of his first level, beside the Ranger in the party
+	static App StartWithWarriorToTrain(bool withRanger)
+	{
+		return StartInUI("Heroes", core =>
+		{
+			if (withRanger) core.entities.Add(new Hero() { refId = "Ranger", level = 1, slot = -2 });
+			Hero.GetHeroById(core, "Warrior").AddXp(core, 60);
+		});
+	}
+
+	[Fact]
+	public void TrainingTakesTheHeroOutOfThePartyUntilItsLevelUpIsCollected()
+	{
+		App app = StartWithWarriorToTrain(true);
+		HeroesGridItem cell = Cell(app, "Warrior");
+		Assert.Equal(Hero.TrainingState.NEED, cell.hero.training);
+		Tap(cell.gui.rightButton);
+		Tap(Shown<HeroTrainDialog>().trainButton);
+		Assert.Equal(Hero.TrainingState.UNDER, cell.hero.training);
+		Assert.Equal(0, cell.hero.slot);
+		Assert.Equal(50, app.coreCtx.player.soft);
+
+		// finished at once for a gem: the level up, and the hero back in the party's first free slot
+		Tap(cell.gui.middleButton);
+		Tap(Shown<SpeedUpDialog>().ButtonFinishNow);
+		Frames(30);
+		Assert.Equal(2, cell.hero.level);
+		Assert.Equal(-1, cell.hero.slot);
+		Assert.Equal(4, app.coreCtx.player.hard);
+		Tap(Shown<HeroLevelUpDialog>().collectButton);
+		Assert.Equal("Skills", app.uiCtx.currentScreen.Name());
+	}
+
+	[Fact]
+	public void TheOnlyHeroInThePartyIsNeitherDismissedNorTrained()
+	{
+		App app = StartWithWarriorToTrain(false);
+		HeroesGridItem cell = Cell(app, "Warrior");
+		Tap(cell.gui.leftButton);
+		Assert.Equal(-1, cell.hero.slot);
+		Assert.Equal(Strings.GetString("Can’t Be Dismissed!"), Shown<StandardDialog>().titleText.Text);
+		Shown<StandardDialog>().CloseDialog();
+		Tap(cell.gui.rightButton);
+		Assert.Equal(Strings.GetString("Cannot train"), Shown<StandardDialog>().titleText.Text);
+		Assert.Null(Shown<HeroTrainDialog>());
+		Assert.Equal(Hero.TrainingState.NEED, cell.hero.training);
+	}
+
+	[Fact]
+	public void APackDearerThanThePlayersCoinsOpensTheShopAndHiresNoOne()
+	{
+		App app = StartInUI("Heroes");
+		Tap(Cell(app, "Priest").gui.rightButton);
+		Tap(Pack(app, HeroPackRef.PackRarity.COMMON).buyButton);
+		Assert.Null(Hero.GetHeroById(app.coreCtx, "Priest"));
+		Assert.Equal(100, app.coreCtx.player.soft);
+		Assert.Equal("Packs", app.uiCtx.currentScreen.Name());
+		Assert.True(IAPDIalog.GetInstance().gameObject.active);
 	}
 }

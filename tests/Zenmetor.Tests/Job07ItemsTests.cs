@@ -63,6 +63,11 @@ public class Job07ItemsTests : EngineTest
 		Tap(Screen(app).slotsContainer.GetComponentsInChildren<EquipingSlot>().Single(s => s.guiSlot == guiSlot).slotButton);
 	}
 
+	static T Shown<T>() where T : Object
+	{
+		return (T)Object.FindObjectOfType(typeof(T));
+	}
+
 	[Fact]
 	public void BoughtHelmetEquippedOnTheWarriorRaisesHisDefence()
 	{
@@ -83,11 +88,6 @@ public class Job07ItemsTests : EngineTest
 		Assert.Equal("Warrior", helmet.ownerId);
 		Assert.True(new HeroState(warrior, app.coreCtx).defence > defence);
 		Assert.NotEqual(stats, Screen(app).slotsContainer.statsBoard.label.Text);
-	}
-
-	static T Shown<T>() where T : Object
-	{
-		return (T)Object.FindObjectOfType(typeof(T));
 	}
 
 	[Fact]

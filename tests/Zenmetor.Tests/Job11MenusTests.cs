@@ -4,15 +4,12 @@ using Xunit;
 // Menus and options: the battle's pause menu, the game menu with its switches, the about dialog.
 public class Job11MenusTests : EngineTest
 {
-	// a tap where the named UI object shows through the UI camera
+	// a tap where the (named) UI object shows through the UI camera
 	static void Tap(string name)
 	{
 		GameObject go = GameObject.Find(name);
 		Assert.NotNull(go);
-		Vector3 p = App.Instance().uiCamera.WorldToScreenPoint(go.transform.position);
-		EngineHost.TouchBegin(p);
-		EngineHost.TouchEnd(p);
-		Frames(3);
+		Tap(go.transform);
 	}
 
 	static void Tap(Component c)

@@ -1,3 +1,5 @@
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 // The tutorial's five stages, in order, as App.NextTutorialStage moves through them.
@@ -39,5 +41,41 @@ public class TutorialTests : EngineTest
 		Assert.Equal(Tutorial.Stage.STAGE_2_UI, app.coreCtx.tutorial.stage);
 		Assert.True(app.uiCtx.started);
 		Assert.False(app.dungeonCtx.started);
+	}
+
+	// Stage 2: the Packs screen sells the Ranger, whose common pack's buy button the tip points at. Stage 5 (after the
+	// boss dungeon, which here only leaves its loot bow in the inventory): the Inventory screen's lesson equips the bow
+	// on the Ranger and upgrades it in the crafting dialog, for a component bought with gems.
+	[Fact]
+	public void UIStagesBuyTheRangerThenEquipAndUpgradeHisBow()
+	{
+		App app = StartGame(a => a.dungeonCtx.started);
+		app.coreCtx.tutorial.CompleteStage();
+		app.NextTutorialStage();
+		Frames(60);
+		Assert.Equal("Packs", app.uiCtx.currentScreen.Name());
+		HeroPack common = app.uiCtx.GetScreen("Packs").screenPrefab.GetComponentsInChildren<HeroPack>().First(p => p.packRef.rarity == HeroPackRef.PackRarity.COMMON);
+		Job05HeroesTests.Tap(common.buyButton);
+		Frames(60);
+		Assert.Equal(-3, Hero.GetHeroById(app.coreCtx, "Ranger").slot);
+		Assert.Equal(Tutorial.Stage.STAGE_3_MAP, app.coreCtx.tutorial.stage);
+		Assert.True(app.mapCtx.started);
+
+		app.coreCtx.entities.Add(new Item() { refId = "bow_1_loot" });
+		app.coreCtx.tutorial.stage = Tutorial.Stage.STAGE_4_DUNGEON;
+		app.coreCtx.tutorial.CompleteStage();
+		app.Save();
+		ButtonProcessor.ResetLock();
+		app = StartGame(a => a.uiCtx.started && a.uiCtx.isDone);
+		Assert.Equal(Tutorial.Stage.STAGE_5_UI, app.coreCtx.tutorial.stage);
+		ItemsScreenGui inventory = app.uiCtx.GetScreen("Inventory").screenPrefab.GetComponent<ItemsScreenGui>();
+		Job05HeroesTests.Tap(inventory.itemsList.GetComponentInChildren<ItemStoreElement>().buttonsPlate.bottomButtonPlaceholder.GetComponentInChildren<ButtonProcessor>());
+		Assert.Contains(app.coreCtx.itemsPutOn, i => i.refId == "bow_1_loot" && i.ownerId == "Ranger");
+
+		Job05HeroesTests.Tap(inventory.slotsContainer.itemPreview.bottomPlaceholder.GetComponentInChildren<ButtonProcessor>());
+		CraftingDialog crafting = (CraftingDialog)Object.FindObjectOfType(typeof(CraftingDialog));
+		Job05HeroesTests.Tap(crafting.componentsAlligner.sprites.Last().GetComponent<CurrencyView>().buyButton);
+		Job05HeroesTests.Tap(crafting.GetComponentsInChildren<DialogButton>().First(b => b.buttonID == "hard"));
+		Assert.Equal(Tutorial.Stage.STAGE_5_UI, app.coreCtx.tutorial.stageCompleted);
 	}
 }
