@@ -34,7 +34,7 @@ namespace UnityEngine
 
 		static LogCallback s_LogCallback;
 		static int s_TargetFrameRate = -1;
-		static bool s_Quitting;
+		internal static bool s_Quitting;
 		static SystemLanguage s_SystemLanguage = SystemLanguage.English;
 		static NetworkReachability s_Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 

@@ -55,6 +55,9 @@ namespace UnityEngine
 		public static void Step(float deltaTime) { World.Step(deltaTime); }
 
 		// the device sends the app to the background (true) or back to the front (false): OnApplicationPause to every script
+		// the game called Application.Quit
+		public static bool QuitRequested { get { return Application.s_Quitting; } }
+
 		public static void Pause(bool pause) { World.SendToAll("OnApplicationPause", pause); }
 
 		// one finger, which is also mouse button 0; each call is seen in its own frame

@@ -1,7 +1,6 @@
 // Stands in for the Unity player's built prefabs of the world map: the bars and views the map shows over its tokens,
 // the hero's path, the hero token and the map's dialogs, with the code's own components wired as the prefabs wire
 // their public fields and the blank named children the code finds. No art.
-using System.Collections.Generic;
 using UnityEngine;
 
 public static partial class Prefabs
@@ -59,8 +58,8 @@ public static partial class Prefabs
 		return button;
 	}
 
-	// the heroes and store buttons at the bottom right of the map behind the dialogs, lined up by the aligner, and the heroes
-	// button's counter of unspent skill points
+	// the heroes and store buttons at the bottom right of the map, behind the dialogs, lined up by the aligner, and
+	// the heroes button's counter of unspent skill points
 	static void OnMapButtonsBar()
 	{
 		string path = App.uiPath + "OnMapButtonsBar.prefab";
@@ -79,7 +78,7 @@ public static partial class Prefabs
 		bar.heroesButtonCounterValue = Child(bar.heroesButtonCounter, "Value", rowPath + "/HeroesButton/Counter").AddComponent<SpriteText>();
 	}
 
-	// the stars collected of all the map's, at the top left
+	// the stars collected of all the map's, at the top left, behind the dialogs
 	static void OnMapStarsCounter()
 	{
 		string path = App.uiPath + "OnMapStarsCounter.prefab";

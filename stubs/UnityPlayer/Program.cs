@@ -4,7 +4,8 @@
 //   UnityPlayer [--fresh] [--frames N] [--input FILE] [--fast]
 //   --fresh  delete the saved progress first     --frames N  stop after N frames
 //   --input  lines "FRAME COMMAND", run at FRAME  --fast  don't wait for real time between frames
-// Commands: tap X Y | tapobj NAME | drag X1 Y1 X2 Y2 | dragobj NAME1 NAME2 | key KEYCODE | wait N | list (what can be tapped) | quit
+// Commands: tap X Y | tapobj NAME | drag X1 Y1 X2 Y2 | dragobj NAME1 NAME2 | key KEYCODE | wait N | list (what can be tapped)
+//   | pause | resume (the app goes to the background and back) | quit
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -75,7 +76,7 @@ public static class Program
 		bool quit = false;
 		Stopwatch clock = Stopwatch.StartNew();
 		long deadline = 0;
-		while (!quit && (frames < 0 || frame < frames))
+		while (!quit && !EngineHost.QuitRequested && (frames < 0 || frame < frames))
 		{
 			while (next < timed.Count && timed[next].Key <= frame) due.Enqueue(timed[next++].Value);
 			while (!quit && frame >= waitUntil)
@@ -155,6 +156,10 @@ public static class Program
 						Camera camera = CameraSeeing(c.gameObject, out p);
 						Console.Out.WriteLine("  " + c.gameObject.name + (camera != null ? " at " + p.x + " " + p.y : " (not seen)") + ", world " + c.transform.position);
 					}
+					break;
+				case "pause":
+				case "resume":
+					EngineHost.Pause(w[0] == "pause");
 					break;
 				case "quit":
 					return true;

@@ -53,7 +53,7 @@ public class Job03MapTests : EngineTest
 	}
 
 	[Fact]
-	public void AFreeMineOffersItsConquestAndAnOwnedOnePaysOncePerPeriod()
+	public void AFreeMineOffersItsBattleAndOnceWonPaysOncePerPeriod()
 	{
 		App app = MapGame();
 		MapMine mine = app.mapCtx.entities.Get<MapMine>("mine_1");
@@ -66,7 +66,9 @@ public class Job03MapTests : EngineTest
 		TapButton(app, conquest.closeButton);
 		Frames(5);
 
-		mine.isOwnedByPlayer = true;
+		// its battle won: the mine is the player's
+		app.mapCtx.DungeonFinished(new DungeonOutput { battleVisited = new BattleInfo("mine_battle_1"), battleResult = BattleResult.Win });
+		Assert.True(mine.isOwnedByPlayer);
 		TapAt(app, at);
 		Frames(30);
 		Assert.Equal(soft + 50, app.coreCtx.player.soft);

@@ -44,8 +44,8 @@ public class TutorialTests : EngineTest
 	}
 
 	// Stage 2: the Packs screen sells the Ranger, whose common pack's buy button the tip points at. Stage 5 (after the
-	// boss dungeon, which here only leaves its loot bow in the inventory): the Inventory screen's lesson equips the bow
-	// on the Ranger and upgrades it in the crafting dialog, for a component bought with gems.
+	// boss dungeon, which here only leaves its loot bow and some gems): the Inventory screen's lesson equips the bow
+	// on the Ranger and upgrades it in the crafting dialog, for a component bought with gems; the tutorial ends.
 	[Fact]
 	public void UIStagesBuyTheRangerThenEquipAndUpgradeHisBow()
 	{
@@ -62,6 +62,7 @@ public class TutorialTests : EngineTest
 		Assert.True(app.mapCtx.started);
 
 		app.coreCtx.entities.Add(new Item() { refId = "bow_1_loot" });
+		app.coreCtx.player.hard += 20;
 		app.coreCtx.tutorial.stage = Tutorial.Stage.STAGE_4_DUNGEON;
 		app.coreCtx.tutorial.CompleteStage();
 		app.Save();
@@ -72,10 +73,21 @@ public class TutorialTests : EngineTest
 		Job05HeroesTests.Tap(inventory.itemsList.GetComponentInChildren<ItemStoreElement>().buttonsPlate.bottomButtonPlaceholder.GetComponentInChildren<ButtonProcessor>());
 		Assert.Contains(app.coreCtx.itemsPutOn, i => i.refId == "bow_1_loot" && i.ownerId == "Ranger");
 
+		Frames(70);
 		Job05HeroesTests.Tap(inventory.slotsContainer.itemPreview.bottomPlaceholder.GetComponentInChildren<ButtonProcessor>());
 		CraftingDialog crafting = (CraftingDialog)Object.FindObjectOfType(typeof(CraftingDialog));
 		Job05HeroesTests.Tap(crafting.componentsAlligner.sprites.Last().GetComponent<CurrencyView>().buyButton);
+		// each finger comes two seconds after its tip
+		Frames(70);
 		Job05HeroesTests.Tap(crafting.GetComponentsInChildren<DialogButton>().First(b => b.buttonID == "hard"));
 		Assert.Equal(Tutorial.Stage.STAGE_5_UI, app.coreCtx.tutorial.stageCompleted);
+		Assert.Equal(1, (int)app.coreCtx.items.Single(i => i.refId == "bow_1_loot").upgrade);
+
+		// a tap on the upgrade's result ends the tutorial, on the map
+		Frames(150);
+		Job05HeroesTests.Tap(crafting.upgradeOverlayButton);
+		Frames(150);
+		Assert.False(app.coreCtx.isTutorial);
+		Assert.True(app.mapCtx.started);
 	}
 }
