@@ -344,6 +344,8 @@ public static partial class Prefabs
 		view.notEnoughAnimation = Place(prefab, "NotEnoughAnimation", path, Vector3.zero).AddComponent<UIAnimationCurves>();
 		view.upgradeAnimation = Place(prefab, "UpgradeAnimation", path, Vector3.zero).AddComponent<UIAnimationCurves>();
 		view.upgradeRotation = Place(prefab, "UpgradeRotation", path, Vector3.zero).AddComponent<UIAnimationCurves>();
+		// the crafting dialog's rotation sets the angle of the curve's last key
+		view.upgradeRotation.RotationZ = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 0));
 	}
 
 	// an upgrade button that pays in gems ("hard") or coins ("soft"), with its chance and price; the blocker

@@ -152,6 +152,8 @@ public static class Program
 					foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(Collider)))
 					{
 						Collider c = (Collider)o;
+						// FindObjectsOfType gives active objects only; a disabled collider takes no tap
+						if (!c.enabled) continue;
 						Vector3 p;
 						Camera camera = CameraSeeing(c.gameObject, out p);
 						Console.Out.WriteLine("  " + c.gameObject.name + (camera != null ? " at " + p.x + " " + p.y : " (not seen)") + ", world " + c.transform.position);

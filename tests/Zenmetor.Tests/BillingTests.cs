@@ -95,14 +95,6 @@ public class BillingTests : EngineTest, IShopConfigProvider, IDisposable
 		Assert.Equal(IAPShopConfigItem.State.AvailableForPurchase, pack.state);
 	}
 
-	internal static void Tap(Component c)
-	{
-		Vector3 p = App.Instance().uiCamera.WorldToScreenPoint(c.transform.position);
-		EngineHost.TouchBegin(p);
-		EngineHost.TouchEnd(p);
-		Frames(30);
-	}
-
 	[Fact]
 	public void PaidPurchaseFromTheBankIsCreditedOnceAndNotAgainAfterARestart()
 	{
@@ -111,14 +103,14 @@ public class BillingTests : EngineTest, IShopConfigProvider, IDisposable
 		IAPDIalog bank = IAPDIalog.Show(true);
 		Frames(3);
 		BillingStandIn.ApproveNextPurchaseForTest(Gems);
-		Tap(bank.iapPlates[0].buyButton);
+		Tap(bank.iapPlates[0].buyButton, 30);
 
 		Assert.Equal(hard + 18, app.coreCtx.player.hard);
 		Assert.False(IAPDIalog.HasUndeliveredIAPs());
-		IAPDeliveredDialog delivered = (IAPDeliveredDialog)UnityEngine.Object.FindObjectOfType(typeof(IAPDeliveredDialog));
+		IAPDeliveredDialog delivered = Shown<IAPDeliveredDialog>();
 		Assert.Equal("18", delivered.RewardLabel.Text);
-		Tap(delivered.OkButton);
-		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(IAPDeliveredDialog)));
+		Tap(delivered.OkButton, 30);
+		Assert.Null(Shown<IAPDeliveredDialog>());
 		app.Save();
 		Assert.Equal(hard + 18, StartGame(a => a.dungeonCtx.started).coreCtx.player.hard);
 	}

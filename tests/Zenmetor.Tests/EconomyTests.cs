@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using UnityEngine;
 using Xunit;
 
 // Money and currencies: what the player earns, spends and is refused.

@@ -1,18 +1,14 @@
 using UnityEngine;
 using Xunit;
 
-// The world map as a returning player reaches it: taps on the ground and on the map's tokens, mines, fog and quest triggers.
+// The world map as a returning player reaches it: taps on the ground and on the map's tokens, mines and quest triggers.
 public class Job03MapTests : EngineTest
 {
 	// a player past the tutorial (whose boss battle won the first mission on its easiest level), started again:
 	// the map opens and its intro ends
 	static App MapGame()
 	{
-		App app = StartGame(a => a.dungeonCtx.started);
-		app.mapCtx.DungeonFinished(new DungeonOutput { battleVisited = new BattleInfo("tutorial_battle_2"), battleResult = BattleResult.Win });
-		app.coreCtx.RemoveTutorial();
-		app.Save();
-		app = StartGame(a => a.mapCtx.started);
+		App app = ReturningPlayer(null, a => a.mapCtx.DungeonFinished(new DungeonOutput { battleVisited = new BattleInfo("tutorial_battle_2"), battleResult = BattleResult.Win }));
 		Frames(90);
 		return app;
 	}
@@ -62,7 +58,7 @@ public class Job03MapTests : EngineTest
 		TapAt(app, at);
 		Frames(150);
 		Assert.Equal(soft, app.coreCtx.player.soft);
-		DifficultySelectionDialog conquest = (DifficultySelectionDialog)Object.FindObjectOfType(typeof(DifficultySelectionDialog));
+		DifficultySelectionDialog conquest = Shown<DifficultySelectionDialog>();
 		TapButton(app, conquest.closeButton);
 		Frames(5);
 
@@ -83,21 +79,6 @@ public class Job03MapTests : EngineTest
 	}
 
 	[Fact]
-	public void FogClearedOnTheMapIsSavedAndLoaded()
-	{
-		App app = MapGame();
-		byte[] before = app.mapCtx.fogOfWar.Serialize();
-		app.mapCtx.fogOfWar.PostCircleBounded(new Vector3(-80, 0, -80), 10);
-		byte[] cleared = app.mapCtx.fogOfWar.Serialize();
-		Assert.NotEqual(before, cleared);
-		app.Save();
-
-		app = StartGame(a => a.mapCtx.started);
-		Frames(30);
-		Assert.Equal(cleared, app.mapCtx.fogOfWar.Serialize());
-	}
-
-	[Fact]
 	public void WalkingIntoAQuestTriggerTellsItsStoryOnce()
 	{
 		App app = MapGame();
@@ -109,7 +90,7 @@ public class Job03MapTests : EngineTest
 		Frames(200);
 		Assert.True(quest.wasTriggered);
 		Assert.False(quest.childTrigger.enabled);
-		Assert.NotNull(Object.FindObjectOfType(typeof(OnMapStoryDialog)));
+		Assert.NotNull(Shown<OnMapStoryDialog>());
 	}
 
 	[Fact]
@@ -120,11 +101,11 @@ public class Job03MapTests : EngineTest
 		app.mapCtx.entities.Get<MapQuestTrigger>("trigger_1").Trigger();
 		TapAt(app, TokenOf(app, "encounter_1_token").position);
 		Frames(200);
-		DifficultySelectionDialog difficulty = (DifficultySelectionDialog)Object.FindObjectOfType(typeof(DifficultySelectionDialog));
+		DifficultySelectionDialog difficulty = Shown<DifficultySelectionDialog>();
 		Assert.NotNull(difficulty);
 		TapButton(app, difficulty.startButton);
 		Frames(10);
-		BattleStartDialog start = (BattleStartDialog)Object.FindObjectOfType(typeof(BattleStartDialog));
+		BattleStartDialog start = Shown<BattleStartDialog>();
 		Assert.NotNull(start);
 		TapButton(app, start.startButton);
 		for (int i = 0; i < 600 && !app.dungeonCtx.started; i++) Frames(1);

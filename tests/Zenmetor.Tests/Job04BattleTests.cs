@@ -118,8 +118,8 @@ public class Job04BattleTests : EngineTest
 		Drag(Hero(app, "Ranger").GetView().go, Actors(app).allMonsters[0].GetView().go);
 		Until(() => Shown("ContinueButton") != null, "the helper's cue");
 		Tap("ContinueButton");
-		Until(() => UnityEngine.Object.FindObjectOfType(typeof(TipWindow)) != null, "the firelord's cue");
-		Tap(((TipWindow)UnityEngine.Object.FindObjectOfType(typeof(TipWindow))).continueButton.gameObject);
+		Until(() => Shown<TipWindow>() != null, "the firelord's cue");
+		Tap(Shown<TipWindow>().continueButton.gameObject);
 		Actor boss = Actors(app).ActorByRefId("monster_firelord");
 		Until(() => GameObject.Find("TutorialFinger(Clone)") != null, "the area ability's tip");
 		Drag(GameObject.Find("AbilityButton(Clone)"), boss.GetView().go);
@@ -136,10 +136,7 @@ public class Job04BattleTests : EngineTest
 	// a returning player's battle entered from the map, as its battle dialog enters it
 	static App MapBattle()
 	{
-		App app = StartGame(a => a.dungeonCtx.started);
-		app.coreCtx.RemoveTutorial();
-		app.Save();
-		app = StartGame(a => a.mapCtx.started);
+		App app = ReturningPlayer();
 		app.mapCtx.SetChosenEncounterInfo(new BattleInfo("battle_1_normal"));
 		app.SwitchToDungeonFromMap();
 		Until(() => app.dungeonCtx.started && Actors(app).monstersAmount > 0, "the battle");

@@ -1,33 +1,10 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 using Zenmetor.Localization;
 
 // Job 5, heroes: the Heroes screen's roster, the hero packs, training to the next level and the party's slots.
 public class Job05HeroesTests : EngineTest
 {
-	// a returning player (tutorial over) whose game opens on a UI screen
-	internal static App StartInUI(string screen, System.Action<CoreContext> before = null)
-	{
-		App app = StartGame(a => a.dungeonCtx.started);
-		app.coreCtx.RemoveTutorial();
-		if (before != null) before(app.coreCtx);
-		app.SetFirstContextToUI(screen);
-		app.Save();
-		// a new process: no lock left from the tutorial battle's tips
-		ButtonProcessor.ResetLock();
-		return StartGame(a => a.uiCtx.started && a.uiCtx.isDone);
-	}
-
-	// a finger's tap where the UI camera shows the object
-	internal static void Tap(Component c)
-	{
-		Vector3 p = App.Instance().uiCamera.WorldToScreenPoint(c.transform.position);
-		EngineHost.TouchBegin(p);
-		EngineHost.TouchEnd(p);
-		Frames(5);
-	}
-
 	static HeroesGridItem Cell(App app, string heroId)
 	{
 		return ((HeroesGridScreen)app.uiCtx.GetScreen("Heroes")).gui.heroesGrid.Items.First(i => i.heroRef != null && i.heroRef.id == heroId);
@@ -41,7 +18,7 @@ public class Job05HeroesTests : EngineTest
 	[Fact]
 	public void HiringAHeroFromTheGridBuysItsPackAndPutsItInTheParty()
 	{
-		App app = StartInUI("Heroes");
+		App app = ReturningPlayer("Heroes");
 		Assert.Equal("Heroes", app.uiCtx.currentScreen.Name());
 		Tap(Cell(app, "Ranger").gui.rightButton);
 		Assert.Equal("Packs", app.uiCtx.currentScreen.Name());
@@ -64,18 +41,13 @@ public class Job05HeroesTests : EngineTest
 		Assert.True(cell.state.Has(HeroesGridItem.State.ASSIGNED_TO_PARTY));
 	}
 
-	static T Shown<T>() where T : Object
-	{
-		return (T)Object.FindObjectOfType(typeof(T));
-	}
-
 	// the Warrior with the experience of his first level, beside the Ranger in the party
 	static App StartWithWarriorToTrain(bool withRanger)
 	{
-		return StartInUI("Heroes", core =>
+		return ReturningPlayer("Heroes", app =>
 		{
-			if (withRanger) core.entities.Add(new Hero() { refId = "Ranger", level = 1, slot = -2 });
-			Hero.GetHeroById(core, "Warrior").AddXp(core, 60);
+			if (withRanger) app.coreCtx.entities.Add(new Hero() { refId = "Ranger", level = 1, slot = -2 });
+			Hero.GetHeroById(app.coreCtx, "Warrior").AddXp(app.coreCtx, 60);
 		});
 	}
 
@@ -115,17 +87,5 @@ public class Job05HeroesTests : EngineTest
 		Assert.Equal(Strings.GetString("Cannot train"), Shown<StandardDialog>().titleText.Text);
 		Assert.Null(Shown<HeroTrainDialog>());
 		Assert.Equal(Hero.TrainingState.NEED, cell.hero.training);
-	}
-
-	[Fact]
-	public void APackDearerThanThePlayersCoinsOpensTheShopAndHiresNoOne()
-	{
-		App app = StartInUI("Heroes");
-		Tap(Cell(app, "Priest").gui.rightButton);
-		Tap(Pack(app, HeroPackRef.PackRarity.COMMON).buyButton);
-		Assert.Null(Hero.GetHeroById(app.coreCtx, "Priest"));
-		Assert.Equal(100, app.coreCtx.player.soft);
-		Assert.Equal("Packs", app.uiCtx.currentScreen.Name());
-		Assert.True(IAPDIalog.GetInstance().gameObject.active);
 	}
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // Job 6, skills tree: a hero's skill points spent on the tree's skills, and the tree reset for gems.
@@ -8,10 +7,10 @@ public class Job06SkillsTests : EngineTest
 	// the Skills screen of the Warrior, opened from his card's "Spend" button on the Heroes screen
 	static SkillsTreeScreenGUI OpenWarriorsSkills(out App app, out Hero warrior)
 	{
-		app = Job05HeroesTests.StartInUI("Heroes");
+		app = ReturningPlayer("Heroes");
 		HeroesGridItem cell = ((HeroesGridScreen)app.uiCtx.GetScreen("Heroes")).gui.heroesGrid.Items.First(i => i.heroRef != null && i.heroRef.id == "Warrior");
 		warrior = cell.hero;
-		Job05HeroesTests.Tap(cell.gui.rightButton);
+		Tap(cell.gui.rightButton);
 		Assert.Equal("Skills", app.uiCtx.currentScreen.Name());
 		return ((SkillsTreeScreen)app.uiCtx.currentScreen).gui;
 	}
@@ -20,7 +19,7 @@ public class Job06SkillsTests : EngineTest
 	static void TapSkill(SkillsTreeScreenGUI gui, Hero hero, string name)
 	{
 		int index = new SkillsTreeCalculator(hero).AllSkills().ToList().FindIndex(s => s.name == name);
-		Job05HeroesTests.Tap(gui.skillTree.parentPlane.GetComponentsInChildren<TreeSkillGUI>()[index].buttonHandler);
+		Tap(gui.skillTree.parentPlane.GetComponentsInChildren<TreeSkillGUI>()[index].buttonHandler);
 	}
 
 	static int Points(App app, Hero hero, string skill)
@@ -30,9 +29,8 @@ public class Job06SkillsTests : EngineTest
 
 	static void ResetAndConfirm(SkillsTreeScreenGUI gui)
 	{
-		Job05HeroesTests.Tap(gui.resetButton);
-		StandardDialog dialog = (StandardDialog)Object.FindObjectOfType(typeof(StandardDialog));
-		Job05HeroesTests.Tap(dialog.GetComponentsInChildren<CustomButton>().First(b => b.id == "BtnOk"));
+		Tap(gui.resetButton);
+		Tap(Shown<StandardDialog>().GetComponentsInChildren<CustomButton>().First(b => b.id == "BtnOk"));
 	}
 
 	[Fact]
@@ -45,7 +43,7 @@ public class Job06SkillsTests : EngineTest
 		Assert.Equal(2, calc.GetCurAvailablePoints(app.coreCtx));
 
 		TapSkill(gui, warrior, "Toughness");
-		Job05HeroesTests.Tap(gui.upgradeButton);
+		Tap(gui.upgradeButton);
 		Assert.Equal(1, Points(app, warrior, "Toughness"));
 		Assert.Equal(1, new SkillsTreeCalculator(warrior).GetCurAvailablePoints(app.coreCtx));
 
@@ -65,11 +63,11 @@ public class Job06SkillsTests : EngineTest
 		SkillsTreeScreenGUI gui = OpenWarriorsSkills(out app, out warrior);
 		// both points spent: Power strike to its second rank opens Battle cry, which the button can't upgrade
 		TapSkill(gui, warrior, "Power strike");
-		Job05HeroesTests.Tap(gui.upgradeButton);
+		Tap(gui.upgradeButton);
 		TapSkill(gui, warrior, "Toughness");
-		Job05HeroesTests.Tap(gui.upgradeButton);
+		Tap(gui.upgradeButton);
 		TapSkill(gui, warrior, "Battle cry");
-		Job05HeroesTests.Tap(gui.upgradeButton);
+		Tap(gui.upgradeButton);
 		Assert.Equal(0, new SkillsTreeCalculator(warrior).GetCurAvailablePoints(app.coreCtx));
 		Assert.Equal(0, Points(app, warrior, "Battle cry"));
 

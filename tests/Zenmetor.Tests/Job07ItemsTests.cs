@@ -5,34 +5,14 @@ using Xunit;
 // Items: the store and inventory screens (buy, equip, sell), crafting and upgrade.
 public class Job07ItemsTests : EngineTest
 {
-	// a tap where the object shows through the UI camera
-	static void Tap(Component c)
-	{
-		Vector3 p = App.Instance().uiCamera.WorldToScreenPoint(c.transform.position);
-		EngineHost.TouchBegin(p);
-		EngineHost.TouchEnd(p);
-		Frames(3);
-	}
-
-	// a returning player, past the tutorial, whose game opens on the items screen
-	static App StartOnScreen(string screen, System.Action<CoreContext> prepare)
-	{
-		App app = StartGame(a => a.dungeonCtx.started);
-		app.coreCtx.RemoveTutorial();
-		prepare(app.coreCtx);
-		app.SetFirstContextToUI(screen);
-		app.Save();
-		return StartGame(a => a.uiCtx.isDone);
-	}
-
-	// ... with coins and items in his inventory
+	// a returning player, past the tutorial, whose game opens on the items screen with coins and items in his inventory
 	static App StartOnScreen(string screen, int soft, params string[] items)
 	{
-		return StartOnScreen(screen, core =>
+		return ReturningPlayer(screen, app =>
 		{
-			core.player.soft = soft;
+			app.coreCtx.player.soft = soft;
 			foreach (string id in items)
-				core.entities.Add<Item>(new Item() { refId = id, ownerId = string.Empty, slot = ItemSlot.INVENTORY });
+				app.coreCtx.entities.Add<Item>(new Item() { refId = id, ownerId = string.Empty, slot = ItemSlot.INVENTORY });
 		});
 	}
 
@@ -61,11 +41,6 @@ public class Job07ItemsTests : EngineTest
 	static void TapSlot(App app, ItemSlotGUI guiSlot)
 	{
 		Tap(Screen(app).slotsContainer.GetComponentsInChildren<EquipingSlot>().Single(s => s.guiSlot == guiSlot).slotButton);
-	}
-
-	static T Shown<T>() where T : Object
-	{
-		return (T)Object.FindObjectOfType(typeof(T));
 	}
 
 	[Fact]
@@ -164,7 +139,7 @@ public class Job07ItemsTests : EngineTest
 	[Fact]
 	public void FiveLostBattlesInARowSuggestUpgradingOnceOnTheItemsScreens()
 	{
-		App app = StartOnScreen("Inventory", core => core.analytics.loseAmountInRow = 5);
+		App app = ReturningPlayer("Inventory", a => a.coreCtx.analytics.loseAmountInRow = 5);
 		TimeToUpgradeDialog dialog = Shown<TimeToUpgradeDialog>();
 		Tap(dialog.CloseButton);
 		Frames(10);

@@ -4,20 +4,12 @@ using Xunit;
 // Menus and options: the battle's pause menu, the game menu with its switches, the about dialog.
 public class Job11MenusTests : EngineTest
 {
-	// a tap where the (named) UI object shows through the UI camera
+	// a tap where the named UI object shows through the UI camera
 	static void Tap(string name)
 	{
 		GameObject go = GameObject.Find(name);
 		Assert.NotNull(go);
 		Tap(go.transform);
-	}
-
-	static void Tap(Component c)
-	{
-		Vector3 p = App.Instance().uiCamera.WorldToScreenPoint(c.transform.position);
-		EngineHost.TouchBegin(p);
-		EngineHost.TouchEnd(p);
-		Frames(3);
 	}
 
 	static void Escape()
@@ -35,24 +27,19 @@ public class Job11MenusTests : EngineTest
 		return app;
 	}
 
-	static PauseMenuDialog PauseMenu()
-	{
-		return (PauseMenuDialog)Object.FindObjectOfType(typeof(PauseMenuDialog));
-	}
-
 	[Fact]
 	public void PauseButtonStopsTheBattleTheSoundSwitchIsSavedAndResumeGoesOn()
 	{
 		App app = StartBattle();
 		Tap("PauseButton");
-		Assert.NotNull(PauseMenu());
+		Assert.NotNull(Shown<PauseMenuDialog>());
 		Assert.Equal(0f, Time.timeScale);
 
 		Tap("SoundButton");
 		Assert.False(app.isSoundsEnabled);
 		Assert.Equal(Zenmetor.Localization.Strings.GetString("Sound OFF"), GameObject.Find("SoundButton").GetComponent<DialogButton>().buttonTitle);
 		Tap("ResumeButton");
-		Assert.Null(PauseMenu());
+		Assert.Null(Shown<PauseMenuDialog>());
 		Assert.Equal(1f, Time.timeScale);
 
 		app = StartGame(a => a.dungeonCtx.started);
@@ -65,23 +52,22 @@ public class Job11MenusTests : EngineTest
 	{
 		App app = StartBattle();
 		Escape();
-		Assert.Null(PauseMenu());
+		Assert.Null(Shown<PauseMenuDialog>());
 
 		app.coreCtx.RemoveTutorial();
 		Escape();
-		Assert.NotNull(PauseMenu());
+		Assert.NotNull(Shown<PauseMenuDialog>());
 		Assert.True(GameObject.Find("RetreatButton").GetComponent<ButtonProcessor>().buttonEnebled);
 		Escape();
-		Assert.Null(PauseMenu());
+		Assert.Null(Shown<PauseMenuDialog>());
 		Assert.Equal(1f, Time.timeScale);
 
 		// retreat asks first; staying closes both and the battle goes on
 		Escape();
 		Tap("RetreatButton");
-		StandardDialog confirm = (StandardDialog)Object.FindObjectOfType(typeof(StandardDialog));
-		Tap(confirm.buttons.Find(b => b.buttonID == "stay"));
-		Assert.Null(PauseMenu());
-		Assert.Null(Object.FindObjectOfType(typeof(StandardDialog)));
+		Tap(Shown<StandardDialog>().buttons.Find(b => b.buttonID == "stay"));
+		Assert.Null(Shown<PauseMenuDialog>());
+		Assert.Null(Shown<StandardDialog>());
 		Assert.True(app.dungeonCtx.started);
 		Assert.Equal(1f, Time.timeScale);
 	}
@@ -89,12 +75,9 @@ public class Job11MenusTests : EngineTest
 	[Fact]
 	public void GameMenuOnTheMapSwitchesTheSoundOffForGoodAndShowsTheVersionInAbout()
 	{
-		App app = StartGame(a => a.dungeonCtx.started);
-		app.coreCtx.RemoveTutorial();
-		app.Save();
-		app = StartGame(a => a.mapCtx.started);
+		App app = ReturningPlayer();
 		Tap(app.uiCtx.topBar.GetComponent<TopBar>().backButton);
-		GameMenuDialog menu = (GameMenuDialog)Object.FindObjectOfType(typeof(GameMenuDialog));
+		GameMenuDialog menu = Shown<GameMenuDialog>();
 		Assert.False(menu.musicButton.gameObject.active);
 		Assert.True(menu.soundButton.switchedON);
 
@@ -102,8 +85,8 @@ public class Job11MenusTests : EngineTest
 		Assert.False(menu.soundButton.switchedON);
 		Assert.False(app.isSoundsEnabled);
 		Tap(menu.buttons.Find(b => b.buttonID == "about"));
-		AboutDialog about = (AboutDialog)Object.FindObjectOfType(typeof(AboutDialog));
-		Assert.Null(Object.FindObjectOfType(typeof(GameMenuDialog)));
+		AboutDialog about = Shown<AboutDialog>();
+		Assert.Null(Shown<GameMenuDialog>());
 		Assert.Contains("Version " + Zenmetor.UnityBuildSystem.BuildInfo.bundleVersion, about.text.Text);
 
 		app = StartGame(a => a.mapCtx.started);

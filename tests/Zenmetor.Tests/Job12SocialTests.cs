@@ -6,8 +6,6 @@ using Xunit;
 // then sends the achievements it has kept.
 public class Job12SocialTests : EngineTest, IDisposable
 {
-	const string FinishTutorial = "com.zenmetor.epicheroes.finish_tutorial";
-
 	public void Dispose()
 	{
 		Social.Reset();
@@ -15,35 +13,21 @@ public class Job12SocialTests : EngineTest, IDisposable
 	}
 
 	// A new player finishes the tutorial, starts again on the map and leaves and comes back to the app.
-	static AchievementGCData FinishTutorialAndComeBack(bool signInSucceeds)
+	[Fact]
+	public void FinishedTutorialIsKeptWhileSignInFailsAndReportedOnceSignedIn()
 	{
 		Social.Reset();
-		Social.AuthenticationSucceeds = signInSucceeds;
-		App app = StartGame(a => a.dungeonCtx.started);
-		app.coreCtx.RemoveTutorial();
-		app.Save();
-		app = StartGame(a => a.mapCtx.started);
-		Assert.Empty(Social.ReportedProgress);
-		EngineHost.Pause(true);
-		EngineHost.Pause(false);
-		Frames(1);
-		return app.coreCtx.analytics.achievements.Find(d => d.refId == "gca_finish_tutorial");
-	}
-
-	[Fact]
-	public void FinishedTutorialIsReportedOnceSignedIn()
-	{
-		AchievementGCData finished = FinishTutorialAndComeBack(true);
-		Assert.Equal(100.0, Social.ReportedProgress[FinishTutorial]);
-		Assert.True(finished.sent);
-	}
-
-	[Fact]
-	public void NothingIsReportedWhileSignInFails()
-	{
-		AchievementGCData finished = FinishTutorialAndComeBack(false);
+		Social.AuthenticationSucceeds = false;
+		App app = ReturningPlayer();
+		AchievementGCData finished = app.coreCtx.analytics.achievements.Find(d => d.refId == "gca_finish_tutorial");
+		LeaveAndComeBack();
 		Assert.Empty(Social.ReportedProgress);
 		Assert.True(finished.complete);
 		Assert.False(finished.sent);
+
+		Social.AuthenticationSucceeds = true;
+		LeaveAndComeBack();
+		Assert.Equal(100.0, Social.ReportedProgress["com.zenmetor.epicheroes.finish_tutorial"]);
+		Assert.True(finished.sent);
 	}
 }

@@ -10,11 +10,7 @@ public class Job13NotificationsTests : EngineTest
 	// takes a mine and collects it, and leaves the app.
 	static void GrabAMineAndLeave(bool allowNotifications)
 	{
-		App app = StartGame(a => a.dungeonCtx.started);
-		Assert.True(AJavaTools.UI.AnswerPrompt(allowNotifications));
-		app.coreCtx.RemoveTutorial();
-		app.Save();
-		app = StartGame(a => a.mapCtx.started);
+		App app = ReturningPlayer(null, a => Assert.True(AJavaTools.UI.AnswerPrompt(allowNotifications)));
 		MapMine mine = new List<MapMine>(app.mapCtx.entities.GetAll<MapMine>())[0];
 		mine.Conquer(app.mapCtx);
 		mine.Grab(app.mapCtx);

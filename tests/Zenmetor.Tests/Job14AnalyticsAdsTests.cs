@@ -7,21 +7,6 @@ using Xunit;
 // stand-ins, which never show an ad and hold no points unless a test grants them.
 public class Job14AnalyticsAdsTests : EngineTest
 {
-	static App ReturningPlayer()
-	{
-		App app = StartGame(a => a.dungeonCtx.started);
-		app.coreCtx.RemoveTutorial();
-		app.Save();
-		return StartGame(a => a.mapCtx.started);
-	}
-
-	static void LeaveAndComeBack()
-	{
-		EngineHost.Pause(true);
-		EngineHost.Pause(false);
-		Frames(30);
-	}
-
 	[Fact]
 	public void ABattleStartLogsEachHeroEnteringItOutsideTheTutorial()
 	{
@@ -56,7 +41,7 @@ public class Job14AnalyticsAdsTests : EngineTest
 		Assert.Equal(hard, app.coreCtx.player.hard);
 		Assert.Equal(soft, app.coreCtx.player.soft);
 		Assert.Contains("iap tracking com.zenmetor.epicheroes.pack_3 x1 Cancel", PlayHavenManager.Requests);
-		Assert.NotNull(Object.FindObjectOfType(typeof(StandardDialog)));
+		Assert.NotNull(Shown<StandardDialog>());
 	}
 
 	[Fact]

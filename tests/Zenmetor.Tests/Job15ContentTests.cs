@@ -34,7 +34,7 @@ public class Job15ContentTests : EngineTest, System.IDisposable
 			EngineHost.Step(1 / 30f);
 			System.Threading.Thread.Sleep(i < 100 ? 2 : 0);
 		}
-		return (BootGUI)Object.FindObjectOfType(typeof(BootGUI));
+		return Shown<BootGUI>();
 	}
 
 	static BootGUI Boot(System.Func<bool> until)
@@ -47,7 +47,7 @@ public class Job15ContentTests : EngineTest, System.IDisposable
 
 	static bool Asking(string message)
 	{
-		BootGUI gui = (BootGUI)Object.FindObjectOfType(typeof(BootGUI));
+		BootGUI gui = Shown<BootGUI>();
 		return gui != null && gui.Dlg.active && gui.DlgMessage.Text.StartsWith(message);
 	}
 

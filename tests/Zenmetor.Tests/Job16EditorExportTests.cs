@@ -74,12 +74,9 @@ public class Job16EditorExportTests : EngineTest
 		options.AddComponent<UIButton>();
 		cheat.optionButton = options.AddComponent<OptionButton>();
 		Frames(2);
-		Vector3 p = app.uiCamera.GetComponent<Camera>().WorldToScreenPoint(go.transform.position);
-		EngineHost.TouchBegin(p);
-		EngineHost.TouchEnd(p);
-		Frames(3);
+		Tap(go.transform, 3);
 
-		StandardDialog dialog = (StandardDialog)Object.FindObjectOfType(typeof(StandardDialog));
+		StandardDialog dialog = Shown<StandardDialog>();
 		Assert.Equal("Encounter Info", dialog.titleText.Text);
 		Assert.StartsWith("build tag: local DC tag: \nscene: dungeon_tutorial encounter: ", dialog.mainText.Text);
 	}

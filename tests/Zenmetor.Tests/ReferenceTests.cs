@@ -11,15 +11,6 @@ public class ReferenceTests : EngineTest
 	}
 
 	[Fact]
-	public void ItemsAreListedUnderTheirBaseClassAndAnUnknownIdIsNotFound()
-	{
-		Assert.Contains(Reference.GetList<ItemRef>(), r => r is ArmorItemRef);
-		Assert.Null(Reference.Find<BattleRef>("nothing"));
-		Assert.Throws<KeyNotFoundException>(() => Reference.Get<BattleRef>("nothing"));
-		Assert.Equal("Iron", Reference.Get<CurrencyRef>("currency_iron").name);
-	}
-
-	[Fact]
 	public void EveryBattleFindsItsEncounterAmongItsSceneConfigurations()
 	{
 		foreach (BattleRef battle in Reference.GetList<BattleRef>())

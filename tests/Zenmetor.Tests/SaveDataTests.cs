@@ -30,10 +30,7 @@ public class SaveDataTests : EngineTest
 	[Fact]
 	public void MapFogOfWarMissionsTimersAndItemsSurviveARestart()
 	{
-		App app = StartGame(a => a.dungeonCtx.started);
-		app.coreCtx.RemoveTutorial();
-		app.Save();
-		app = StartGame(a => a.mapCtx.started);
+		App app = ReturningPlayer();
 		app.mapCtx.fogOfWar.PostCircleBounded(new Vector3(300, 0, 300), 40);
 		app.mapCtx.heroToken.position = new Vector3(12, 0, 34);
 		Mission mission = app.coreCtx.missionManager.allMissions[0];

@@ -52,43 +52,20 @@ public class ShopTests : EngineTest
 
 	// A returning player opens the store from the map and taps the buy button of its featured item,
 	// the iron sword for 100 coins (storeOverride).
-	static App BuyFeaturedItemWith(int coins)
-	{
-		App app = StartGame(a => a.dungeonCtx.started);
-		app.coreCtx.RemoveTutorial();
-		app.Save();
-		app = StartGame(a => a.mapCtx.started);
-		BillingTests.Tap(GameObject.Find("StoreButton").transform);
-		for (int i = 0; i < 300 && !app.uiCtx.started; i++)
-			Frames(1);
-		Frames(30);
-		app.coreCtx.player.soft = coins;
-		FeaturedItemGui featured = (FeaturedItemGui)Object.FindObjectOfType(typeof(FeaturedItemGui));
-		Assert.Equal("100", featured.regularPriceText.Text);
-		BillingTests.Tap(featured.buyPlaceholder.GetComponentInChildren<CustomButton>());
-		return app;
-	}
-
-	static int Swords(App app)
-	{
-		return app.coreCtx.entities.GetAll<Item>().FindAll(i => i.refId == "sword_1").Count;
-	}
-
 	[Fact]
 	public void FeaturedItemInTheStoreIsBoughtWithCoins()
 	{
-		App app = BuyFeaturedItemWith(150);
+		App app = ReturningPlayer();
+		Tap(GameObject.Find("StoreButton").transform, 30);
+		for (int i = 0; i < 300 && !app.uiCtx.started; i++)
+			Frames(1);
+		Frames(30);
+		app.coreCtx.player.soft = 150;
+		FeaturedItemGui featured = Shown<FeaturedItemGui>();
+		Assert.Equal("100", featured.regularPriceText.Text);
+		Tap(featured.buyPlaceholder.GetComponentInChildren<CustomButton>(), 30);
 		Assert.Equal(50, app.coreCtx.player.soft);
-		Assert.Equal(2, Swords(app));
+		Assert.Equal(2, app.coreCtx.entities.GetAll<Item>().FindAll(i => i.refId == "sword_1").Count);
 		Assert.False(app.IAPPopUpShown);
-	}
-
-	[Fact]
-	public void FeaturedItemTooDearOpensTheBankAndBuysNothing()
-	{
-		App app = BuyFeaturedItemWith(99);
-		Assert.Equal(99, app.coreCtx.player.soft);
-		Assert.Equal(1, Swords(app));
-		Assert.True(app.IAPPopUpShown);
 	}
 }

@@ -13,26 +13,15 @@ public class StartTests : EngineTest
 	}
 
 	[Fact]
-	public void FinishedTutorialMakesTheNextStartOpenTheMap()
+	public void FinishedTutorialMakesTheNextStartOpenTheMapOrTheUIScreenThePlayerLeft()
 	{
-		App app = StartGame(a => a.dungeonCtx.started);
-		app.coreCtx.RemoveTutorial();
-		app.Save();
-
-		app = StartGame(a => a.mapCtx.started);
+		App app = ReturningPlayer();
 		Assert.Null(app.coreCtx.tutorial);
 		Assert.True(app.mapCtx.started);
 		Assert.False(app.dungeonCtx.started);
-	}
 
-	[Fact]
-	public void ReturningPlayerWhoLeftOnAUIScreenStartsOnIt()
-	{
-		App app = StartGame(a => a.dungeonCtx.started);
-		app.coreCtx.RemoveTutorial();
 		app.SetFirstContextToUI("Packs");
 		app.Save();
-
 		app = StartGame(a => a.uiCtx.currentScreen != null);
 		Assert.Equal(PlayerData.FirstContext.UI, app.coreCtx.player.firstContext);
 		Assert.Equal("Heroes", app.uiCtx.currentScreen.Name());

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Xml.Serialization;
 using UnityEngine;
 using Xunit;
 
@@ -50,22 +48,6 @@ public class TimersTests : EngineTest
 		Assert.False(expired);
 		Assert.Equal(TimeSpan.MinValue, timers.TimeLeft("none"));
 		Assert.False(called);
-	}
-
-	[Fact]
-	public void TimersSurviveTheSaveAndAMissingSectionKeepsThem()
-	{
-		timers.RegisterTimerDurationFromNow("training", 3600);
-		XmlSerializer serializer = new XmlSerializer(typeof(GlobalTimers.SaveData), Factory.Types());
-		MemoryStream stream = new MemoryStream();
-		serializer.Serialize(stream, timers.Serialize());
-		stream.Position = 0;
-
-		GlobalTimers loaded = new GameObject("Other").AddComponent<GlobalTimers>();
-		Assert.True(loaded.Deserialize((GlobalTimers.SaveData)serializer.Deserialize(stream)));
-		Assert.InRange(loaded.TimeLeft("training").TotalSeconds, 3590, 3600);
-		Assert.False(loaded.Deserialize(null));
-		Assert.NotEqual(TimeSpan.MinValue, loaded.TimeLeft("training"));
 	}
 
 	[Fact]

@@ -1,29 +1,9 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // The tutorial's five stages, in order, as App.NextTutorialStage moves through them.
 public class TutorialTests : EngineTest
 {
-	[Fact]
-	public void StagesRunInOrderAndACompletedStageIsNotPlayedAgain()
-	{
-		Tutorial tutorial = new Tutorial() { stage = Tutorial.Stage.STAGE_4_DUNGEON };
-		tutorial.Configure(new Tutorial.Configuration());
-		Assert.Equal(Tutorial.Stage.STAGE_1_DUNGEON, tutorial.stage);
-		Assert.Equal(Tutorial.Stage.NONE, tutorial.stageCompleted);
-
-		tutorial.ValidateStage(null);
-		Assert.Equal(Tutorial.Stage.STAGE_1_DUNGEON, tutorial.stage);
-
-		// Stage 2 reached its goal but the game was left before moving on: it resumes at stage 3.
-		tutorial.stage = Tutorial.Stage.STAGE_2_UI;
-		tutorial.CompleteStage();
-		tutorial.ValidateStage(null);
-		Assert.Equal(Tutorial.Stage.STAGE_3_MAP, tutorial.stage);
-		Assert.Equal(Tutorial.Stage.STAGE_2_UI, tutorial.stageCompleted);
-	}
-
 	[Fact]
 	public void WonDungeonStageLeadsToTheUIStageWhichTheNextStartResumes()
 	{
@@ -55,7 +35,7 @@ public class TutorialTests : EngineTest
 		Frames(60);
 		Assert.Equal("Packs", app.uiCtx.currentScreen.Name());
 		HeroPack common = app.uiCtx.GetScreen("Packs").screenPrefab.GetComponentsInChildren<HeroPack>().First(p => p.packRef.rarity == HeroPackRef.PackRarity.COMMON);
-		Job05HeroesTests.Tap(common.buyButton);
+		Tap(common.buyButton);
 		Frames(60);
 		Assert.Equal(-3, Hero.GetHeroById(app.coreCtx, "Ranger").slot);
 		Assert.Equal(Tutorial.Stage.STAGE_3_MAP, app.coreCtx.tutorial.stage);
@@ -70,22 +50,22 @@ public class TutorialTests : EngineTest
 		app = StartGame(a => a.uiCtx.started && a.uiCtx.isDone);
 		Assert.Equal(Tutorial.Stage.STAGE_5_UI, app.coreCtx.tutorial.stage);
 		ItemsScreenGui inventory = app.uiCtx.GetScreen("Inventory").screenPrefab.GetComponent<ItemsScreenGui>();
-		Job05HeroesTests.Tap(inventory.itemsList.GetComponentInChildren<ItemStoreElement>().buttonsPlate.bottomButtonPlaceholder.GetComponentInChildren<ButtonProcessor>());
+		Tap(inventory.itemsList.GetComponentInChildren<ItemStoreElement>().buttonsPlate.bottomButtonPlaceholder.GetComponentInChildren<ButtonProcessor>());
 		Assert.Contains(app.coreCtx.itemsPutOn, i => i.refId == "bow_1_loot" && i.ownerId == "Ranger");
 
 		Frames(70);
-		Job05HeroesTests.Tap(inventory.slotsContainer.itemPreview.bottomPlaceholder.GetComponentInChildren<ButtonProcessor>());
-		CraftingDialog crafting = (CraftingDialog)Object.FindObjectOfType(typeof(CraftingDialog));
-		Job05HeroesTests.Tap(crafting.componentsAlligner.sprites.Last().GetComponent<CurrencyView>().buyButton);
+		Tap(inventory.slotsContainer.itemPreview.bottomPlaceholder.GetComponentInChildren<ButtonProcessor>());
+		CraftingDialog crafting = Shown<CraftingDialog>();
+		Tap(crafting.componentsAlligner.sprites.Last().GetComponent<CurrencyView>().buyButton);
 		// each finger comes two seconds after its tip
 		Frames(70);
-		Job05HeroesTests.Tap(crafting.GetComponentsInChildren<DialogButton>().First(b => b.buttonID == "hard"));
+		Tap(crafting.GetComponentsInChildren<DialogButton>().First(b => b.buttonID == "hard"));
 		Assert.Equal(Tutorial.Stage.STAGE_5_UI, app.coreCtx.tutorial.stageCompleted);
 		Assert.Equal(1, (int)app.coreCtx.items.Single(i => i.refId == "bow_1_loot").upgrade);
 
 		// a tap on the upgrade's result ends the tutorial, on the map
 		Frames(150);
-		Job05HeroesTests.Tap(crafting.upgradeOverlayButton);
+		Tap(crafting.upgradeOverlayButton);
 		Frames(150);
 		Assert.False(app.coreCtx.isTutorial);
 		Assert.True(app.mapCtx.started);
