@@ -54,7 +54,13 @@ public class Job11MenusTests : EngineTest
 		Escape();
 		Assert.Null(Shown<PauseMenuDialog>());
 
-		app.coreCtx.RemoveTutorial();
+		// outside the tutorial: a returning player's battle entered from the map (the game never drops
+		// the tutorial in the middle of its battle, whose script still reads it)
+		app = ReturningPlayer();
+		app.mapCtx.SetChosenEncounterInfo(new BattleInfo("battle_1_normal"));
+		app.SwitchToDungeonFromMap();
+		for (int i = 0; i < 1500 && GameObject.Find("PauseButton") == null; i++)
+			Frames(1);
 		Escape();
 		Assert.NotNull(Shown<PauseMenuDialog>());
 		Assert.True(GameObject.Find("RetreatButton").GetComponent<ButtonProcessor>().buttonEnebled);
