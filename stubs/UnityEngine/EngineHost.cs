@@ -60,6 +60,14 @@ namespace UnityEngine
 
 		public static void Pause(bool pause) { World.SendToAll("OnApplicationPause", pause); }
 
+		// the device closes the app: OnApplicationQuit to every script, once (not again after the game's Application.Quit)
+		public static void Quit()
+		{
+			if (Application.s_Quitting) return;
+			Application.s_Quitting = true;
+			World.SendToAll("OnApplicationQuit", null);
+		}
+
 		// one finger, which is also mouse button 0; each call is seen in its own frame
 		public static void TouchBegin(Vector2 p) { Input.QueueTouch(Input.EventKind.Begin, p); }
 		public static void TouchMove(Vector2 p) { Input.QueueTouch(Input.EventKind.Move, p); }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Social, the Game Center / social platform sign-in. Whether sign-in
-// succeeds is the AuthenticationSucceeds setting; reported achievement progress and scores are kept
-// (reports fail while the user is not signed in); the platform's screens are only printed.
+// succeeds is the AuthenticationSucceeds setting (false when the environment variable ZENMETOR_GAMECENTER
+// is "refuse"); reported achievement progress and scores are kept and printed (reports fail while the user
+// is not signed in); the platform's screens are only printed.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -14,7 +15,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Whether the platform accepts the player's sign-in.
 		/// </summary>
-		public static bool AuthenticationSucceeds { get; set; } = true;
+		public static bool AuthenticationSucceeds { get; set; } = Environment.GetEnvironmentVariable("ZENMETOR_GAMECENTER") != "refuse";
 
 		/// <summary>
 		/// Achievement id to the last progress reported (0 to 100).
@@ -38,6 +39,7 @@ namespace UnityEngine
 			{
 				ReportedProgress[achievementID] = progress;
 			}
+			Console.Out.WriteLine("Social: achievement " + achievementID + " " + Math.Round(progress, 2) + "% " + (ok ? "reported" : "refused (not signed in)"));
 			if (callback != null) callback(ok);
 		}
 
@@ -48,6 +50,7 @@ namespace UnityEngine
 			{
 				ReportedScores[board] = score;
 			}
+			Console.Out.WriteLine("Social: score " + score + " on " + board + " " + (ok ? "reported" : "refused (not signed in)"));
 			if (callback != null) callback(ok);
 		}
 

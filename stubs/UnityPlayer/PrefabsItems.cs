@@ -190,18 +190,19 @@ public static partial class Prefabs
 	}
 
 	// an item's row in the lists: its picture (a button), name, stats, and the plate of the two buttons that the
-	// item's state gives (buy; sell and equip; upgrade and unequip) with its price
+	// item's state gives (buy; sell and equip; upgrade and unequip) with its price; low enough that the store's list
+	// under its featured item shows three whole rows, which end above the screen's tabs
 	static void ItemStoreElement()
 	{
 		string path = App.uiPath + "ItemStoreElement.prefab";
 		GameObject prefab = Asset(path);
 		prefab.AddComponent<UIListItemContainer>();
 		ItemStoreElement row = prefab.AddComponent<ItemStoreElement>();
-		row.rarityBackground1 = Sprite<PackedSprite>(prefab, "RarityBackground1", path, new Vector3(0, 0, 5), 560, 290);
+		row.rarityBackground1 = Sprite<PackedSprite>(prefab, "RarityBackground1", path, new Vector3(0, 0, 5), 560, 245);
 		row.rarityBackground2 = Sprite<PackedSprite>(prefab, "RarityBackground2", path, new Vector3(-150, 40, 4), ItemSize + 10, ItemSize + 10);
 		Place(prefab, "ViewPlaceholder", path, new Vector3(-150, 40, -1));
 		row.itemButton = SizedButton(prefab, "ItemButton", path, new Vector3(-150, 40, 1), ItemSize, ItemSize);
-		row.nameText = Text(prefab, "NameText", path, new Vector3(-260, 130, -1));
+		row.nameText = Text(prefab, "NameText", path, new Vector3(-260, 100, -1));
 		row.descriptionLabel = Text(prefab, "DescriptionLabel", path, new Vector3(-260, -60, -1)).gameObject.AddComponent<ItemDescriptionLabel>();
 		row.salePlate = Place(prefab, "SalePlate", path, new Vector3(-150, -110, -1));
 		row.saleText = Text(row.salePlate, "SaleText", path + "/SalePlate", Vector3.zero);
@@ -211,9 +212,9 @@ public static partial class Prefabs
 		GameObject platePlace = Place(prefab, "ButtonsPlate", path, new Vector3(130, 0, -1));
 		ItemButtonsPlate plate = platePlace.AddComponent<ItemButtonsPlate>();
 		row.buttonsPlate = plate;
-		plate.topButtonPlaceholder = Place(platePlace, "TopButtonPlaceholder", platePath, new Vector3(0, 70, 0)).transform;
-		plate.bottomButtonPlaceholder = Place(platePlace, "BottomButtonPlaceholder", platePath, new Vector3(0, -70, 0)).transform;
-		plate.buyPlate = Place(platePlace, "BuyPlate", platePath, new Vector3(0, 70, 0));
+		plate.topButtonPlaceholder = Place(platePlace, "TopButtonPlaceholder", platePath, new Vector3(0, 62, 0)).transform;
+		plate.bottomButtonPlaceholder = Place(platePlace, "BottomButtonPlaceholder", platePath, new Vector3(0, -62, 0)).transform;
+		plate.buyPlate = Place(platePlace, "BuyPlate", platePath, new Vector3(0, 62, 0));
 		string buyPath = platePath + "/BuyPlate";
 		plate.regularBackground = Place(plate.buyPlate, "RegularBackground", buyPath, Vector3.zero);
 		plate.discountBackground = Place(plate.buyPlate, "DiscountBackground", buyPath, Vector3.zero);
@@ -375,7 +376,8 @@ public static partial class Prefabs
 		string path = App.uiPath + "Dialogs/CraftingDialog.prefab";
 		GameObject prefab = Asset(path);
 		CraftingDialog dialog = prefab.AddComponent<CraftingDialog>();
-		dialog.closeButton = SizedButton(prefab, "CloseButton", path, new Vector3(800, 520, -1), 100, 100);
+		// below the top bar's buttons, which stay shown over the dialog
+		dialog.closeButton = SizedButton(prefab, "CloseButton", path, new Vector3(800, 400, -1), 100, 100);
 		dialog.oldItemLeftPlaceholder = Place(prefab, "OldItemLeftPlaceholder", path, new Vector3(-350, 250, 0)).transform;
 		dialog.oldItemMiddlePlaceholder = Place(prefab, "OldItemMiddlePlaceholder", path, new Vector3(0, 250, 0)).transform;
 		dialog.oldItemView = CraftElement(dialog.oldItemLeftPlaceholder.gameObject, "OldItemView", path + "/OldItemLeftPlaceholder", Vector3.zero);

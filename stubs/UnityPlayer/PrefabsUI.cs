@@ -201,6 +201,8 @@ public static partial class Prefabs
 			UIButton button = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
 			if (button.width == 0) button.width = 100;
 			if (button.height == 0) button.height = 100;
+			// one button an object: the field's is the one its processor and the taps use
+			if (type == typeof(UIButton)) return button;
 		}
 		Component added = go.AddComponent(type);
 		UIScrollList list = added as UIScrollList;

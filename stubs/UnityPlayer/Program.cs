@@ -4,8 +4,10 @@
 //   UnityPlayer [--fresh] [--frames N] [--input FILE] [--fast]
 //   --fresh  delete the saved progress first     --frames N  stop after N frames
 //   --input  lines "FRAME COMMAND", run at FRAME  --fast  don't wait for real time between frames
-// Commands: tap X Y | tapobj NAME | drag X1 Y1 X2 Y2 | dragobj NAME1 NAME2 | key KEYCODE | wait N | list (what can be tapped)
+// Commands: tap X Y | tapobj NAME | drag X1 Y1 X2 Y2 | dragobj NAME1 NAME2 | key KEYCODE | wait N
+//   | list (what can be tapped, and the texts shown) | answer yes | answer no (the device's prompt)
 //   | pause | resume (the app goes to the background and back) | quit
+// When the player stops (quit, the end of --frames, the game quits) the app quits as on a device: OnApplicationQuit.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -104,6 +106,14 @@ public static class Program
 				Thread.Sleep((int)Math.Max(0, deadline - clock.ElapsedMilliseconds));
 			}
 		}
+		try
+		{
+			EngineHost.Quit();
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+		}
 		Console.Out.WriteLine("UnityPlayer: stopped after " + frame + " frames in scene \"" + Application.loadedLevelName + "\"");
 		return 0;
 	}
@@ -158,6 +168,19 @@ public static class Program
 						Camera camera = CameraSeeing(c.gameObject, out p);
 						Console.Out.WriteLine("  " + c.gameObject.name + (camera != null ? " at " + p.x + " " + p.y : " (not seen)") + ", world " + c.transform.position);
 					}
+					foreach (UnityEngine.Object o in UnityEngine.Object.FindObjectsOfType(typeof(SpriteText)))
+					{
+						SpriteText t = (SpriteText)o;
+						Renderer r = t.GetComponent<Renderer>();
+						Vector3 p;
+						// a hidden text (its script or renderer off) or one no camera shows is not read
+						if (t.Text.Length == 0 || !t.enabled || r != null && !r.enabled || CameraSeeing(t.gameObject, out p) == null) continue;
+						Console.Out.WriteLine("  text " + t.gameObject.name + " at " + p.x + " " + p.y + ": " + t.Text.Replace("\n", " | "));
+					}
+					break;
+				case "answer":
+					if (w[1] != "yes" && w[1] != "no") throw new ArgumentException("answer yes or answer no");
+					if (!AJavaTools.UI.AnswerPrompt(w[1] == "yes")) Console.Out.WriteLine("no prompt is waiting");
 					break;
 				case "pause":
 				case "resume":
@@ -222,7 +245,7 @@ public static class Program
 	static Camera CameraSeeing(GameObject go, out Vector3 point)
 	{
 		point = Vector3.zero;
-		if (go == null) return null;
+		if (go == null || Clipped(go)) return null;
 		Camera[] cameras = Camera.allCameras;
 		Array.Sort(cameras, (a, b) => b.depth.CompareTo(a.depth));
 		foreach (Camera camera in cameras)
@@ -234,5 +257,18 @@ public static class Program
 		}
 		point = Vector3.zero;
 		return null;
+	}
+
+	// a scroll list's item outside the list's viewable area is not shown and takes no tap
+	static bool Clipped(GameObject go)
+	{
+		for (Transform t = go.transform.parent; t != null; t = t.parent)
+		{
+			UIScrollList list = t.GetComponent<UIScrollList>();
+			if (list == null) continue;
+			Vector3 p = t.InverseTransformPoint(go.transform.position);
+			return Mathf.Abs(p.x) > list.viewableArea.x / 2 || Mathf.Abs(p.y) > list.viewableArea.y / 2;
+		}
+		return false;
 	}
 }

@@ -97,8 +97,9 @@ public class Job03MapTests : EngineTest
 	public void ATapOnTheEncounterLeadsIntoItsBattle()
 	{
 		App app = MapGame();
-		// the story told on the way there already
+		// the story told on the way there already, the cooldown of the mission just won over
 		app.mapCtx.entities.Get<MapQuestTrigger>("trigger_1").Trigger();
+		app.globalTimers.RegisterTimerDurationFromNow("mission_mission_1", 0);
 		TapAt(app, TokenOf(app, "encounter_1_token").position);
 		Frames(200);
 		DifficultySelectionDialog difficulty = Shown<DifficultySelectionDialog>();
