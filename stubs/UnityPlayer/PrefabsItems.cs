@@ -264,9 +264,10 @@ public static partial class Prefabs
 		preview.itemDescriptionLabel = Text(preview.previewElements, "ItemDescriptionLabel", elementsPath, new Vector3(-200, 0, 0)).gameObject.AddComponent<ItemDescriptionLabel>();
 		preview.noItemLabel = Place(previewPlace, "NoItemLabel", previewPath, new Vector3(-200, 0, 0));
 		preview.noItemLabel.AddComponent<SpriteText>();
-		preview.buttonsPlate = Place(previewPlace, "ButtonsPlate", previewPath, new Vector3(250, 0, 0));
-		preview.topPlaceholder = Place(preview.buttonsPlate, "TopPlaceholder", previewPath + "/ButtonsPlate", new Vector3(0, 70, 0)).transform;
-		preview.bottomPlaceholder = Place(preview.buttonsPlate, "BottomPlaceholder", previewPath + "/ButtonsPlate", new Vector3(0, -70, 0)).transform;
+		// the buttons are item details: hidden with them while no owned item is shown
+		preview.buttonsPlate = Place(preview.previewElements, "ButtonsPlate", elementsPath, new Vector3(250, 0, 0));
+		preview.topPlaceholder = Place(preview.buttonsPlate, "TopPlaceholder", elementsPath + "/ButtonsPlate", new Vector3(0, 70, 0)).transform;
+		preview.bottomPlaceholder = Place(preview.buttonsPlate, "BottomPlaceholder", elementsPath + "/ButtonsPlate", new Vector3(0, -70, 0)).transform;
 
 		string listPath = path + "/ItemsList";
 		GameObject listPlace = Place(prefab, "ItemsList", path, new Vector3(0, 0, 200));
