@@ -146,6 +146,7 @@ public class IAPDIalog : MonoBehaviour, IShopConfigProvider {
     private void OnBuyPressed ( CurrencyShopItem shopItem )
     {
         Debug.Log("shopItem = " + shopItem.productId.ToString());
+        _currentActiveItem = shopItem;
         CGlucnIAPInterface.BuyProduct(shopItem.productId.ToString());
     }
 
@@ -335,6 +336,7 @@ public class IAPDIalog : MonoBehaviour, IShopConfigProvider {
 	                        default:
 	                            break;
 	                    }
+	                    _currentActiveItem = null;
 
 	                    StandardDialog dlg = StandardDialog.ShowOkDialog(this._app, fsStrings.GetString("Delivery failed"), fsStrings.GetString("Gems delivered failed for some reason"));
 	                    if (state == ICInAppPurchase.TRANSACTION_STATE.CANCELLED)

@@ -19,7 +19,7 @@ public class MineRef : ReferenceItem
 	public float maxOwningTime;
 	
 	/// <summary>
-	/// How often passive mine income is generated (in seconds)
+	/// How often passive mine income is generated (in minutes)
 	/// </summary>
 	public float goldIncomePeriod;
 	

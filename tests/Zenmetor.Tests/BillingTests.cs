@@ -114,4 +114,17 @@ public class BillingTests : EngineTest, IShopConfigProvider, IDisposable
 		app.Save();
 		Assert.Equal(hard + 18, StartGame(a => a.dungeonCtx.started).coreCtx.player.hard);
 	}
+
+	[Fact]
+	public void UnpaidPurchaseFromTheBankIsLoggedAsCancelledOnce()
+	{
+		// past the tutorial, whose events are not logged
+		ReturningPlayer();
+		IAPDIalog bank = IAPDIalog.Show(true);
+		Frames(3);
+		CFlurry.Events.Clear();
+		Tap(bank.iapPlates[0].buyButton, 30);
+		Assert.Single(CFlurry.Events, e => e.StartsWith("IAP_CANCELED { ProductId=" + Gems + ";"));
+		Assert.NotNull(Shown<StandardDialog>());
+	}
 }

@@ -4,11 +4,15 @@ using Xunit;
 // The world map as a returning player reaches it: taps on the ground and on the map's tokens, mines and quest triggers.
 public class Job03MapTests : EngineTest
 {
-	// a player past the tutorial (whose boss battle won the first mission on its easiest level), started again:
-	// the map opens and its intro ends
+	// a player past the tutorial (whose boss battle won the city mission) and the first mission's easiest level,
+	// started again: the map opens and its intro ends
 	static App MapGame()
 	{
-		App app = ReturningPlayer(null, a => a.mapCtx.DungeonFinished(new DungeonOutput { battleVisited = new BattleInfo("tutorial_battle_2"), battleResult = BattleResult.Win }));
+		App app = ReturningPlayer(null, a =>
+		{
+			a.mapCtx.DungeonFinished(new DungeonOutput { battleVisited = new BattleInfo("tutorial_battle_2"), battleResult = BattleResult.Win });
+			a.mapCtx.DungeonFinished(new DungeonOutput { battleVisited = new BattleInfo("battle_1_easy"), battleResult = BattleResult.Win });
+		});
 		Frames(90);
 		return app;
 	}
@@ -124,6 +128,11 @@ public class Job03MapTests : EngineTest
 		app = StartGame(a => a.mapCtx.started);
 		Frames(90);
 		Assert.Equal(Tutorial.Stage.STAGE_3_MAP, app.coreCtx.tutorial.stage);
+		// the lesson takes taps on its city mission's token only: the treasure stays
+		int soft = app.coreCtx.player.soft;
+		TapAt(app, TokenOf(app, "treasure_1_token").position);
+		Frames(200);
+		Assert.Equal(soft, app.coreCtx.player.soft);
 		TapAt(app, TokenOf(app, "city_1_token").position);
 		for (int i = 0; i < 600 && !app.dungeonCtx.started; i++) Frames(1);
 		Assert.Equal(Tutorial.Stage.STAGE_4_DUNGEON, app.coreCtx.tutorial.stage);
