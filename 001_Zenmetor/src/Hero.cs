@@ -720,6 +720,7 @@ public class Hero : Entity
 					GameAnalytics.LogFlurry_HERO_LEVELUP_TRAINING_AVAILABLE(this);
 					this.training = TrainingState.NEED;
 				}
+				deltaXp = newDeltaXp;
 				CorrectDeltaXp(levels);
 			}
 		}

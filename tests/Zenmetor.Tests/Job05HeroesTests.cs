@@ -57,6 +57,8 @@ public class Job05HeroesTests : EngineTest
 		App app = StartWithWarriorToTrain(true);
 		HeroesGridItem cell = Cell(app, "Warrior");
 		Assert.Equal(Hero.TrainingState.NEED, cell.hero.training);
+		// the 60 xp the level asks for are kept one below it
+		Assert.Equal(59, (int)cell.hero.deltaXp);
 		Tap(cell.gui.rightButton);
 		Tap(Shown<HeroTrainDialog>().trainButton);
 		Assert.Equal(Hero.TrainingState.UNDER, cell.hero.training);

@@ -56,7 +56,9 @@ public class TutorialTests : EngineTest
 		Frames(70);
 		Tap(inventory.slotsContainer.itemPreview.bottomPlaceholder.GetComponentInChildren<ButtonProcessor>());
 		CraftingDialog crafting = Shown<CraftingDialog>();
+		// the finger's component is the one the bow's rarity adds, which the player lacks
 		Tap(crafting.componentsAlligner.sprites.Last().GetComponent<CurrencyView>().buyButton);
+		Assert.True(app.coreCtx.player.GetCurrency("currency_silver") > 0);
 		// each finger comes two seconds after its tip
 		Frames(70);
 		Tap(crafting.GetComponentsInChildren<DialogButton>().First(b => b.buttonID == "hard"));
