@@ -175,11 +175,17 @@ public static partial class Prefabs
 	}
 
 	// a mission's or a battle's dialog: the difficulties' plates in a row, start at the bottom right, close and exit at
-	// the sides below the top bar
+	// the sides below the top bar; on the left, clear of the row, the lock plates' buttons and texts, each inside the
+	// plate that the dialog shows for a cooldown, missing stars or a required hero; behind them all the dialog's
+	// backdrop, so that a tap between its parts stays the dialog's and doesn't reach the map
 	static void DifficultySelectionDialog()
 	{
 		DifficultySelectionDialog dialog = Wired<DifficultySelectionDialog>("Dialogs/DifficultySelectionDialog");
 		float right = UIScreen.GetEZWidth() / 2f, bottom = -UIScreen.GetEZHeight() / 2f;
+		UIButton backdrop = Child(dialog.gameObject, "Backdrop", App.uiPath + "Dialogs/DifficultySelectionDialog.prefab").AddComponent<UIButton>();
+		backdrop.width = UIScreen.GetEZWidth();
+		backdrop.height = UIScreen.GetEZHeight();
+		backdrop.transform.localPosition = new Vector3(0, 0, 20);
 		Pressable(dialog.startButton, 250, new Vector3(right - 200, bottom + 80, 5));
 		Child(dialog.startButton.gameObject, "Text", App.uiPath + "Dialogs/DifficultySelectionDialog.prefab/StartButton").AddComponent<SpriteText>();
 		Pressable(dialog.closeButton, 100, new Vector3(right - 80, -bottom - 250, 5));
@@ -187,7 +193,13 @@ public static partial class Prefabs
 		Pressable(dialog.speedUpButton, 200, new Vector3(-200, 0, 5));
 		Pressable(dialog.starsRequiredButton, 200, new Vector3(-200, -100, 5));
 		Pressable(dialog.heroRequiredButton, 200, new Vector3(-200, -200, 5));
-		dialog.rewardsAlligner.transform.localPosition = new Vector3(200, 50, 5);
+		dialog.speedUpTimerText.transform.localPosition = new Vector3(-200, 60, 5);
+		Inside(dialog.speedUpPlate, dialog.speedUpButton, dialog.speedUpTimerText);
+		Inside(dialog.starsRequiredPlate, dialog.starsRequiredButton, dialog.starsRequiredText);
+		Inside(dialog.heroRequiredLabels, dialog.heroRequiredClass);
+		Inside(dialog.heroRequiredPlate, dialog.heroRequiredLabels.transform, dialog.heroRequiredButton);
+		dialog.rewardsAlligner.transform.localPosition = new Vector3(350, 50, 5);
+		Inside(dialog.selectDifficultyPlate, dialog.rewardsAlligner);
 		UILayer(dialog.transform);
 	}
 
@@ -246,6 +258,10 @@ public static partial class Prefabs
 		Pressable(item.button, 200, Vector3.zero);
 		Pressable(item.buyButton, 100, new Vector3(0, -80, -1));
 		Pressable(item.extraButton, 100, new Vector3(0, 80, -1));
+		// the levels and the timer each on the part that the item shows for its hero's state
+		Inside(item.heroLeftLevelObject, item.heroLeftLevel);
+		Inside(item.heroRightLevelObject, item.heroRightLevel);
+		Inside(item.timerObject, item.timerText);
 		UILayer(item.transform);
 	}
 }

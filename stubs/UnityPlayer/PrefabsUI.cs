@@ -13,9 +13,12 @@ public static partial class Prefabs
 		// the shared parts
 		SharedBackground();
 		TopBar();
-		PackedSprite tab = Wired<ToScreenButton>("ToScreenButton").gameObject.AddComponent<PackedSprite>();
+		ToScreenButton toScreen = Wired<ToScreenButton>("ToScreenButton");
+		PackedSprite tab = toScreen.gameObject.AddComponent<PackedSprite>();
 		tab.width = 200;
 		tab.height = 100;
+		// the count on its badge, hidden with it while there is nothing to count
+		Inside(toScreen.counter, toScreen.counterLabel);
 		Wired<HeroesScrollListElement>("HeroesScrollListElement");
 		// the heroes screen and its cells
 		HeroesGridScreen();
@@ -35,10 +38,15 @@ public static partial class Prefabs
 	{
 		HeroTrainDialog train = Wired<HeroTrainDialog>("Dialogs/HeroTrainDialog");
 		DialogButtons(train.cancelButton, "Cancel", train.trainButton, "Train");
+		// the price goes with the paid training's label, not with the free one's
+		Inside(train.trainWithPriceLabel.gameObject, train.trainPriceLabel);
 		HeroLevelUpDialog levelUp = Wired<HeroLevelUpDialog>("Dialogs/HeroLevelUpDialog");
 		DialogButtons(levelUp.collectButton, "Collect", levelUp.skillPointsButton, "SkillPoints");
 		SpeedUpDialog speedUp = Wired<SpeedUpDialog>("Dialogs/SpeedUpDialog");
 		DialogButtons(speedUp.ButtonFinishNow, null, speedUp.ButtonLeft, null, speedUp.ButtonRight, null, speedUp.CloseButton, null);
+		// the finishing price and the free time each on the plate that the dialog shows for it
+		Inside(speedUp.SpeedUpFinishNowPlate, speedUp.FinishNowText);
+		Inside(speedUp.SpeedUpFreePlate, speedUp.SpeedUpTextTimeFree);
 		PartyLevelUpDialog party = Wired<PartyLevelUpDialog>("Dialogs/PartyLevelUpDialog");
 		DialogButtons(party.OkButton, null, party.CloseButton, null);
 	}
@@ -95,6 +103,7 @@ public static partial class Prefabs
 		// the portrait above, the buy button below
 		pack.portraitOffset.localPosition = new Vector3(0, 150, 10);
 		pack.buyButtonPlaceholder.localPosition = new Vector3(0, -150, 10);
+		Inside(pack.lockPlate, pack.lockLevelText);
 		foreach (string rarity in new string[] { "CommonTitle", "UncommonTitle", "RareTitle" })
 		{
 			GameObject title = Child(pack.gameObject, rarity, App.uiPath + "HeroPack.prefab");
@@ -137,13 +146,22 @@ public static partial class Prefabs
 			button.uiButton.width = 60;
 			button.uiButton.height = 40;
 		}
+		// each plate's text shown and hidden with the plate, as the card's state has it
+		Inside(cell.pricePlate, cell.priceText);
+		Inside(cell.ribbon.gameObject, cell.ribbonText);
+		Inside(cell.levelPlate, cell.levelValue);
+		Inside(cell.prevLevelPlate, cell.prevLevelValue);
+		Inside(cell.messageOverlay, cell.messageText);
+		Inside(cell.timerPlate, cell.timerValue);
+		Inside(cell.unlockMessage, cell.unlockPartyLevelText);
 		UIButton portrait = Wired<HeroFullPortrait>("HeroesPortraits/HeroFull").GetComponent<UIButton>();
 		portrait.width = 220;
 		portrait.height = 280;
 	}
 
-	// the skills tree on the left, between its anchors, a skill's round (passive) or square button each; the skill's
-	// upgrade and the tree's reset buttons on the right
+	// the skills tree on the left, between its anchors, a skill's round (passive) or square button each, its rank on
+	// the rank plate; the skill's upgrade and the tree's reset buttons on the right, the upgrade with its texts on the
+	// plate that the screen hides for a locked or max-ranked skill, whose texts are on the plate shown instead
 	static void SkillsTreeScreen()
 	{
 		SkillsTreeScreenGUI gui = Wired<SkillsTreeScreenGUI>("SkillsTreeScreen");
@@ -151,8 +169,13 @@ public static partial class Prefabs
 		gui.skillTree.lowerRightAnchor.localPosition = new Vector3(100, -400, 0);
 		gui.upgradeButton.transform.localPosition = new Vector3(600, -200, 5);
 		gui.resetButton.transform.localPosition = new Vector3(600, -450, 5);
-		Wired<TreeSkillGUI>("TreeSkill_Round");
-		Wired<TreeSkillGUI>("TreeSkill_Quad");
+		Inside(gui.upgradePlate, gui.upgradeCaption, gui.upgradeDescription, gui.upgradeButton);
+		Inside(gui.overridePlate, gui.overrideCaption, gui.overrideDescription);
+		foreach (string name in new string[] { "TreeSkill_Round", "TreeSkill_Quad" })
+		{
+			TreeSkillGUI skill = Wired<TreeSkillGUI>(name);
+			Inside(skill.rankPlate, skill.rankValue);
+		}
 	}
 
 	static void HeroesGridScreen()
@@ -182,6 +205,12 @@ public static partial class Prefabs
 		}
 		UILayer(prefab.transform);
 		return component;
+	}
+
+	// parts that the code shows and hides with a panel of theirs (a plate, a badge) moved inside it, where they were
+	static void Inside(GameObject panel, params Component[] parts)
+	{
+		foreach (Component part in parts) part.transform.parent = panel.transform;
 	}
 
 	// the component on the object, with those it goes with in a prefab: a renderer with every sprite and button,
