@@ -282,12 +282,31 @@ public static partial class Prefabs
 		window.continueButton = button.transform;
 	}
 
-	// the tip rolled in over the battle (the firelord's cue); its continue button covers the screen
+	// the tip rolled in over the battle (the firelord's cue); its continue button covers the screen; its texts,
+	// portrait and background roll in and out with its panel (placed off the screen by the background's height),
+	// the portrait's picture hidden with the portrait
 	static void TipWindow()
 	{
-		UIButton continueButton = Wired<TipWindow>("TipWindow").continueButton.GetComponent<UIButton>();
+		TipWindow tip = Wired<TipWindow>("TipWindow");
+		UIButton continueButton = tip.continueButton.GetComponent<UIButton>();
 		continueButton.width = Screen.width;
 		continueButton.height = Screen.height;
+		GameObject panel = tip.panel.gameObject;
+		MoveInto(tip.background, panel, new Vector3(0, 0, 1));
+		tip.background.width = 1600;
+		tip.background.height = 240;
+		MoveInto(tip.titleText, panel, new Vector3(0, 50, -1));
+		MoveInto(tip.descriptionText, panel, new Vector3(0, 0, -1));
+		MoveInto(tip.tapToContinueLabel, panel, new Vector3(0, -60, -1));
+		MoveInto(tip.portrait.transform, panel, new Vector3(-700, 0, -1));
+		MoveInto(tip.portraitSprite, tip.portrait, Vector3.zero);
+	}
+
+	// a part that the wiring left at the prefab's root, moved into the part that the code shows and hides it with
+	static void MoveInto(Component part, GameObject owner, Vector3 localPosition)
+	{
+		part.transform.parent = owner.transform;
+		part.transform.localPosition = localPosition;
 	}
 
 	// The battle's result dialog (won or lost): the fields' blank parts, the curves its steps play on its parts,
@@ -311,6 +330,16 @@ public static partial class Prefabs
 			button.gameObject.AddComponent<UIAnimationCurves>();
 		}
 		dialog.closeButton.transform.localPosition = new Vector3(400, 250, -1);
+		// the rewards above the title, the party's portraits below it; the rewards' and the statistics' titles in the
+		// parts that the dialog's steps show, over their rows; the revive price and its currency on the revive button
+		dialog.rewardItemsObject.transform.localPosition = dialog.rewardsList.transform.localPosition = new Vector3(0, 170, 10);
+		dialog.partyHeroesObject.transform.localPosition = dialog.heroesAlligner.transform.localPosition = new Vector3(0, -120, 10);
+		MoveInto(dialog.rewardText, dialog.rewardItemsObject, new Vector3(0, 85, -1));
+		MoveInto(dialog.statisticsLabel, dialog.partyHeroesObject, new Vector3(0, 95, -1));
+		GameObject revive = dialog.buttons[3].gameObject;
+		MoveInto(dialog.revivePrice, revive, new Vector3(40, -22, -1));
+		MoveInto(dialog.softMoneyIcon.transform, revive, new Vector3(-20, -22, -1));
+		MoveInto(dialog.hardMoneyIcon.transform, revive, new Vector3(-20, -22, -1));
 		foreach (GameObject part in new GameObject[] { dialog.titleObject, dialog.modalOverlayObject, dialog.backgroundObject, dialog.rewardItemsObject, dialog.partyHeroesObject, dialog.closeButton.gameObject })
 		{
 			if (part.GetComponent<UIAnimationCurves>() == null) part.AddComponent<UIAnimationCurves>();
@@ -327,6 +356,9 @@ public static partial class Prefabs
 		{
 			if (part.GetComponent<UIAnimationCurves>() == null) part.AddComponent<UIAnimationCurves>();
 		}
+		// each level on its plate, which the steps show and hide
+		MoveInto(portrait.leftLevelText, portrait.leftLevelPlate, new Vector3(0, 0, -1));
+		MoveInto(portrait.rightLevelText, portrait.rightLevelPlate, new Vector3(0, 0, -1));
 		UILayer(dialog.transform);
 	}
 

@@ -88,8 +88,9 @@ public static partial class Prefabs
 		switchButton.button = Button(go, "Button", path);
 		switchButton.button.GetComponent<UIButton>().width = MenuButtonWidth;
 		switchButton.button.GetComponent<UIButton>().height = MenuButtonHeight;
-		switchButton.onText = Child(go, "OnText", path);
-		switchButton.offText = Child(go, "OffText", path);
+		// the switch shows one of them, over its button
+		switchButton.onText = Text(go, "OnText", path, new Vector3(0, 0, -1), "ON").gameObject;
+		switchButton.offText = Text(go, "OffText", path, new Vector3(0, 0, -1), "OFF").gameObject;
 		return switchButton;
 	}
 
@@ -138,6 +139,14 @@ public static partial class Prefabs
 	static SpriteText Text(GameObject owner, string name, string ownerPath, Vector3 position)
 	{
 		return Place(owner, name, ownerPath, position).AddComponent<SpriteText>();
+	}
+
+	// a text that the prefab itself holds
+	static SpriteText Text(GameObject owner, string name, string ownerPath, Vector3 position, string text)
+	{
+		SpriteText spriteText = Text(owner, name, ownerPath, position);
+		spriteText.text = text;
+		return spriteText;
 	}
 
 	// a sprite of a size, drawn by its renderer
@@ -221,9 +230,11 @@ public static partial class Prefabs
 		plate.priceLabel = Text(plate.buyPlate, "PriceLabel", buyPath, new Vector3(0, 0, -1));
 		plate.SC = Place(plate.buyPlate, "SC", buyPath, new Vector3(-40, 0, -1)).transform;
 		plate.HC = Place(plate.buyPlate, "HC", buyPath, new Vector3(-40, 0, -1)).transform;
-		plate.oldPriceLabel = Text(plate.buyPlate, "OldPriceLabel", buyPath, new Vector3(0, 30, -1));
-		plate.oldSC = Place(plate.buyPlate, "OldSC", buyPath, new Vector3(-40, 30, -1)).transform;
-		plate.oldHC = Place(plate.buyPlate, "OldHC", buyPath, new Vector3(-40, 30, -1)).transform;
+		// the old price, on the discount's background that a price off sale hides
+		string discountPath = buyPath + "/DiscountBackground";
+		plate.oldPriceLabel = Text(plate.discountBackground, "OldPriceLabel", discountPath, new Vector3(0, 30, -1));
+		plate.oldSC = Place(plate.discountBackground, "OldSC", discountPath, new Vector3(-40, 30, -1)).transform;
+		plate.oldHC = Place(plate.discountBackground, "OldHC", discountPath, new Vector3(-40, 30, -1)).transform;
 	}
 
 	// An items screen: the hero's slots with the preview of the selected slot's item on the left (ItemsScreenGui.Init
@@ -301,11 +312,13 @@ public static partial class Prefabs
 		plate.regularBackground = Place(go, "RegularBackground", path, new Vector3(0, 0, 2));
 		plate.discountBackground = Place(go, "DiscountBackground", path, new Vector3(0, 0, 2));
 		plate.regularPriceText = Text(go, "RegularPriceText", path, new Vector3(-60, -30, 0));
-		plate.oldPriceText = Text(go, "OldPriceText", path, new Vector3(-60, -10, 0));
 		plate.regularHCicon = Place(go, "RegularHCicon", path, new Vector3(-90, -30, 0));
 		plate.regularSCicon = Place(go, "RegularSCicon", path, new Vector3(-90, -30, 0));
-		plate.oldHCicon = Place(go, "OldHCicon", path, new Vector3(-90, -10, 0));
-		plate.oldSCicon = Place(go, "OldSCicon", path, new Vector3(-90, -10, 0));
+		// the old price, on the discount's background that a price off sale hides
+		string discountPath = path + "/DiscountBackground";
+		plate.oldPriceText = Text(plate.discountBackground, "OldPriceText", discountPath, new Vector3(-60, -10, -2));
+		plate.oldHCicon = Place(plate.discountBackground, "OldHCicon", discountPath, new Vector3(-90, -10, -2));
+		plate.oldSCicon = Place(plate.discountBackground, "OldSCicon", discountPath, new Vector3(-90, -10, -2));
 		plate.buyPlaceholder = Place(go, "BuyPlaceholder", path, new Vector3(130, 0, -1)).transform;
 	}
 
