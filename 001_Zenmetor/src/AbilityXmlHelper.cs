@@ -543,7 +543,7 @@ public static class AbilityXmlHelper
         // Passing false makes a missing "d" mean infinite duration, which turns the effect into an
         // eternal satellite.
         var te = GetActorTimeEffect(effects, data, "effect_to_target", false);
-        if(null != te)
+        if(null != te && null != data.SelectSingleNode("effect_to_target"))
         {
             // An eternal effect is added as a plain satellite; a finite one is added through the
             // timed variant with its duration.
