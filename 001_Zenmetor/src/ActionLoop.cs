@@ -47,6 +47,7 @@ public class ActionLoop : GameAction
             // Waits one frame between rounds, so a child that finishes at once cannot spin the
             // loop within a single frame.
             var action = new ActionWait1Frame();
+            _childAction = action;
             action.OnFinish += (GameAction obj) => { StartAction(); };
             action.Start();
         }
