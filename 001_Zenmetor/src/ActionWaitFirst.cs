@@ -88,6 +88,10 @@ public class ActionWaitFirst : GameAction
 		}
 		foreach (GameAction action in actions)
 		{
+			if(actionState!=ActionState.Started)
+			{
+				break;
+			}
 			action.OnFinish += ActionDone;
 			action.Start();
 		}
