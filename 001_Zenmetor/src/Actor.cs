@@ -1305,17 +1305,21 @@ public class Actor : Entity, IActorHandler
 
         /// <summary>
         /// An existing item in the slot and its effect go back to the cache first. A null prefab
-        /// only clears the slot. The entry in _FXsForExtraModels keeps the old effect object when
-        /// the new item has no vfxRef.
+        /// only clears the slot. The new item gets an effect only when vfxRef is given.
         /// </summary>
         public void SetModel(GameObject prefab, DummyMgr.Type dummyType, VFXRef vfxRef)
         {
             if (_extraModels.ContainsKey(dummyType))
             {
-                // Both dictionaries are expected to have the same keys. Indexing
-                // _FXsForExtraModels throws if an item was set earlier without an effect.
+                // An item set earlier without an effect has no entry in _FXsForExtraModels.
                 ReturnToCache(_extraModels[dummyType]);
-                ReturnToCache(_FXsForExtraModels[dummyType]);
+                _extraModels.Remove(dummyType);
+                GameObject oldFx;
+                if (_FXsForExtraModels.TryGetValue(dummyType, out oldFx))
+                {
+                    ReturnToCache(oldFx);
+                    _FXsForExtraModels.Remove(dummyType);
+                }
             }
 
             if (null != prefab)
