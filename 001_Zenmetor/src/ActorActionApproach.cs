@@ -15,6 +15,7 @@ public class ActorActionApproach : ActorAction, IActorCastBlock
 	private Vector2 _currentTargetPosition = new Vector2();
 	private bool firstUpdate = true;
 	private string _lastMoveAnimationName = string.Empty;
+	private bool _isModified = false;
 	
 	public ActorActionApproach (ActorsResolver resolver, Actor actor, ActorApproachProfile profile) : base (resolver)
 	{
@@ -141,9 +142,10 @@ public class ActorActionApproach : ActorAction, IActorCastBlock
 		// приближение
 		_resolver.events.OnUpdate += Handle_Update;
 		_resolver.events.OnUpdate100Ms += Handle_Update100Ms;
-		// The approach modifier is applied only on this path, and Release undoes it only when the
-		// state is Started.
+		// The approach modifier is applied only on this path, and Release undoes it only when it
+		// was applied here.
 		_resolver.Modify(_actor, _profile.forApproach);
+		_isModified = true;
 		_actor.GetView().PlayAnimation(_lastMoveAnimationName = _resolver.MoveAnimationName(_actor));
 
 		if (_profile.isCharge)
@@ -271,7 +273,11 @@ public class ActorActionApproach : ActorAction, IActorCastBlock
 		{
 			_resolver.events.OnUpdate -= Handle_Update;
 			_resolver.events.OnUpdate100Ms -= Handle_Update100Ms;
-			_resolver.UnModify(_actor, _profile.forApproach);
+			if (_isModified)
+			{
+				_resolver.UnModify(_actor, _profile.forApproach);
+				_isModified = false;
+			}
 			
 			if (_profile.isCharge)
 			{
