@@ -26,6 +26,7 @@ public class ActorActionApproachTeleport : ActorActionSequence, IActorCastBlock
 		if (!_actor.isAlive || _actor.GetState().isTargetLost || _actor.GetState().conf.speed <= 0)
 		{
 			_resolver.PopAttackProfile(_actor, true);
+			_resolver.UnModify(_actor, _profile.forApproach);
 			Terminate();
 			return;
 		}
@@ -36,6 +37,7 @@ public class ActorActionApproachTeleport : ActorActionSequence, IActorCastBlock
 		Vector2 pos = pf.FindNearestPositionForTeleport(_actor, out isFound, _profile.attackDistance);
 		if (!isFound)
 		{
+			_resolver.UnModify(_actor, _profile.forApproach);
 			Terminate();
 			return;
 		}
