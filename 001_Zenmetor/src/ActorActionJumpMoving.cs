@@ -115,7 +115,7 @@ public class ActorActionJumpMoving : ActorAction
 	{
 		var pos = _actor.GetView().position + _currentVelocity;
 		// Adds the height change spread evenly over the flight time, on top of the arc movement.
-		pos.y += _curElevation * Time.deltaTime / _flightTime;
+		pos.y += _elevation * Time.deltaTime / _flightTime;
 		
 		_actor.GetView().position = pos;
 	}
