@@ -58,9 +58,9 @@ public class ActorActionMoveToTransitionPoint : ActorAction
 
 		var st= _actor.GetState();		
 		// Unlike the other moves, a -1 flag here neither terminates nor marks the target
-		// unreachable; only 1 keeps the action subscribed.
+		// unreachable; only 0 (already finished) skips subscribing, as in Handle_Update.
 		var u= NextPos(st, null, _field);
-		if(1 != u)
+		if(0 == u)
 		{
 			return;
 		}
