@@ -37,8 +37,9 @@ public class ActorActionStunSpawn : ActorActionDelay
 		if (success)
 		{
 			_actor.GetView().MoveTo(position);
-			// Reads state.target, which was noted above as possibly null.
-			_actor.GetView().LookAt2DPosition(_actor.GetState().target.GetState().obstacle.position);
+			// The target may be null; the actor then keeps its facing.
+			if (target != null)
+				_actor.GetView().LookAt2DPosition(_actor.GetState().target.GetState().obstacle.position);
 		}
 		
 		_actor.GetView().HideUnderGround(false);		
@@ -68,8 +69,9 @@ public class ActorActionStunSpawn : ActorActionDelay
 			if(_actor.isAlive)
 			{
 				_actor.GetView().ForceHealthBar(HealthBar.ForcingMode.DONT_FORCE);
-				_resolver.events.OnUpdate-= Handle_Update;
 			}
+			_resolver.events.OnUpdate-= Handle_Update;
 		}
+		base.Release();
 	}
 }
