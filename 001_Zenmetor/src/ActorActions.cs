@@ -291,11 +291,11 @@ public class ActorActionWaitFirst : ActorAction
 
     public override void Terminate()
     {
+        base.Terminate();
         foreach (var action in actions)
         {
             action.Terminate();
         }
-        base.Terminate();
     }
 
     public override void Pause()
@@ -410,14 +410,13 @@ public class ActorActionAbility : ActorActionSequence, IActorCastBlock
         {
             // With no positive animation time, the ability is applied at once and the action
             // finishes in the same call.
-            base.Start();
             if(_actor.isAlive)
             {
 				SoundManager.PlaySound(_ability.reference.sounds[1]);
 				_resolver.abilityResolver.ApplyAbility(_ability, _actor);
 			}
 			LangUtils.InvokeEvent<Actor, ActorAbilityProfile>(_resolver.events.OnApplyAbility, _actor, _ability);
-			Finish();
+			base.Start();
 		}
 	}
 
