@@ -83,8 +83,8 @@ class ActorFX : ActorAction
 
 	public void Start(Vector3 position, Vector2 direction, float scale)
 	{
-		// position.y is used as the direction's y part, so the facing tilts with the spawn height.
-		var rotation = Quaternion.LookRotation(new Vector3(direction.x, position.y, direction.y));
+		// The direction lies in the horizontal plane, so the facing does not depend on the spawn height.
+		var rotation = Quaternion.LookRotation(new Vector3(direction.x, 0.0f, direction.y));
 		this.Start(position, rotation, scale);
 	}
 	
