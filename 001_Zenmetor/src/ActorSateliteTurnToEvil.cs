@@ -11,6 +11,7 @@ public class ActorSateliteTurnToEvil: ActorAction, IInfluence, IInfluenceSatelit
 	private bool _originIsConrollable;
 	private float _originAutoAttackCooldown;
 	private float _originAutoAttackDistance;
+	private bool _isSwitched;
 	private ActorFX _actorFx;
 
 	public ActorSateliteTurnToEvil(): base(null) {
@@ -62,6 +63,7 @@ public class ActorSateliteTurnToEvil: ActorAction, IInfluence, IInfluenceSatelit
 		_originIsConrollable = _actor.GetState().isControllable;
 		_originAutoAttackCooldown = _actor.GetState().autoAttackCooldownSec;
 		_originAutoAttackDistance = _actor.GetState().autoAttackDistance;
+		_isSwitched = true;
 		if (_actor.GetState().team == Team.MONSTERS) {
 			// становимся хорошими
 			_actor.GetState().team = Team.HEROES;
@@ -95,7 +97,7 @@ public class ActorSateliteTurnToEvil: ActorAction, IInfluence, IInfluenceSatelit
 	protected override void Release() {
 		// Settings come back only for a live, started switch; a dead actor stays on the other
 		// team.
-		if (_actor.isAlive && actionState == ActionState.Started) {
+		if (_actor.isAlive && actionState == ActionState.Started && _isSwitched) {
 			_actor.GetState().team = _actor.GetState().originTeam;
 			// underControl is not restored, so control must be taken again after switching back.
 			_actor.GetState().isControllable = _originIsConrollable;
