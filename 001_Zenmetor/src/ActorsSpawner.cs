@@ -394,9 +394,9 @@ public class ActorsSpawner : GameProcess
 
     public ActorAbilityProfile AddMonsterAbility(Actor actor, AbilityMonsterRef reference)
     {
-        // Passive monster abilities return null here, so AddPassiveEffect never applies their
-        // buffs through this path.
-        if (reference == null || reference.passive)
+        // A missing reference returns null; passive abilities get their buffs through
+        // AddPassiveEffect.
+        if (reference == null)
             return null;
 
         var ability = ActorAbilityProfile.CreateInstance(reference);
@@ -552,7 +552,7 @@ public class ActorsSpawner : GameProcess
                 AbilityMonsterRef abilityMonsterRef = abilityRef;
                 
                 ActorAbilityProfile ability = AddMonsterAbility(actor, abilityMonsterRef);
-                // ability may be null here when the found ability is passive.
+                // ability is non-null here, since abilityRef was found.
                 ActorXmlHelper.OverrideAbilityAutoCast(ability, el);
             }
         }
