@@ -50,9 +50,12 @@ public class AnimatedDummies : MonoBehaviour, IAnimatedDummies
 	
 	public void Play(float from, float to, Action onFinish)
 	{
+		_onDummyUpdates = new Dictionary<string, Action<Transform>>();
+		_bIsPlaying = true;
 		_action = new ActionPlay(_animation, _animationState.name, from, to);
 		_action.OnFinish += delegate(GameAction a)
 		{
+			_bIsPlaying = false;
 			LangUtils.InvokeEvent(onFinish);
 		};
 		_action.Start();
