@@ -53,6 +53,10 @@ public class AnimatedDummiesChain : MonoBehaviour, IAnimatedDummies
 	/// </summary>
 	public void Play(float from, float to, Dictionary<string, Action<Transform>> onDummyUpdates, Action onFinished)
 	{
+		if(_sequence != null)
+		{
+			_sequence.Terminate();
+		}
 		_onDummyUpdates = onDummyUpdates;
 		_currentChunkIndex = 0;
 		
