@@ -139,6 +139,7 @@ public class AudioBase
         }
 
         _src.Stop(); 
+        _isPaused = false;
     }
 
     /// <summary>
