@@ -59,8 +59,8 @@ public class BallisticProjectile : Projectile
 	protected override void UpdatePosition()
 	{
 		var nextPos = _transform.position + _currentVelocity;
-		// Adds this frame's share of the height difference, scaled by the covered fraction.
-		nextPos.y += _curElevation *Time.deltaTime / _flightTime;
+		// Adds this frame's share of the height difference, spread evenly over the flight time.
+		nextPos.y += _elevation *Time.deltaTime / _flightTime;
         
 		// Rotation is left unchanged on a zero step, where LookRotation would get a zero vector.
 		if (followTraectoryOrientation)
