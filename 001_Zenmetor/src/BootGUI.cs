@@ -87,7 +87,6 @@ public class BootGUI : MonoBehaviour
         {
             DlgMessage.Text = string.Empty;
         }
-        DlgBtnMiddle.GetComponent<ButtonProcessor>().OnButtonPressed += delegate { LangUtils.InvokeEvent(onAccepted); };
     }
 
     private void onOKClick(string info)
