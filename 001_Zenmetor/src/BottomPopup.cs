@@ -150,9 +150,12 @@ public class BottomPopup : MonoBehaviour
 			}
 			else
 			{
-				// The roll-off callback destroys the object, so WindowDestroyed is only raised
-				// from OnHideFinish.
-				transitionPanel.RollOff(TerminateWnd);
+				// The roll-off callback raises WindowDestroyed and then destroys the object.
+				transitionPanel.RollOff(delegate
+				{
+					LangUtils.InvokeEvent(this.WindowDestroyed);
+					TerminateWnd();
+				});
 			}
 		}
 	}
