@@ -10,9 +10,10 @@ public class AOE_Common : ActorAbilityProfile
         // profile for each callback in order.
         aoeProfiles = new List<AbilityProfile<ActorAOEProfile>>();
         amountCallback = 0;
-        foreach (XmlElement node in data.ChildNodes)
+        foreach (XmlNode child in data.ChildNodes)
         {
-            if ("aoe" != node.Name)
+            XmlElement node = child as XmlElement;
+            if (null == node || "aoe" != node.Name)
             {
                 continue;
             }

@@ -9,9 +9,10 @@ public class Buff_ModificationAttack : ActorAbilityProfile
     {
         // Non-attack child nodes are skipped, so the capacity can be larger than the final count.
         attackProfiles = new List<AbilityProfile<AbilityAttackProfile>>(data.ChildNodes.Count);
-        foreach(XmlElement node in data.ChildNodes)
+        foreach(XmlNode child in data.ChildNodes)
         {
-            if("attack" != node.Name)
+            XmlElement node = child as XmlElement;
+            if(null == node || "attack" != node.Name)
             {
                 continue;
             }
