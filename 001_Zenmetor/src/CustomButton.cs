@@ -273,9 +273,9 @@ public class CustomButton : MonoBehaviour
         get { return _blinking; }
         set { 
             _blinking = value; 
-            // During a flash, _flashTimeLeft is still positive, so this starts blinking right
-            // away. A negative value stops blinking until the flash has ended.
-            if(_blinking && (_flashTimeLeft >= 0) && buttonEnebled){
+            // During a flash, _flashTimeLeft is still positive, so blinking is held back until
+            // the flash has ended, when Update starts it.
+            if(_blinking && (_flashTimeLeft <= 0) && buttonEnebled){
                 StartBlinking();
             }else{
                 StopBlinking();
