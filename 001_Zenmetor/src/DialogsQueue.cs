@@ -134,8 +134,7 @@ public class DialogsQueue : MonoBehaviour
     }
 
     /// <summary>
-    /// Time is resumed even if other dialogs are still visible, so a dialog opened with Show over
-    /// another loses the pause on the first close.
+    /// Time is resumed only once no other dialog is still visible.
     /// </summary>
     public void Close(AbstractDialog dialog)
     {
@@ -146,7 +145,10 @@ public class DialogsQueue : MonoBehaviour
         tr.parent = null;
 
         GameObject.Destroy(dialog.gameObject);
-		Time.timeScale = 1;
+		if (_visible.Count == 0)
+		{
+			Time.timeScale = 1;
+		}
     }
 
     /// <summary>
