@@ -538,7 +538,7 @@ public class DifficultySelectionDialog : AbstractDialog
 		if (Input.GetKeyUp(KeyCode.Escape) && 
 			(!_app.coreCtx.isTutorial) && (_app.difficultySelectionShown == true))
 		{
-			CloseDialog();
+			OnCloseButtonPressed();
 		}
 
 		if (_updateTimer)
