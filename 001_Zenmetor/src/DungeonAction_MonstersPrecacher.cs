@@ -19,7 +19,8 @@ public class DungeonAction_MonstersPrecacher : GameAction
 		var dict = _stagesResolver.GetMonstersMaximums();
 		if(dict == null)
 		{
-			// With no maximums this returns without calling Finish.
+			// With no maximums this finishes at once.
+			Finish();
 			return;
 		}
 		foreach(var kv in dict)
