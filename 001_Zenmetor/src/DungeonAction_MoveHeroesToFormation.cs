@@ -67,7 +67,7 @@ public class DungeonAction_MoveHeroesToFormation : ActionSequence {
 		foreach (var hero in heroes) {
 			// Slots are 1-based; slot 1 maps to index 0.
 			var index = resolver.SlotByActor(hero) - 1;
-			if (index < heroSpawns.Count) {
+			if (index < heroSpawns.Count && heroSpawns[index] != null) {
 				if (force) {
 					SendHeroByFixedPath( hero, heroSpawns[index] );					
 				} else {
