@@ -46,7 +46,7 @@ public class DungeonAction_WaitAllMonstersKilledWithExeption : GameAction {
 					_monstersExeptions.Add( m );
 				}
 			});
-			if (_monstersExeptions.Count == 0) {
+			if (_monstersExeptions.Count == monstersAlive.Count) {
 				Finish();
 			}
 		}
