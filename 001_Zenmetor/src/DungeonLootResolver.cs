@@ -243,8 +243,9 @@ public class DungeonLootResolver : GameProcess
                 combat.currencies.Add(new PlayerData.Currency() { refId = currencyRef.id, amount = Mathf.CeilToInt(amountCurrency * currencyRef.multiplier) });
 
                 var amountForTransition = amountCurrency * _ctx.app.conf.loot.transitionCurrenciesRewardPart;
-                // A transition bag uses a currency one rarity lower, clamped at rarity 0.
-                var currencyRefForTransition = GetCurrencyRefByRarity(Mathf.Max(0, (int)currencyRef.rarity-1));
+                // A transition bag uses a currency one rarity lower, clamped at rarity 0, or the
+                // same currency if that rarity has none.
+                var currencyRefForTransition = GetCurrencyRefByRarity(Mathf.Max(0, (int)currencyRef.rarity-1)) ?? currencyRef;
 
                 currenciesForTransition.Add(new PlayerData.Currency()
                                                 { refId = currencyRefForTransition.id,
