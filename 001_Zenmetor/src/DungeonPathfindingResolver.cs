@@ -390,7 +390,7 @@ public class DungeonPathfindingResolver : GameProcess
         bool success = false;
         // Uses the smallest-radius field, which blocks the fewest cells.
         PSField field = GetSmallFieldForMinRadius(false, false);
-        Vector2 from = (Vector2) CombatInputResolver.Screen2Ground3D(new Vector2(Screen.width/2, Screen.height/2));
+        Vector2 from = UnityUtils.CutYAxis(CombatInputResolver.Screen2Ground3D(new Vector2(Screen.width/2, Screen.height/2)));
         Vector2 to = from;
 		
         // Up to three random attempts at least 2 units from the screen centre, with no lower
