@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Zenmetor;
 using UnityEngine;
 
@@ -113,9 +114,9 @@ public class DungeonSpawnResolver : GameProcess
 		}
 		if (spawn.objective == CombatStage.Spawn.Objective.TimeLimit)
 		{
-			// float.Parse uses the current culture, so a decimal separator in objectiveParam
-			// depends on the device locale.
-			return new ActionWaitFirst(new ActionDelay(float.Parse(spawn.objectiveParam) * 1000f),
+			// objectiveParam is parsed with the invariant culture, so '.' is the decimal
+			// separator whatever the device locale.
+			return new ActionWaitFirst(new ActionDelay(float.Parse(spawn.objectiveParam, CultureInfo.InvariantCulture) * 1000f),
 				new DungeonAction_WaitAllMonstersKilled(_ctx));
 		}
 		throw new System.Exception("Invalid params");
