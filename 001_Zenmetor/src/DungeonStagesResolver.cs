@@ -257,12 +257,10 @@ public class DungeonStagesResolver : GameProcess
 		{
 			if(stages[i] is CombatStage)
 			{
-				// Checks fromCombats against 0, so while only the first combat lies behind, the
-				// next combat's index overwrites it. With 3 combats and the current stage at the
-				// second, it gives 66 instead of 33.
-				if(fromCombats == 0 && i >= currentStage)
+				// Counts the combats that lie before currentStage.
+				if(i < currentStage)
 				{
-					fromCombats = totalCombats;
+					fromCombats++;
 				}
 				totalCombats++;
 			}
