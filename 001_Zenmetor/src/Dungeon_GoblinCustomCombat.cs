@@ -266,6 +266,7 @@ public class Dungeon_GoblinCustomCombat : DungeonSpawnResolver.ICustomCombat
                 state.underResolverControl = false;
                 state.invisibleForAggroList = false;
                 state.movingToVisibleArea = false;
+                state.movingToTransitionPoint = false;
 
                 actor.GetView().ForceHealthBar(HealthBar.ForcingMode.DONT_FORCE);
             }

@@ -290,6 +290,7 @@ public class Dungeon_LizardCustomCombat : DungeonSpawnResolver.ICustomCombat
                 state.underResolverControl = false;
                 state.invisibleForAggroList = false;
                 state.movingToVisibleArea = false;
+                state.movingToTransitionPoint = false;
 
                 actor.GetView().ForceHealthBar(HealthBar.ForcingMode.DONT_FORCE);
             }
