@@ -26,6 +26,8 @@ public class BaseFX : CachedMonoBehaviour
 
 	int _animationsFinished;
 
+	bool _paused;
+
 	public event Action OnFinish;
 
 	public Vector3 position 
@@ -138,6 +140,7 @@ public class BaseFX : CachedMonoBehaviour
 	public void Play()
 	{
         _animationsFinished = 0;
+        _paused = false;
 		
 		// An effect with nothing to play finishes at once instead of waiting in Update.
 		if (_animations.Length == 0 && _particles.Length == 0)
@@ -155,6 +158,7 @@ public class BaseFX : CachedMonoBehaviour
 
     public void Pause()
     {
+        _paused = true;
         for (int i = 0; i < _animations.Length; i++)
             _animations[i].Stop();
 
@@ -222,6 +226,8 @@ public class BaseFX : CachedMonoBehaviour
 
     void Update()
     {
+        if (_paused) return;
+
         bool allParticlesFinished = true;
 
         ParticleSystem particles;
