@@ -171,8 +171,7 @@ public class Hero3DView : MonoBehaviour
 
         spectator = cameras[pfl.cameraIndex];
         foreach (var cam in cameras)
-            if (cam != spectator)
-                cam.gameObject.active = false;
+            cam.gameObject.active = (cam == spectator);
 
         spectator.depth = pfl.cameraDepth;
 
@@ -354,6 +353,15 @@ public class Hero3DView : MonoBehaviour
 
     private void SpawnHeroItems()
     {
+        foreach (var model in extraModelsInstantiated.Values)
+        {
+            if (model != null)
+            {
+                model.transform.parent = null;
+                GameObjectCache.Destroy(model);
+            }
+        }
+        extraModelsInstantiated.Clear();
 
         equipDummiesMgr = new DummyMgr(heroGO.transform);
 
