@@ -9,6 +9,7 @@ public class HeroButton : MonoBehaviour{
 	// Use this for initialization
 	void Start () {
         _uiButton = GetComponent<UIButton>();
+        _parentItem = GetComponentInParent<StoreFrontItemPlate>();
         _uiButton.AddInputDelegate ( ButtonTaped );
 	}
 
