@@ -81,8 +81,8 @@ public class HeroPackContainer : MonoBehaviour
 
         // the special composition part
         var ability = Reference.Find<ClassHeroRef>(heroRefID);
-        // Indexes the third pack, so this throws unless all three rarities exist for the hero.
-        var major = allPacks[2].packRef;
+        // Takes the first pack, which is the highest rarity this hero has.
+        var major = allPacks[0].packRef;
 
         if (ability == null)
             return;
@@ -111,11 +111,11 @@ public class HeroPackContainer : MonoBehaviour
         hero3DView.transform.parent = heroPortraitBig.transform;
         UnityUtils.ResetTransform(hero3DView.transform);
 
-        // The 3D preview always shows the COMMON pack's loadout, so a COMMON pack must exist.
+        // The 3D preview shows the lowest pack's loadout, the COMMON one when the hero has it.
         hero3DView.SetContent(_app, new Hero3DView.Profile()
         {
             screenRect = heroPortraitBig.GetComponent<SimpleSprite>(),
-            heroPack = packs[HeroPackRef.PackRarity.COMMON],
+            heroPack = allPacks[allPacks.Count - 1].packRef,
             animations = Hero3DView.HeroAnimations.Demonstration,
             useFingerRotation = true,
             layerMask = LayerMask.NameToLayer("Hero3DView"),
