@@ -28,6 +28,12 @@ public class HeroShopItem : ShopConfigItem
         if (price != -1) {
             shopItem.price = price;
         }
+        if (!string.IsNullOrEmpty(texture)) {
+            shopItem.texture = string.Copy(texture);
+        }
+        if (!string.IsNullOrEmpty(texturePortrait)) {
+            shopItem.texturePortrait = string.Copy(texturePortrait);
+        }
     }
 
     public override ShopConfigItem Clone() {
