@@ -96,8 +96,7 @@ public class HeroStartItem : MonoBehaviour
         bool setMessageObject = false;
         string message = string.Empty;
 
-        if (isHeroContent)
-            _needTraining = hero.training == Hero.TrainingState.NEED;
+        _needTraining = isHeroContent && hero.training == Hero.TrainingState.NEED;
 
         if (required)
         {
