@@ -169,6 +169,7 @@ public class HeroStartItemSmall : MonoBehaviour
             // Having points to spend outranks a NEED training state, but an active training
             // outranks both.
             _spendPoints = new SkillsTreeCalculator(hero).GetCurAvailablePoints(_app.coreCtx) > 0;
+            UnityUtils.SetVisible(heroRightLevelObject, true);
 
             if (hero.training == Hero.TrainingState.UNDER)
             {
@@ -188,6 +189,9 @@ public class HeroStartItemSmall : MonoBehaviour
 
                 UnityUtils.SetVisible(extraButton.gameObject, false);
                 UnityUtils.SetVisible(buyButton.gameObject, false);
+                UnityUtils.SetVisible(heroLeftLevelObject, true);
+                UnityUtils.SetVisible(messageText.gameObject, true);
+                UnityUtils.SetVisible(timerObject, true);
             }
             else if (_spendPoints)
             {
@@ -198,6 +202,7 @@ public class HeroStartItemSmall : MonoBehaviour
 
                 messageText.Text = Strings.GetString("Spend Points!");
                 messageText.transform.localPosition = new Vector3(0f, -8f, -1.5f);
+                UnityUtils.SetVisible(messageText.gameObject, true);
                 extraButton.Text = Strings.GetString("Spend");
                 UnityUtils.SetVisible(extraButton.gameObject, true);
                 UnityUtils.SetVisible(buyButton.gameObject, false);
@@ -212,6 +217,8 @@ public class HeroStartItemSmall : MonoBehaviour
 
                 messageText.Text = Strings.GetString("Train Your Hero!");
                 messageText.transform.localPosition = new Vector3(0f, -8f, -1.5f);
+                UnityUtils.SetVisible(heroLeftLevelObject, true);
+                UnityUtils.SetVisible(messageText.gameObject, true);
 
                 extraButton.Text = Strings.GetString("Train");
                 UnityUtils.SetVisible(extraButton.gameObject, true);
