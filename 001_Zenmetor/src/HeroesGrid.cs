@@ -157,6 +157,11 @@ public class HeroesGrid : MonoBehaviour
             item.gui.transform.parent = itemsCache.transform;
         }
 
+        if (emptyGridCell != null)
+        {
+            emptyGridCell.gui.transform.parent = itemsCache.transform;
+        }
+
         Grid.ClearList(true);
 
         var count = rows[0].Count;
@@ -286,7 +291,7 @@ public class HeroesGrid : MonoBehaviour
             
             LangUtils.InvokeEvent(OnHeroTrainFinished, item);
 
-            dialog.OnAddPointButtonTap += () => LangUtils.InvokeEvent(OnHeroLevelUpCollect, item);
+            dialog.OnAddPointButtonTap += () => LangUtils.InvokeEvent(OnHeroAddBonusSkillPoint, item);
             dialog.OnCollectButtonTap += () => LangUtils.InvokeEvent(OnHeroLevelUpCollect, item);
             // Closing the dialog lets the next finished hero be picked up and gives the party
             // level-up dialog its chance.
