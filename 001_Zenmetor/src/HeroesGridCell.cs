@@ -456,7 +456,7 @@ public class HeroesGridCell : MonoBehaviour
                 } else if (name.currency == packRef.currency && name.price > packRef.price)
                 {
                     name = packRef;
-                } else if (packRef.currency == "soft")
+                } else if (packRef.currency == "soft" && name.currency != packRef.currency)
                 {
                     name = packRef;
                 }
