@@ -153,7 +153,7 @@ public class InputAdapter : MonoBehaviour
 				LangUtils.InvokeEvent(OnAppInput, sr_touchDown[fi]);
 			}
 
-			if (t.phase == TouchPhase.Ended)
+			if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
 			{
 				// Release zoom if one of fingers is raised
 				if (sr_touchZoom != null && Input.touchCount == 2)
@@ -171,7 +171,7 @@ public class InputAdapter : MonoBehaviour
 						double umbral = (DateTime.Now - sr_touchDown[fi].Time).TotalMilliseconds;
 						// Strictly shorter than PressTimeMs gives a tap; the mouse path uses <=
 						// instead.
-						if (umbral < PressTimeMs)
+						if (umbral < PressTimeMs && t.phase == TouchPhase.Ended)
 						{
 							var tap = new TouchTap 
 							{ 
