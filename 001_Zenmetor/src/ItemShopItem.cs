@@ -73,6 +73,8 @@ public class ItemShopItem : ShopConfigItem
 	{
 		ItemShopItem newObj = new ItemShopItem();
 		Override(newObj);
+		newObj.oldPrice = oldPrice;
+		newObj.oldCurrency = oldCurrency;
 		return newObj;
 	}
 
