@@ -300,7 +300,7 @@ public class ItemsList : MonoBehaviour
 
 	private int SortItems_Store(MetaItem item1, MetaItem item2)
 	{
-		return -1;
+		return item1.itemRef.typeRef.storeCategory.CompareTo(item2.itemRef.typeRef.storeCategory);
 	}
 
 	/// <summary>
