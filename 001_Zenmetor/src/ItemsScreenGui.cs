@@ -414,8 +414,10 @@ public class ItemsScreenGui : MonoBehaviour
         }
 
         ClassHeroRef heroRef = Reference.Find<ClassHeroRef>(this.hero.refId);
-        // Throws if the hero's map has no category for the highlighted slot.
-        ItemCategory itemCategory = heroRef.guiSlotToCategoryMap[slotsToHighlight[0]];
+        // Falls back to the default category if the hero's map has no category for the highlighted slot.
+        ItemCategory itemCategory = heroRef.guiSlotToCategoryMap.ContainsKey(slotsToHighlight[0])
+            ? heroRef.guiSlotToCategoryMap[slotsToHighlight[0]]
+            : EquipingSlot.AccordingDefaultCategory(slotsToHighlight[0]);
         this.itemsList.ScrollToCategory(itemCategory);
 
         ItemShopItem nextFeaturedItem = _coreCtx.app.uiCtx.GetFeaturedItem();
