@@ -56,6 +56,7 @@ public class Loader : GameAction
 		{
             _sceneProgress = Application.LoadLevelAsync(_levelName);
         }
+        lastTime = Time.realtimeSinceStartup;
         UnityApplication.GetGlobalComponent<UnityApplication>().OnUpdate += Handle_Update;
     }
 

@@ -33,7 +33,7 @@ public abstract class EngineTest
 	}
 
 	// Starts the game as the player program does (Boot scene first) and runs it until the App is
-	// ready, then a second more.
+	// ready, then two seconds more: the loading splash stays up for at least a second.
 	protected static App StartGame(System.Func<App, bool> ready)
 	{
 		EngineHost.Reset();
@@ -42,7 +42,7 @@ public abstract class EngineTest
 		EngineHost.LoadScene("Boot");
 		for (int i = 0; i < 900 && !(App.IsInitialized() && ready(App.Instance())); i++)
 			EngineHost.Step(1 / 30f);
-		Frames(30);
+		Frames(60);
 		return App.Instance();
 	}
 
