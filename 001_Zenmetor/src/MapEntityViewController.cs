@@ -48,7 +48,7 @@ public class MapEntityViewController : MonoBehaviour
 	private GameObject _iconObject;
 	
 	// state, that is being played right now
-	private int _currentStateIndex = 0;
+	private int _currentStateIndex = -1;
 	
 	// is another state is waiting to begin after the end of the current
 	private int _nextStateIndex = -1;
@@ -133,9 +133,9 @@ public class MapEntityViewController : MonoBehaviour
 		// state. Any other finished animation halts the current state.
 		if(state.AnimationName == animationName && _nextStateIndex != -1)
 		{
-			// Clearing the index first makes SwitchState take the immediate start path instead of
+			// Halting first clears the index, so SwitchState takes the immediate start path instead of
 			// queuing the state again.
-			_currentStateIndex = -1;
+			HaltCurrentState();
 			SwitchState(_nextStateIndex);
 			_nextStateIndex = -1;
 		} else
