@@ -149,8 +149,9 @@ public class MapInteractiveObject
 
         // The starting flags are copied from the current token and trigger, defaulting to true
         // when either is missing.
+        bool startEnabled = trigger != null ? trigger.enabled : true;
         SetVisible(token != null ? token.visible : true);
-        SetEnabled(trigger != null ? trigger.enabled : true);
+        SetEnabled(startEnabled);
     }
 
     public void UpdateVisualState()
