@@ -21,8 +21,8 @@ public class OnMapButtonsBar : MonoBehaviour
 	public void Init(UIContext uiCtx)
 	{
 		DEBUG_storeButton.gameObject.SetActiveRecursively(false);
-		// With a null context nothing is subscribed. However, UpdateSkillsPointCounter and the
-		// coroutine both read _uiCtx, so they need it to be set.
+		// With a null context nothing is subscribed, and the skill point counter and the training
+		// check, which both read _uiCtx, are not started.
 		if (uiCtx != null)
 		{
 			_uiCtx = uiCtx;
@@ -32,8 +32,11 @@ public class OnMapButtonsBar : MonoBehaviour
 			alligner.Reposition();
 		}
 		
-		UpdateSkillsPointCounter();
-		StartCoroutine(CheckTrainingFinished());
+		if (_uiCtx != null)
+		{
+			UpdateSkillsPointCounter();
+			StartCoroutine(CheckTrainingFinished());
+		}
 	}
 	
 	public void UpdateSkillsPointCounter()
