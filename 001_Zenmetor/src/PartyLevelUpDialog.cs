@@ -19,6 +19,7 @@ public class PartyLevelUpDialog : AbstractDialog
 
     private int _reward;
     private int _level;
+    private bool _closing;
 
     public static void ShowDialog(App app)
     {
@@ -75,6 +76,9 @@ public class PartyLevelUpDialog : AbstractDialog
 
     private void OnCloseButtonPressed()
     {
+        if (_closing)
+            return;
+        _closing = true;
         _app.saveFlags.Set(SaveManager.SaveType.Core);
         // The rewarded level is set to the block boundary, not the party level, so levels past it
         // count toward the next block.
