@@ -71,6 +71,7 @@ public class PartySlotsList : MonoBehaviour {
 
     public void RefreshHeroIcons ()
     {
+        _heroesList.Clear();
         foreach ( Hero h in App.Instance().coreCtx.heroesInParty )
         {
             _heroesList[h.slot] = h;
@@ -79,7 +80,12 @@ public class PartySlotsList : MonoBehaviour {
         foreach(KeyValuePair<int, IntButtonProcessor> keyVal in _heroesButtons)
         {
             
-            HeroShopItem item = shopConfig.FindItemById(_heroesList[keyVal.Key].refId) as HeroShopItem;
+            Hero hero;
+            if ( !_heroesList.TryGetValue ( keyVal.Key, out hero ) || hero == null )
+            {
+                continue;
+            }
+            HeroShopItem item = shopConfig.FindItemById(hero.refId) as HeroShopItem;
 
             Texture2D heroIcon = Resources.Load ( "UI/Heroes/" + item.texture ) as Texture2D;
 
