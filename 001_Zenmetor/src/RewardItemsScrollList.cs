@@ -59,8 +59,8 @@ public class RewardItemsScrollList : MonoBehaviour
             width += (obj.BottomRightEdge.x - obj.TopLeftEdge.x);
         }
 
-        if (index > 1)
-            width += list.itemSpacing * (index - 1);
+        if (index > 0)
+            width += list.itemSpacing * index;
 
         if (list.spacingAtEnds)
             width += list.itemSpacing;
