@@ -169,6 +169,7 @@ public class HeroPortraitStd : MonoBehaviour
     {
         // A null hero loads the "None" portrait texture instead.
         string texturePortrait = heroRef == null ? "None" : heroRef.texturePortrait;
+        _heroRef = heroRef;
 
         Texture2D texture = AssetBundlesUtils.CheckLoadAndInstantiateTexture(
                     App.uiTexturesPath + "Heroes/" + texturePortrait + "Std");
