@@ -77,7 +77,7 @@ public struct Sector2
                         direction_sin = ZenmetorMathUtils.RotateVector2(Direction, -HalfAngle);
 
         // So intersetion with s exists in case if points of s are in different directions (around the center point of the sector) relatively to sector's angle
-        if (Segment2.DoesSegments2Intersects(new Segment2(Center, direction_dex), s) && Segment2.DoesSegments2Intersects(new Segment2(Center, direction_sin), s))
+        if (Segment2.DoesSegments2Intersects(new Segment2(Center, Center + direction_dex * Radius), s) && Segment2.DoesSegments2Intersects(new Segment2(Center, Center + direction_sin * Radius), s))
         {
             return true;
         }
