@@ -75,8 +75,7 @@ public class ShowTipAction : GameAction
 
 		_tipWindow.Show();
 		
-		// This subscribes to the update event but nothing shown unsubscribes, so the handler can
-		// keep running after Release.
+		// This subscribes to the update event; Release unsubscribes it.
 		App.Instance().unityApplication.OnUpdate += Handle_Update;
 	}
 	
@@ -113,6 +112,7 @@ public class ShowTipAction : GameAction
 	protected override void Release()
 	{	
 		base.Release();
+		App.Instance().unityApplication.OnUpdate -= Handle_Update;
 		UnityEngine.Object.DestroyImmediate(_tipWindow.gameObject);
 	}
 }
