@@ -130,6 +130,8 @@ public class SoundManager : MonoBehaviour
         }
 
         // Sources left from an earlier PrepareScene are destroyed before the pool is refilled.
+        StopSounds();
+        _freeSources.Clear();
         AudioSource[] oldSources = _go.GetComponents<AudioSource>();
         if (oldSources.Length > 0)
         {
@@ -237,6 +239,9 @@ public class SoundManager : MonoBehaviour
         if (!_soundsEnabled || _muted || soundId == "Empty")
             return -1; // sound is disabled
 
+        if (!_sounds.ContainsKey(soundId))
+            return -1;
+
         AudioSource src = GetFreeSource();
         if (src == null)
         {
@@ -249,7 +254,7 @@ public class SoundManager : MonoBehaviour
         }
         // The id is taken only after a source is secured, so a failed play uses up no id.
         int id = GetFreeIndex();
-        // Indexing throws for an id that is not in _sounds.
+        // The id was checked against _sounds above.
         Sound newSound = new Sound(_sounds[soundId], id);
         newSound.Init(src);
         _playingSounds.Add(newSound);
