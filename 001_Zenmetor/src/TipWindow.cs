@@ -96,6 +96,7 @@ public class TipWindow : MonoBehaviour
 		}
 		else
 		{
+			UnityUtils.SetVisible(portrait, true);
 			portraitSprite.SetTexture(AssetBundlesUtils.CheckLoadAndInstantiateTexture(portraitTexturePath));
 			portraitSprite.SetUVs(new Rect(0,0, 1,1));
 		}
