@@ -249,6 +249,7 @@ public class Token : Entity
 			else UnityEngine.Object.Destroy(_gameObject);
 			
 			// References are dropped so nothing keeps using a destroyed or pooled object.
+			_gameObject = null;
 			_transform = null;
 			_collider = null;
 		}
