@@ -90,4 +90,17 @@ public class Job05HeroesTests : EngineTest
 		Assert.Null(Shown<HeroTrainDialog>());
 		Assert.Equal(Hero.TrainingState.NEED, cell.hero.training);
 	}
+
+	[Fact]
+	public void ThePartyLevelUpRewardIsCollectedOnceWhenEscapeFollowsTheTap()
+	{
+		// the Ranger at level 4 beside the Warrior: party level 5, the first block of 5 is rewarded with a gem
+		App app = ReturningPlayer("Heroes", a => a.coreCtx.entities.Add(new Hero() { refId = "Ranger", level = 4, slot = -2 }));
+		int gems = app.coreCtx.player.hard;
+		Tap(Shown<PartyLevelUpDialog>().OkButton, 0);
+		UnityEngine.EngineHost.KeyPress(UnityEngine.KeyCode.Escape);
+		Frames(60);
+		Assert.Null(Shown<PartyLevelUpDialog>());
+		Assert.Equal(gems + 1, app.coreCtx.player.hard);
+	}
 }
