@@ -1,7 +1,7 @@
 using Xunit;
 using Zenmetor.Localization;
 
-// Localized texts: the game's strings and the boot screen's own (whose dialogs Job15ContentTests reads).
+// Localized texts: the game's strings and the boot screen's own (whose dialogs ContentTests reads).
 public class LocalizationTests : EngineTest
 {
 	[Fact]

@@ -35,7 +35,7 @@ public class SaveDataTests : EngineTest
 		app.mapCtx.heroToken.position = new Vector3(12, 0, 34);
 		Mission mission = app.coreCtx.missionManager.allMissions[0];
 		mission.HandleBattleResult(mission.Battles(MissionDifficulty.Easy, false), BattleResult.Win);
-		app.globalTimers.RegisterTimerDurationFromNow("job9", 3600);
+		app.globalTimers.RegisterTimerDurationFromNow("saved_timer", 3600);
 		app.coreCtx.entities.Add(new Item() { id = "Lootsword_1", refId = "sword_1", slot = ItemSlot.INVENTORY });
 		byte[] fog = app.mapCtx.fogOfWar.Serialize();
 		app.Save();
@@ -45,7 +45,7 @@ public class SaveDataTests : EngineTest
 		Assert.Equal(new Vector3(12, 0, 34), again.mapCtx.hero.position);
 		Assert.Equal(MissionDifficulty.Easy, again.coreCtx.missionManager.GetMissionById(mission.id).completedDifficulty);
 		bool expired;
-		Assert.Equal(TimerState.Present, again.globalTimers.CheckTimer("job9", out expired));
+		Assert.Equal(TimerState.Present, again.globalTimers.CheckTimer("saved_timer", out expired));
 		Assert.Contains(again.coreCtx.items.Get(), i => i.id == "Lootsword_1" && i.refId == "sword_1" && i.slot == ItemSlot.INVENTORY);
 	}
 

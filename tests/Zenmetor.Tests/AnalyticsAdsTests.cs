@@ -5,7 +5,7 @@ using Xunit;
 
 // Analytics through the CFlurry stand-in; ads and offers through the AAds, Tapjoy and PlayHaven
 // stand-ins, which never show an ad and hold no points unless a test grants them.
-public class Job14AnalyticsAdsTests : EngineTest
+public class AnalyticsAdsTests : EngineTest
 {
 	[Fact]
 	public void ABattleStartLogsEachHeroEnteringItOutsideTheTutorial()

@@ -6,11 +6,11 @@ using Zenmetor.AssetBundles;
 using Zenmetor.DynamicContentPipeline;
 
 // Downloadable content: the Boot scene's content update from a content server folder made by each test.
-public class Job15ContentTests : EngineTest, System.IDisposable
+public class ContentTests : EngineTest, System.IDisposable
 {
 	readonly string _server = Directory.CreateTempSubdirectory("zenmetor-content").FullName;
 
-	public Job15ContentTests()
+	public ContentTests()
 	{
 		DynamicContent.ContentServer = _server;
 	}

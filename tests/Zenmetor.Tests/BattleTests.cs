@@ -4,7 +4,7 @@ using Xunit;
 
 // The battle: the tutorial's dungeons and a map battle, played through the player's taps and drags to a win or a loss,
 // with the result handed back to the app.
-public class Job04BattleTests : EngineTest
+public class BattleTests : EngineTest
 {
 	// runs frames until the condition holds
 	static void Until(Func<bool> done, string what, int frames = 6000)

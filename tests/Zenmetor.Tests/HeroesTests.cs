@@ -2,8 +2,8 @@ using System.Linq;
 using Xunit;
 using Zenmetor.Localization;
 
-// Job 5, heroes: the Heroes screen's roster, the hero packs, training to the next level and the party's slots.
-public class Job05HeroesTests : EngineTest
+// Heroes: the Heroes screen's roster, the hero packs, training to the next level and the party's slots.
+public class HeroesTests : EngineTest
 {
 	static HeroesGridItem Cell(App app, string heroId)
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 // Local notifications through the ANotificationManager stand-in: scheduled when the app goes to the
 // background, cleared when it comes back.
-public class Job13NotificationsTests : EngineTest
+public class NotificationsTests : EngineTest
 {
 	// A new player answers the notification prompt, finishes the tutorial, starts again on the map,
 	// takes a mine and collects it, and leaves the app.

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // Items: the store and inventory screens (buy, equip, sell), crafting and upgrade.
-public class Job07ItemsTests : EngineTest
+public class ItemsTests : EngineTest
 {
 	// a returning player, past the tutorial, whose game opens on the items screen with coins and items in his inventory
 	static App StartOnScreen(string screen, int soft, params string[] items)

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // Menus and options: the battle's pause menu, the game menu with its switches, the about dialog.
-public class Job11MenusTests : EngineTest
+public class MenusTests : EngineTest
 {
 	// a tap where the named UI object shows through the UI camera
 	static void Tap(string name)

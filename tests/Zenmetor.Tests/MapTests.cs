@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // The world map as a returning player reaches it: taps on the ground and on the map's tokens, mines and quest triggers.
-public class Job03MapTests : EngineTest
+public class MapTests : EngineTest
 {
 	// a player past the tutorial (whose boss battle won the city mission) and the first mission's easiest level,
 	// started again: the map opens and its intro ends

@@ -1,8 +1,8 @@
 using System.Linq;
 using Xunit;
 
-// Job 6, skills tree: a hero's skill points spent on the tree's skills, and the tree reset for gems.
-public class Job06SkillsTests : EngineTest
+// Skills tree: a hero's skill points spent on the tree's skills, and the tree reset for gems.
+public class SkillsTests : EngineTest
 {
 	// the Skills screen of the Warrior, opened from his card's "Spend" button on the Heroes screen
 	static SkillsTreeScreenGUI OpenWarriorsSkills(out App app, out Hero warrior)

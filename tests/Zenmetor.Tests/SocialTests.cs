@@ -4,7 +4,7 @@ using Xunit;
 
 // Game Center through the Social stand-in: the game signs in when the app comes back to the front,
 // then sends the achievements it has kept.
-public class Job12SocialTests : EngineTest, IDisposable
+public class SocialTests : EngineTest, IDisposable
 {
 	public void Dispose()
 	{

@@ -5,7 +5,7 @@ using Xunit;
 
 // Level-design markers exported by ConfigurationExporter (the editor's export) and read back by the game's Factory;
 // a cheat button, which only debug builds place, tapped as a player would.
-public class Job16EditorExportTests : EngineTest
+public class EditorExportTests : EngineTest
 {
 	static T Marker<T>(string name, GameObject parent, Vector3 position, float gizmo = 0) where T : Component
 	{
