@@ -402,20 +402,20 @@ public class AbilityResolver : ActorAction, IAbilityResolver
 		{
 			_resolver.ChangeHp(actor, Mathf.RoundToInt(realDeltaHp * state.conf.vampirism / 100f), false, true);
 		}
-		float num = 0f;
+		float reflectedDeltaHp = 0f;
 		if (realDeltaHp > 0f && 0f < state2.conf.damageReflection)
 		{
-			num -= _resolver.GetDeltaHpAccordingDefence(deltaHpFirstType * state2.conf.damageReflection / -100f, _resolver.GetDefence(state, currentOneHandProfile.mainDamageType));
-			num -= _resolver.GetDeltaHpAccordingDefence(deltaHpSecondType * state2.conf.damageReflection / -100f, _resolver.GetDefence(state, currentOneHandProfile.secondDamageType));
+			reflectedDeltaHp -= _resolver.GetDeltaHpAccordingDefence(deltaHpFirstType * state2.conf.damageReflection / -100f, _resolver.GetDefence(state, currentOneHandProfile.mainDamageType));
+			reflectedDeltaHp -= _resolver.GetDeltaHpAccordingDefence(deltaHpSecondType * state2.conf.damageReflection / -100f, _resolver.GetDefence(state, currentOneHandProfile.secondDamageType));
 		}
 		// Thorns does not depend on realDeltaHp, so it applies even to hits that dealt no damage.
 		if (0f < state2.conf.thorns)
 		{
-			num -= state2.conf.thorns;
+			reflectedDeltaHp -= state2.conf.thorns;
 		}
-		if (num < 0f)
+		if (reflectedDeltaHp < 0f)
 		{
-			_resolver.ChangeHp(actor, Mathf.RoundToInt(num), false, true);
+			_resolver.ChangeHp(actor, Mathf.RoundToInt(reflectedDeltaHp), false, true);
 		}
 		// The killed event is raised here for the attacker; an injured event is raised only if the
 		// attacker survived.
@@ -489,23 +489,23 @@ public class AbilityResolver : ActorAction, IAbilityResolver
 		}
 		else if (approachProfile.changeTargetProfile.type == ActorChangeTargetProfile.Type.FURTHEST)
 		{
-			List<Actor> list2 = new List<Actor>(_resolver.Targets(actor));
+			List<Actor> candidates = new List<Actor>(_resolver.Targets(actor));
 			if (actor.GetState().target != null)
 			{
-				list2.Remove(actor.GetState().target);
+				candidates.Remove(actor.GetState().target);
 			}
-			if (0 < list2.Count)
+			if (0 < candidates.Count)
 			{
-				target = list2[0];
-				float num = _resolver.Distance(actor, target);
+				target = candidates[0];
+				float maxDistance = _resolver.Distance(actor, target);
 				// Linear scan for the largest distance; on ties the earliest candidate is kept.
-				for (int i = 1; i < list2.Count; i++)
+				for (int i = 1; i < candidates.Count; i++)
 				{
-					float num2 = _resolver.Distance(actor, list2[i]);
-					if (num2 > num)
+					float distance = _resolver.Distance(actor, candidates[i]);
+					if (distance > maxDistance)
 					{
-						num = num2;
-						target = list2[i];
+						maxDistance = distance;
+						target = candidates[i];
 					}
 				}
 			}
@@ -626,8 +626,8 @@ public class AbilityResolver : ActorAction, IAbilityResolver
 
 	public void Stun(Actor target, ActorStunProfile stunProfile)
 	{
-		bool flag = stunProfile != null && RandomUtils.RaffleOff(stunProfile.rate) && !target.GetState().movingToVisibleArea;
-		if (flag)
+		bool stunApplies = stunProfile != null && RandomUtils.RaffleOff(stunProfile.rate) && !target.GetState().movingToVisibleArea;
+		if (stunApplies)
 		{
 			if ((stunProfile.type == ActorStunProfile.Type.STUN && target.GetState().immunity.forStun) || (stunProfile.type == ActorStunProfile.Type.FEAR && target.GetState().immunity.forFear))
 			{

@@ -10,11 +10,11 @@ public class Action_PreloadGameInitialize : GameAction
 		string text = AJavaTools.DeviceInfo.GetDeviceLocale();
 		// The locale is always forced to Chinese, whatever the device reports.
 		Zenmetor.Localization.Strings.Locale = "zh-Hans";
-		string text2 = Zenmetor.Localization.Strings.Locale;
+		string language = Zenmetor.Localization.Strings.Locale;
 		string country = string.Empty;
-		text2 = "zh";
+		language = "zh";
 		country = "CN";
-		AJavaTools.DeviceInfo.SetDeviceLocale(text2, country);
+		AJavaTools.DeviceInfo.SetDeviceLocale(language, country);
 		App.LoadLocaleMapping(Zenmetor.Localization.Strings.Locale);
 		// Reference data loads after the locale mapping and before Finish, so later actions can
 		// look it up.

@@ -1414,15 +1414,15 @@ public class Actor : Entity, IActorHandler
                 Vector3 direct = cross.normalized;
 
                 float angle = Vector3.Angle(transform.forward, direct);
-                float cosin = Vector3.Dot(Vector3.Cross(transform.forward, direct), transform.up);
+                float sine = Vector3.Dot(Vector3.Cross(transform.forward, direct), transform.up);
                 // The sine of the turn angle, squared, is under 0.001 when the direction is almost
                 // straight ahead or straight behind. In that case the actor snaps with LookAt
                 // instead of turning slowly, which also avoids a sign that flips back and forth.
-                if (cosin * cosin > 0.001f)
+                if (sine * sine > 0.001f)
                 {
                     // The turn per frame is capped at angularSpeed times deltaTime. For example,
                     // at 2.5 rad/s and 0.02 s that is 0.05, and the sign picks the turn direction.
-                    angle = Mathf.Min(angle, (float)Time.deltaTime * angularSpeed) * (cosin < 0.0f ? -1.0f : 1.0f);
+                    angle = Mathf.Min(angle, (float)Time.deltaTime * angularSpeed) * (sine < 0.0f ? -1.0f : 1.0f);
                     RotateAround(angle);
                 }
                 else

@@ -81,12 +81,12 @@ public class AnalyticsData : Entity
             string[] attempsSplitted = attempts.Split(';');
             var heroAttempt = LangUtils.UnPackDictionaryFromString(attempsSplitted[0], (str)=> { return str; });
             var specHeroAttempts = LangUtils.UnPackDictionaryFromString(attempsSplitted[1], (strInt) => { return int.Parse(strInt); });
-            HeroDungeonAttempStats hdas = new HeroDungeonAttempStats() 
+            HeroDungeonAttempStats heroAttemptStats = new HeroDungeonAttempStats() 
             { 
                 totalAttempts = int.Parse(heroAttempt["totalAttempts"]),
                 dungeonAttempts = specHeroAttempts
             };
-            heroDungeonAttempts.Add(heroAttempt["heroId"], hdas);
+            heroDungeonAttempts.Add(heroAttempt["heroId"], heroAttemptStats);
         }
     }
 

@@ -1145,27 +1145,27 @@ public class App : MonoBehaviour
     const string DEFAULT_LOCALE = "en";
 
     // always load english locale and tag it as fallback
-    string locALA  = string.Format( ASSET_BUNDLE_PATH, DEFAULT_LOCALE );
-    var egroup = AssetBundlesUtils.Load( locALA ) as AssetGroup;
+    string englishBundlePath  = string.Format( ASSET_BUNDLE_PATH, DEFAULT_LOCALE );
+    var englishGroup = AssetBundlesUtils.Load( englishBundlePath ) as AssetGroup;
 
     AssetMapper.Instance.Reset();
-    AssetMapper.Instance.TagGroup( egroup );
+    AssetMapper.Instance.TagGroup( englishGroup );
 
     // check if locale is available and use it if so, else fallback english
-    string locB = locale;
-    string locBAL = string.Format( ASSET_BUNDLE_PATH, locB );
+    string localeName = locale;
+    string localeBundlePath = string.Format( ASSET_BUNDLE_PATH, localeName );
 
-    var group = AssetBundlesUtils.Load( locBAL ) as AssetGroup;
+    var group = AssetBundlesUtils.Load( localeBundlePath ) as AssetGroup;
 
     if (null == group)
     {
-      locBAL = locALA;
-      locB = DEFAULT_LOCALE;
+      localeBundlePath = englishBundlePath;
+      localeName = DEFAULT_LOCALE;
     }
 
-    var al = new Zenmetor.AssetMapping.AssetBundleGroupLoader( locBAL );
+    var al = new Zenmetor.AssetMapping.AssetBundleGroupLoader( localeBundlePath );
     AssetMapper.Instance.AddGroup( al );
-    Strings.Locale = locB;
+    Strings.Locale = localeName;
   }
 
   public void GoodsComplete(string strItem)

@@ -160,9 +160,9 @@ public class AudioBase
         }
         else
         {
-            int randclip = UnityEngine.Random.Range(0, count);
+            int clipIndex = UnityEngine.Random.Range(0, count);
 
-            _chosenClip = _ref.audioClips[randclip];
+            _chosenClip = _ref.audioClips[clipIndex];
         }
 
         _clipVolume = _chosenClip.volume * _ref.volumeMultiplier;

@@ -121,17 +121,17 @@ public class BattleStartDialog : AbstractClosableButtonsDialog
 				// title, since the rest of setup is skipped.
 				return;
 			}
-			int num = _party.IndexOf(classHeroRef);
-			if (num != -1)
+			int requiredIndex = _party.IndexOf(classHeroRef);
+			if (requiredIndex != -1)
 			{
-				_party[num] = null;
+				_party[requiredIndex] = null;
 			}
-			int num2 = _party.IndexOf(null);
-			if (num2 == -1)
+			int freeIndex = _party.IndexOf(null);
+			if (freeIndex == -1)
 			{
-				num2 = 3;
+				freeIndex = 3;
 			}
-			_party.RemoveAt(num2);
+			_party.RemoveAt(freeIndex);
 			_party.Insert(0, classHeroRef);
 		}
 		// The four item instances must exist before SetPartyItem runs, because that method looks
@@ -222,12 +222,12 @@ public class BattleStartDialog : AbstractClosableButtonsDialog
 		// Scroll width is 235 per card plus spacing on both sides of every card and the end
 		// padding. Example: 3 heroes with spacing 10 and end spacing 5 give 705 + 40 + 10.5 =
 		// 755.5; the viewable area is only shrunk, never grown.
-		float num = (float)list.Count * 235f;
-		num += heroesScroll.itemSpacing * (float)(list.Count + 1);
-		num += heroesScroll.extraEndSpacing * 2f + 0.5f;
-		if (num < heroesScroll.viewableArea.x)
+		float scrollWidth = (float)list.Count * 235f;
+		scrollWidth += heroesScroll.itemSpacing * (float)(list.Count + 1);
+		scrollWidth += heroesScroll.extraEndSpacing * 2f + 0.5f;
+		if (scrollWidth < heroesScroll.viewableArea.x)
 		{
-			heroesScroll.viewableArea.x = num;
+			heroesScroll.viewableArea.x = scrollWidth;
 		}
 		foreach (ClassHeroRef item in list)
 		{
@@ -326,12 +326,12 @@ public class BattleStartDialog : AbstractClosableButtonsDialog
 	/// </summary>
 	private void SelectNextEmptyPartyItem(HeroStartItem current)
 	{
-		bool flag = false;
+		bool passedCurrent = false;
 		foreach (HeroStartItem partyItem in _partyItems)
 		{
-			if (!flag)
+			if (!passedCurrent)
 			{
-				flag = partyItem == current;
+				passedCurrent = partyItem == current;
 			}
 			else if (partyItem.GetClassRef() == null)
 			{
@@ -355,9 +355,9 @@ public class BattleStartDialog : AbstractClosableButtonsDialog
 		{
 			return;
 		}
-		bool flag = CanRemoveHero(_selectedPartyItem.GetClassRef());
-		bool flag2 = CanAssignHero(item.GetClassRef());
-		if (flag && flag2)
+		bool canRemove = CanRemoveHero(_selectedPartyItem.GetClassRef());
+		bool canAssign = CanAssignHero(item.GetClassRef());
+		if (canRemove && canAssign)
 		{
 			SetPartyItem(_selectedPartyItem, item.GetClassRef());
 			SelectPartyItem(_selectedPartyItem);
@@ -426,37 +426,37 @@ public class BattleStartDialog : AbstractClosableButtonsDialog
 	/// </summary>
 	private bool CheckParty()
 	{
-		int num = 0;
-		int num2 = 0;
-		int num3 = 0;
+		int heroCount = 0;
+		int needTrainingCount = 0;
+		int notBoughtCount = 0;
 		ClassHeroRef classHeroRef = null;
 		foreach (HeroStartItem partyItem in _partyItems)
 		{
 			if (partyItem.GetClassRef() != null)
 			{
-				num++;
+				heroCount++;
 				if (partyItem.NeedTraining())
 				{
-					num2++;
+					needTrainingCount++;
 				}
 				if (GetBoughtHero(partyItem.GetClassRef().id) == null)
 				{
 					classHeroRef = partyItem.GetClassRef();
-					num3++;
+					notBoughtCount++;
 				}
 			}
 		}
-		if (num < 1)
+		if (heroCount < 1)
 		{
 			StandardDialog.ShowOkDialog(_app, Zenmetor.Localization.Strings.GetString("IDS_NO_HEROES_IN_PARTY_TITLE"), Zenmetor.Localization.Strings.GetString("IDS_NO_HEROES_IN_PARTY_TEXT"));
 			return false;
 		}
-		if (num3 > 0)
+		if (notBoughtCount > 0)
 		{
 			StandardDialog.ShowOkDialog(_app, Zenmetor.Localization.Strings.GetString("IDS_NOT_BOUGHT_HEROES_IN_PARTY_TITLE"), string.Format(Zenmetor.Localization.Strings.GetString("IDS_NOT_BOUGHT_HEROES_IN_PARTY_TEXT"), classHeroRef.name));
 			return false;
 		}
-		if (num2 > 0)
+		if (needTrainingCount > 0)
 		{
 			List<DialogButtonData> list = new List<DialogButtonData>();
 			list.Add(new DialogButtonData("cancel", Zenmetor.Localization.Strings.GetString("Cancel"), CustomButton.Colour.SEA, CustomButton.Size.large));

@@ -175,8 +175,8 @@ public class ButtonProcessor : MonoBehaviour
 	protected void ButtonTaped(ref POINTER_INFO ptr)
 	{
 		// Taps within 0.1 s of this button's last press are ignored.
-		bool flag = Time.realtimeSinceStartup - _tapTime < _blockDuration;
-		if ((monopolyProcessors.Count > 0 && !monopolyProcessors.Contains(this)) || lastPressedButton != null || ButtonProcessor.buttonsLocked || !_buttonEnabled || flag)
+		bool tapBlocked = Time.realtimeSinceStartup - _tapTime < _blockDuration;
+		if ((monopolyProcessors.Count > 0 && !monopolyProcessors.Contains(this)) || lastPressedButton != null || ButtonProcessor.buttonsLocked || !_buttonEnabled || tapBlocked)
 		{
 			return;
 		}
@@ -310,8 +310,8 @@ public class ButtonProcessor : MonoBehaviour
 			_flashTimeLeft -= Time.deltaTime;
 			// Brightness rises and falls along a sine over 1.15 s and peaks at 0.5 halfway
 			// through; after that the enabled, blinking or disabled tint is restored.
-			float num = Mathf.Sin(_flashTimeLeft / flashTime * (float)Math.PI) * maxSaturation;
-			Color value = new Color(num, num, num, 0f);
+			float brightness = Mathf.Sin(_flashTimeLeft / flashTime * (float)Math.PI) * maxSaturation;
+			Color value = new Color(brightness, brightness, brightness, 0f);
 			base.renderer.material.SetColor("_TintColor", value);
 			if (_flashTimeLeft < 0f)
 			{

@@ -145,7 +145,7 @@ public class ComboStoreFrontGroupContainer : StoreFrontGroupContainer
 		this._state = ComboStoreFrontGroupContainer.State.Unfolding;
 		// Group buttons stack downward below the selected button. For example, with a selected
 		// height of 40 and buttons 30 high, they sit at -40, -70 and -100.
-		float num = -1f * this._selectedGroupButton.GetComponent<ComboStoreFrontGroupButton>().height;
+		float buttonY = -1f * this._selectedGroupButton.GetComponent<ComboStoreFrontGroupButton>().height;
 		foreach (ShopConfigGroup current in this._shopConfig.groups)
 		{
 			// A group's prefab path is tried in Resources first, then in the asset bundles.
@@ -158,9 +158,9 @@ public class ComboStoreFrontGroupContainer : StoreFrontGroupContainer
 			ComboStoreFrontGroupButton component = gameObject.GetComponent<ComboStoreFrontGroupButton>();
 			component.Init(current, this);
 			this.AddGroupButton(component);
-			Vector3 zero = new Vector3(0f, num, 0f);
+			Vector3 zero = new Vector3(0f, buttonY, 0f);
 			component.transform.localPosition = zero;
-			num -= component.height;
+			buttonY -= component.height;
 		}
 		foreach (ComboStoreFrontGroupButton current2 in this._groupButtons)
 		{

@@ -34,20 +34,20 @@ public class DungeonAction_Loot : ActionSequence
 		DungeonLootResolver.Reward rewards = lootResolver.GetRewardForCombat(_ctx.processes.Get<DungeonStagesResolver>().GetLastCombat());
 		
 		int number = 0;
-		int num;
+		int amount;
 		
-		num = (int)rewards.soft;
-		if (0 < num)
+		amount = (int)rewards.soft;
+		if (0 < amount)
 		{
 			if (_forceLoot)
 			{
-				lootResolver.CollectLootSoft(num);
+				lootResolver.CollectLootSoft(amount);
 			}
 			else
 			{
 				// Range's int overload excludes its upper bound, so the +1 lets maxAmountSoftHeaps
 				// itself be chosen as the heap count.
-				RandomUtils.Divide(num, Random.Range(App.Conf().loot.minAmountSoftHeaps, App.Conf().loot.maxAmountSoftHeaps + 1))
+				RandomUtils.Divide(amount, Random.Range(App.Conf().loot.minAmountSoftHeaps, App.Conf().loot.maxAmountSoftHeaps + 1))
 						.ForEach(v =>
 						{
 							// number++ gives every pickup its own index across all reward kinds,
@@ -57,16 +57,16 @@ public class DungeonAction_Loot : ActionSequence
 			}
 		}
 		
-		num = (int)rewards.hard;
-		if (0 < num)
+		amount = (int)rewards.hard;
+		if (0 < amount)
 		{
 			if (_forceLoot)
 			{
-				lootResolver.CollectLootHard(num);
+				lootResolver.CollectLootHard(amount);
 			}
 			else
 			{
-				cmds.Add(new DungeonAction_SpawnLoot(_ctx, lootResolver.AddMoneyLoot(num, false, "hard"), delay += LOOT_DELAY, number++));
+				cmds.Add(new DungeonAction_SpawnLoot(_ctx, lootResolver.AddMoneyLoot(amount, false, "hard"), delay += LOOT_DELAY, number++));
 			}
 		}
 		

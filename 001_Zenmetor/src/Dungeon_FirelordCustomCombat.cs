@@ -237,13 +237,13 @@ public class Dungeon_FirelordCustomCombat: ActionCreator, DungeonSpawnResolver.I
 					                            description = Zenmetor.Localization.Strings.GetString("Tutorial drag&drop description"),
 					           					finishinstantly = true,
 		                               	}));
-		ActionTutorialFinger.Params paramsss = new ActionTutorialFinger.Params(_ctx.app.uiCamera, _ctx.processes.Get<ActorsSpawner>().firstAbilityPosition)
+		ActionTutorialFinger.Params fingerParams = new ActionTutorialFinger.Params(_ctx.app.uiCamera, _ctx.processes.Get<ActorsSpawner>().firstAbilityPosition)
 			                               {
 				                           		camera3d = _ctx.processes.Get<DungeonCameraController>().mainCamera,
 				                           		finishPosHandler = _state.boss,
 				                           		autoHide = true,
 			                               };
-		aAoeFinger.Add(new ActionTutorialFinger(_ctx.app, paramsss));
+		aAoeFinger.Add(new ActionTutorialFinger(_ctx.app, fingerParams));
 		aAoeFinger.Add(new DungeonAction_TutorialBossFighterCorrectStartAbility(_ctx, _tutorialState, _state));			
 		seq.Add(aAoeFinger);
 		

@@ -194,12 +194,12 @@ public class HeroLevelUpDialog : AbstractDialog
                 skillPointsButton.GetComponent<ButtonProcessor>().SetDisabled();
 
                 // затемнить тексты и спрайты кнопки, чтобы показать, что она неактивна
-                SpriteText[] sts = skillPointsButton.GetComponentsInChildren<SpriteText>();
-                foreach (SpriteText o in sts)
+                SpriteText[] texts = skillPointsButton.GetComponentsInChildren<SpriteText>();
+                foreach (SpriteText o in texts)
                     o.SetColor(o.Color * 0.7f);
 
-                PackedSprite[] pss = skillPointsButton.GetComponentsInChildren<PackedSprite>();
-                foreach (PackedSprite o in pss)
+                PackedSprite[] sprites = skillPointsButton.GetComponentsInChildren<PackedSprite>();
+                foreach (PackedSprite o in sprites)
                     o.SetColor(o.Color * 0.7f);
 
                 // Only one extra point per dialog: the button is disabled above and the dialog

@@ -168,10 +168,10 @@ public class InputAdapter : MonoBehaviour
 				{
 					if (sr_touchMove[fi] == null && sr_touchDown[fi] != null)
 					{
-						double umbral = (DateTime.Now - sr_touchDown[fi].Time).TotalMilliseconds;
+						double pressDurationMs = (DateTime.Now - sr_touchDown[fi].Time).TotalMilliseconds;
 						// Strictly shorter than PressTimeMs gives a tap; the mouse path uses <=
 						// instead.
-						if (umbral < PressTimeMs && t.phase == TouchPhase.Ended)
+						if (pressDurationMs < PressTimeMs && t.phase == TouchPhase.Ended)
 						{
 							var tap = new TouchTap 
 							{ 
@@ -313,14 +313,14 @@ public class InputAdapter : MonoBehaviour
 							pos2 = sr_touchMove[pressFI].Position;
 						}
 						
-						float materia = (pos2 - pos1).magnitude;
+						float fingerDistance = (pos2 - pos1).magnitude;
 						
 						sr_touchZoom = new TouchZoom
 						{
 							Finger1 = fi,
 							Finger2 = pressFI,
-							CurrentDistance = materia,
-							OriginalDistance = materia,
+							CurrentDistance = fingerDistance,
+							OriginalDistance = fingerDistance,
 						};
 						
 						LangUtils.InvokeEvent(OnAppInput, sr_touchZoom);

@@ -119,8 +119,8 @@ public static class MonoUtils
 			int NEXT_I = 0;
 			do
 			{
-				MonoBehaviour metp_component = components[NEXT_I];
-				if(metp_component is I)
+				MonoBehaviour component = components[NEXT_I];
+				if(component is I)
 					++NEXT_I;
 				else
 					components[NEXT_I] = components[--KEEP_I];

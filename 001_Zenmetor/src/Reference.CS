@@ -590,13 +590,13 @@ public static class Reference
 		
 			//Reading xml
 			if (root.HasChildNodes) {
-				foreach (XmlNode xmlEntitode in root.ChildNodes) {
+				foreach (XmlNode xmlEntityNode in root.ChildNodes) {
 				
 					//Filling refs
 					if (debug) {
 					}
 				
-					XmlNode records = xmlEntitode.SelectSingleNode ("records");
+					XmlNode records = xmlEntityNode.SelectSingleNode ("records");
 					if (records.HasChildNodes) {
 						foreach (XmlNode record in records.ChildNodes) {
 							XmlAttributeCollection attributes = record.Attributes;
