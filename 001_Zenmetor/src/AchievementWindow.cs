@@ -9,8 +9,7 @@ public class AchievementWindow : MonoBehaviour
 	public static AchievementWindow Create(App app)
 	{
 		GameObject go = AssetBundlesUtils.LoadAndInstantiatePrefab(App.uiPath + "AchievementWindow");
-		AchievementWindow window = UnityUtils.GetComponent<AchievementWindow>(go);
-		return window;
+		return UnityUtils.GetComponent<AchievementWindow>(go);
 	}
 
 	public void Destroy()

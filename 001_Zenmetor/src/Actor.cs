@@ -1422,7 +1422,7 @@ public class Actor : Entity, IActorHandler
                 {
                     // The turn per frame is capped at angularSpeed times deltaTime. For example,
                     // at 2.5 rad/s and 0.02 s that is 0.05, and the sign picks the turn direction.
-                    angle = Mathf.Min(angle, (float)Time.deltaTime * angularSpeed) * (sine < 0.0f ? -1.0f : 1.0f);
+                    angle = Mathf.Min(angle, Time.deltaTime * angularSpeed) * (sine < 0.0f ? -1.0f : 1.0f);
                     RotateAround(angle);
                 }
                 else

@@ -78,8 +78,7 @@ public class ActorsResolver : GameProcess
   }
 
   public Hero FindHeroByActor(Actor actor) {
-    Hero hero = ctx.app.coreCtx.heroesInParty.SingleOrDefault(h => h.refId == actor.GetState().reference.id);
-    return hero;
+    return ctx.app.coreCtx.heroesInParty.SingleOrDefault(h => h.refId == actor.GetState().reference.id);
   }
 
   public Int32 SlotByActor(Actor actor) {
@@ -332,8 +331,7 @@ public class ActorsResolver : GameProcess
 	{
 		if (actor.healer == true)
 		{
-		  float hatk = GetATK(actor, damageType, isOffHand);
-			return Mathf.RoundToInt(hatk);
+			return Mathf.RoundToInt(GetATK(actor, damageType, isOffHand));
 		}
 		
     float atk = GetATK(actor, damageType, isOffHand);
@@ -346,8 +344,7 @@ public class ActorsResolver : GameProcess
 	{
 		if (actor.healer == true)
 		{
-		  float hatk = GetATKForSecondDamageType(actor, damageType, isOffHand);
-			return Mathf.RoundToInt(hatk);
+			return Mathf.RoundToInt(GetATKForSecondDamageType(actor, damageType, isOffHand));
 		}
     float atk = GetATKForSecondDamageType(actor, damageType, isOffHand);
     float def = GetDefence(target, damageType);
@@ -515,8 +512,7 @@ public class ActorsResolver : GameProcess
 			Boolean isTargetReachableByProjectile = (approachProfile == null && (hitNow.projectile == null || IsTargetReachableByProjectile(target, hitNow.projectile, position)));
     	if (isTargetReachableInNotMissZone == true || isTargetReachableByProjectile == true)
     	{
-	    	Boolean ahit = HitOneTarget(target, actor, profile);
-		  	if (ahit == true)
+		  	if (HitOneTarget(target, actor, profile))
 		    {
 		      SoundManager.PlaySound(hitNow.hitSoundId);
 					_abilityResolver.TryShake(profile);
@@ -1337,8 +1333,7 @@ public class ActorsResolver : GameProcess
 
   private UIFloatingStyle GetTextType(TextType type)
   {
-    UIFloatingStyle toRet = UIFloatingStyle.COMBAT_GENERIC;
-    return toRet;
+    return UIFloatingStyle.COMBAT_GENERIC;
   }
   
   private void ShowPropertyDebugInfo(string name, Actor actor, float oldValue, float newValue, int precision)

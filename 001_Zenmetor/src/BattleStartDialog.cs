@@ -222,8 +222,8 @@ public class BattleStartDialog : AbstractClosableButtonsDialog
 		// Scroll width is 235 per card plus spacing on both sides of every card and the end
 		// padding. Example: 3 heroes with spacing 10 and end spacing 5 give 705 + 40 + 10.5 =
 		// 755.5; the viewable area is only shrunk, never grown.
-		float scrollWidth = (float)list.Count * 235f;
-		scrollWidth += heroesScroll.itemSpacing * (float)(list.Count + 1);
+		float scrollWidth = list.Count * 235f;
+		scrollWidth += heroesScroll.itemSpacing * (list.Count + 1);
 		scrollWidth += heroesScroll.extraEndSpacing * 2f + 0.5f;
 		if (scrollWidth < heroesScroll.viewableArea.x)
 		{

@@ -479,8 +479,7 @@ public class DungeonSpawnResolver : GameProcess
 
 	public static ClassMonsterRef GetMonsterRef(string id)
 	{
-		var profile = Reference.Find<ClassMonsterRef>(GetMonsterId(id));
-		return profile;
+		return Reference.Find<ClassMonsterRef>(GetMonsterId(id));
 	}
 
 	public static List<MonsterSpawnProfile> GenerateMonsterSpawnProfiles(CombatStage.Spawn cfg)

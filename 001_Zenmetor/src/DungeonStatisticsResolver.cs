@@ -124,8 +124,7 @@ public class DungeonStatisticsResolver : GameProcess
 
 	public string GetHeroesItemDebugInfo()
 	{
-		var retStr = string.Empty;
-		return retStr;
+		return string.Empty;
 	}
 
 }

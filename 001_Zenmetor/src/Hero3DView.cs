@@ -291,7 +291,7 @@ public class Hero3DView : MonoBehaviour
                 spectator.targetTexture = new RenderTexture(
                     (int)boundingSprite.width, 
                     (int)boundingSprite.height, 
-                    (int)16, 
+                    16, 
                     RenderTextureFormat.ARGB32, 
                     RenderTextureReadWrite.Linear);
                     

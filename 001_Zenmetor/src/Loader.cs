@@ -132,8 +132,7 @@ public class Loader : GameAction
             loadingSplash = AssetBundlesUtils.LoadAndInstantiatePrefab(App.uiPath + "LoadingSplash");
             loadingSplash.name = "LoadingSplash";
         }
-        LoadingGUI loading = loadingSplash.GetComponent<LoadingGUI>();
-        return loading;
+        return loadingSplash.GetComponent<LoadingGUI>();
     }
     
     static void LockUI(bool lock_) 

@@ -149,9 +149,7 @@ internal class MapAction_MoveHeroToPoint : GameAction
             _path = null;
         }
 
-        var succeed = _path != null;
-
-        return succeed;
+        return _path != null;
     }
 
     void Update()

@@ -91,14 +91,14 @@ public class StandardDialog : AbstractClosableButtonsDialog
 			float sellPrice = 0;
 			if (metaItem.itemRef.currency == "hard")
 			{
-				sellPrice = (float)metaItem.itemRef.price * (float)_coreCtx.app.conf.shopConfig.hardToSoftMultiplyer;
+				sellPrice = metaItem.itemRef.price * _coreCtx.app.conf.shopConfig.hardToSoftMultiplyer;
 			}
 			else 
 			{
-				sellPrice = (float)metaItem.itemRef.price;
+				sellPrice = metaItem.itemRef.price;
 			}
 			// Ceil rounds up, so any nonzero fraction of a coin becomes one whole coin.
-			sellPrice = Mathf.Ceil((float)sellPrice * (float)_coreCtx.app.conf.shopConfig.softSellPriceMultiplyer);
+			sellPrice = Mathf.Ceil(sellPrice * _coreCtx.app.conf.shopConfig.softSellPriceMultiplyer);
 			ShowDialog(
 				_coreCtx.app, 
 				new List<DialogButtonData>()

@@ -45,10 +45,7 @@ public class WhirlwindSatelite : ActorAction, IInfluence, IInfluenceSatelite
     /// </summary>
     public bool IsTheSame( IInfluence influence )
     {
-        WhirlwindSatelite someWhirlwind = influence as WhirlwindSatelite;
-        bool isTheSame = null != someWhirlwind;
-
-        return isTheSame;
+        return influence is WhirlwindSatelite;
     }
 
     /// <summary>
