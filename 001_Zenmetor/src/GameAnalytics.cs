@@ -154,12 +154,12 @@ public static class GameAnalytics
                 {
                     // Each slot takes a fixed 20 characters, so EquipZipped can be split back into
                     // slots in 20-character chunks.
-                    itemRefIdBySlot.Add(eachSlot, ClampStringForFlurryAnalytics(equippedItems[eachSlot].refId, 20) );
+                    itemRefIdBySlot.Add(eachSlot, ClampStringForFlurryAnalytics(equippedItems[eachSlot].refId, Item.MAX_ITEMREF_ID_LENGTH) );
                 }
                 else
                 {
                     // An empty slot is 20 spaces, which keeps the fixed width.
-                    itemRefIdBySlot.Add(eachSlot, new string(' ', 20));
+                    itemRefIdBySlot.Add(eachSlot, new string(' ', Item.MAX_ITEMREF_ID_LENGTH));
                 }
             }
             
@@ -167,8 +167,8 @@ public static class GameAnalytics
             var twoHanded = equippedItems.Values.FirstOrDefault(i => i.slot == ItemSlot.BOTH_HANDS);
             if (twoHanded != null)
             {
-                itemRefIdBySlot[ItemSlot.MAIN_HAND] = ClampStringForFlurryAnalytics(twoHanded.refId, 20);
-                itemRefIdBySlot[ItemSlot.OFF_HAND] = ClampStringForFlurryAnalytics("(N/A)", 20);
+                itemRefIdBySlot[ItemSlot.MAIN_HAND] = ClampStringForFlurryAnalytics(twoHanded.refId, Item.MAX_ITEMREF_ID_LENGTH);
+                itemRefIdBySlot[ItemSlot.OFF_HAND] = ClampStringForFlurryAnalytics("(N/A)", Item.MAX_ITEMREF_ID_LENGTH);
             }
             
             var concatedStr = string.Empty;
