@@ -534,8 +534,7 @@ public class ActorsResolver : GameProcess
   
   /// <summary>
   /// Without a damage profile the actor's normal attack (plus off-hand) is used. With one, a
-  /// negative damage value heals while ignoring defence, and a positive value is dealt with defence
-  /// (sign flips to negative).
+  /// negative damage value is dealt with defence, and a positive value heals while ignoring defence.
   /// </summary>
   private int GetAbilityDamage(Actor target, Actor actor, ActorDamageProfile damageProfile, List<ActorModification> forAttack)
   {
@@ -551,7 +550,7 @@ public class ActorsResolver : GameProcess
   	{
   		Int32 damage = damageProfile.damage;
   		DamageType damageType = damageProfile.damageType;
-  		// Example: damage 30 against defence 10 gives -20. Damage -30 gives +30 with defence 0.
+  		// Example: damage -30 against defence 10 gives -20. Damage 30 gives +30 with defence 0.
   		deltaHp = (damage < 0 ? -1 : 1) * GetDeltaHpAccordingDefence(damage < 0 ? -damage : damage, damage > 0 ? 0f : GetDefence(target.GetState(), damageType));
   	}
   	return deltaHp;
