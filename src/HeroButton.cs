@@ -9,7 +9,7 @@ public class HeroButton : MonoBehaviour{
 	// Use this for initialization
 	void Start () {
         _uiButton = GetComponent<UIButton>();
-        _parentItem = GetComponentInParent<StoreFrontItemPlate>();
+        _parentItem = transform.parent.GetComponent<StoreFrontItemPlate>();
         _uiButton.AddInputDelegate ( ButtonTaped );
 	}
 

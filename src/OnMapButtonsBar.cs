@@ -30,10 +30,7 @@ public class OnMapButtonsBar : MonoBehaviour
 			storeButton.OnButtonPressed  += OpenStoreUIScreen;
 			
 			alligner.Reposition();
-		}
-		
-		if (_uiCtx != null)
-		{
+			
 			UpdateSkillsPointCounter();
 			StartCoroutine(CheckTrainingFinished());
 		}
