@@ -33,10 +33,12 @@ public abstract class EngineTest
 	}
 
 	// Starts the game as the player program does (Boot scene first) and runs it until the App is
-	// ready, then two seconds more: the loading splash stays up for at least a second.
+	// ready, then two seconds more: the loading splash stays up for at least a second. A new
+	// process: no button lock is left from an earlier run's tips.
 	protected static App StartGame(System.Func<App, bool> ready)
 	{
 		EngineHost.Reset();
+		ButtonProcessor.ResetLock();
 		UnityEngine.Random.seed = Seed;
 		Scenes.RegisterAll();
 		EngineHost.LoadScene("Boot");
@@ -56,8 +58,6 @@ public abstract class EngineTest
 		if (screen != null)
 			app.SetFirstContextToUI(screen);
 		app.Save();
-		// a new process: no lock left from the tutorial battle's tips
-		ButtonProcessor.ResetLock();
 		return StartGame(a => screen == null ? a.mapCtx.started : a.uiCtx.started && a.uiCtx.isDone);
 	}
 
