@@ -1008,7 +1008,8 @@ public class AbilityResolver : ActorAction, IAbilityResolver
 	{
 		foreach (KeyValuePair<Actor, List<IInfluenceSatelite>> satelite in satelites)
 		{
-			satelite.Value.ForEach(delegate(IInfluenceSatelite s)
+			// A copy, because Terminate calls back into Handle_ActorSateliteFinish, which removes entries.
+			new List<IInfluenceSatelite>(satelite.Value).ForEach(delegate(IInfluenceSatelite s)
 			{
 				(s as ActorAction).Terminate();
 			});

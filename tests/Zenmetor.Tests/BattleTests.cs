@@ -178,4 +178,18 @@ public class BattleTests : EngineTest
 		Assert.Equal(1, app.coreCtx.analytics.loseAmountInRow);
 		Assert.Equal(hard - price, app.coreCtx.player.hard);
 	}
+
+	// the battle left through the pause menu within the 8 seconds of the Warrior's battle cry
+	[Fact]
+	public void MapBattleLeftWhileAHeroIsStillBuffedGoesBackToTheMap()
+	{
+		App app = MapBattle();
+		Actors(app).abilityResolver.ApplyAbility(ActorAbilityProfile.CreateInstance(Reference.Get<AbilityHeroRef>("Warrior_battle_cry_1")), Hero(app, "Warrior"));
+		Until(() => GameObject.Find("PauseButton") != null, "the pause button");
+		Tap("PauseButton");
+		Tap("RetreatButton");
+		Tap(Shown<StandardDialog>().buttons.Find(b => b.buttonID == "leave").gameObject);
+		Until(() => app.mapCtx.started, "the map");
+		Assert.Equal(1, app.coreCtx.analytics.loseAmountInRow);
+	}
 }
