@@ -70,10 +70,9 @@ public class EntityClassFilter<EntityClass> : IEnumerable, IEnumerable<EntityCla
 		var entity = baseEntity as EntityClass;
 		if (entity != null)
 		{
-			// Removal re-tests the predicate, so an entity that stopped matching before its update
-			// was handled stays in the list.
-			if (predicate == null || predicate(entity))
-				filteredEntities.Remove(entity);
+			// Removal does not re-test the predicate: an entity that stopped matching before its
+			// update was handled is still in the list.
+			filteredEntities.Remove(entity);
 		}
 	}
 	

@@ -103,4 +103,17 @@ public class HeroesTests : EngineTest
 		Assert.Null(Shown<PartyLevelUpDialog>());
 		Assert.Equal(gems + 1, app.coreCtx.player.hard);
 	}
+
+	// an entity that stops matching a filter, removed before the filter is told of the change, leaves it too
+	[Fact]
+	public void AHeroRemovedBeforeItsFilterIsUpdatedLeavesIt()
+	{
+		EntityList entities = new EntityList();
+		EntityClassFilter<Hero> firstLevel = new EntityClassFilter<Hero>(entities, h => h.level == 1);
+		Hero ranger = new Hero() { refId = "Ranger", level = 1 };
+		entities.Add(ranger);
+		ranger.level = 2;
+		entities.Remove(ranger);
+		Assert.Empty(firstLevel);
+	}
 }
