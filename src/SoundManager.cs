@@ -398,7 +398,8 @@ public class SoundManager : MonoBehaviour
         for (int i = 0; i < _playingSounds.Count; ++i)
         {
             Sound sound = _playingSounds[i];
-            if (!sound.isPlaying)
+            // A paused effect keeps its source and id until it is stopped.
+            if (!sound.isPlaying && !sound.isPaused)
             {
                 StopSound(sound);
                 // StopSound removes the entry at i, so the index is stepped back to visit the
