@@ -9,6 +9,7 @@ public class SoundLibrary
     public SoundLibrary()
     {
         _sounds = Reference.GetDictionary<SoundRef>();
+        _defaultClip = new SoundClipRef("Empty") { volume = 1f };
     }
 
     private SoundClipRef GetRandomClip(SoundRef sref)
